@@ -1,0 +1,47 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO.Compression;
+using System.IO;
+using UnityEngine;
+using Nuro.Processes;
+using WorldBuilder.Core;
+using WorldBuilder.Core.Serialization;
+using WorldBuilder.Plugins.Serialization;
+using WorldBuilder.Plugins;
+using WorldBuilder.Publishing;
+using SkiaSharp;
+using Unity.VisualScripting;
+
+namespace WorldBuilder.Core.Processes
+{
+    public class ExportWorldProcess : Process
+    {
+        private const string WORLD_BUILDER_LOADER_ASSET_BUNDLE_NAME = "world-builder-loader";
+        
+        private Export m_Export;
+        private Project m_Project;
+
+        public ExportWorldProcess(Export export, Project project) 
+            : base()
+        {
+            m_Export = export;
+            m_Project = project;
+        }
+
+        protected override IEnumerator ProcessFunc()
+        {
+            string loaderPath = Path.Combine(Application.streamingAssetsPath, WORLD_BUILDER_LOADER_ASSET_BUNDLE_NAME);
+            string loaderExportPath = Path.Combine(m_Export.ExportPath, WORLD_BUILDER_LOADER_ASSET_BUNDLE_NAME);
+            if (File.Exists(loaderPath))
+            {
+                File.Copy(loaderPath, loaderExportPath);
+            }
+            else
+            {
+                Debug.LogError($"Couldn't find world loader asset bundle file at: {loaderPath}");
+            }
+
+            yield break;
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using CyvaZo;
+using UnityEngine.UIElements;
+using UnityEngine;
+using WorldBuilder.Plugins;
+using WorldBuilder.Plugins.UI;
+using WorldBuilder.UI;
+
+namespace WorldBuilder.Core.Components.Inspectors
+{
+    public class SnapFieldDataInspectorView : GenericDataComponentInspectorViewBase<SnapFieldData>
+    {
+        public override Type TypeOfDataComponent { get { return typeof(SnapFieldData); } }
+
+        public SnapFieldDataInspectorView(Texture2D icon) : base(icon)
+        {
+        }
+
+        protected override void CreateInspectorEntries(VisualElement window, IReferenceProvider referenceProvider, IUIElementFactory elementFactory, SnapFieldData instance)
+        {
+            if (window != null && elementFactory != null && instance != null)
+            {
+                // Type and behavior changes call this method again on the same window, so the
+                // window is emptied first. Without this every rebuild would stack a second copy of
+                // all entries. This removes every child of the window, not only the snap entries.
+                window.Clear();
+                Action<SnapFieldData.SnapFieldTypes> changeSnapFieldType = (SnapFieldData.SnapFieldTypes snapFieldType) =>
+                {
+                    instance.ChangeSnapFieldType(snapFieldType);
+                    // The window is rebuilt because the type decides which sections exist:
+                    // behavior tabs, the asset field, or the object field.
+                    CreateInspectorEntries(window, referenceProvider, elementFactory, instance);
+                };
+                IUISelection shortCutsSelection = elementFactory.CreateInspectorTabSelection(window, false);
+                shortCutsSelection.Add("Zone", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Zone));
+                shortCutsSelection.Add("Asset", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Asset));
+                shortCutsSelection.Add("Object", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Object));
+                // The enum is cast straight to a tab index, so SnapFieldTypes must be Zone = 0,
+                // Asset = 1, Object = 2, matching the Add order.
+                shortCutsSelection.SelectNoNotify((int)instance.SnapFieldType);
+                // Object snap fields get no behavior choice.
+                if (instance.SnapFieldType != SnapFieldData.SnapFieldTypes.Object)
+                {
+                    Action<SnapFieldData.SnapBehaviors> changeBehavior = (SnapFieldData.SnapBehaviors behavior) =>
+                    {
+                        instance.ChangeSnapBehavior(behavior);
+                        CreateInspectorEntries(window, referenceProvider, elementFactory, instance);
+                    };
+                    IUISelection shortCutsSelection2 = elementFactory.CreateInspectorTabSelection(window, false);
+                    shortCutsSelection2.Add("All", () => changeBehavior(SnapFieldData.SnapBehaviors.All));
+                    shortCutsSelection2.Add("TagsEqual", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsEqual));
+                    shortCutsSelection2.Add("TagsAny", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsAny));
+                    shortCutsSelection2.Add("TagsContainedIn", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsContainedIn));
+                    // The same cast rule applies: All, TagsEqual, TagsAny and TagsContainedIn must
+                    // be 0 to 3 in this order.
+                    shortCutsSelection2.SelectNoNotify((int)instance.SnapBehavior);
+                }
+                if (instance.SnapFieldType == SnapFieldData.SnapFieldTypes.Asset)
+                {
+                    // Guid.Parse throws if AssetGuid is null or not a GUID string.
+                    IUIAssetSelectionDropdownField assetField = elementFactory.CreateInspectorAssetSelectionDropdownField(window, AssetManagment.AssetTypes.List, "Asset", Guid.Parse(instance.AssetGuid), (AssetManagment.Asset asset) => instance.ChangeAssetGuid(asset.MetaData.Id), false);
+                    // Tags only matter when the behavior filters by them, so All hides the tag
+                    // section.
+                    if (instance.SnapBehavior != SnapFieldData.SnapBehaviors.All)
+                        elementFactory.CreateTagSection(window, instance.Tags);
+                }
+
+                if (instance.SnapFieldType == SnapFieldData.SnapFieldTypes.Object)
+                {
+                    Guid tmpObjectGuid;
+                    // A missing or unparsable ObjectGuid is shown as Guid.Empty instead of
+                    // throwing.
+                    if(!Guid.TryParse(instance.ObjectGuid, out tmpObjectGuid))
+                        tmpObjectGuid = Guid.Empty;
+                    IUIObjectSelectionDropdownField assetField = elementFactory.CreateObjectSelectionDropdownField(window, "Object", tmpObjectGuid, typeof(VisualObjectData), (ObjectIdentifierData obj) => instance.ChangeObjectGuid(obj.Guid), true, "None");
+                }
+
+                // The GameObject must also carry a TransformData. The center offset edited below
+                // belongs to that component, not to the snap field.
+                var transformData = instance.gameObject.GetComponent<TransformData>();
+                var sizeVector = elementFactory.CreateInspectorVector3Field(window, "Center", transformData.CenterOffset,
+                    (Vector3 oldValue, Vector3 newValue) =>
+                        transformData.ChangeCenterOffset(newValue), "m");
+                elementFactory.CreateInspectorColorField(window, instance.Color, instance.ChangeZoneColor, "Color");
+                elementFactory.CreateLabel(window, "Hologram");
+                var snapToPosShortCutsSelection3 = elementFactory.CreateInspectorTabSelection(window, false);
+                snapToPosShortCutsSelection3.Add(null, referenceProvider.IconProvider.GetIconByName("Visible"), () => instance.ChangeShowHologram(true));
+                snapToPosShortCutsSelection3.Add(null, referenceProvider.IconProvider.GetIconByName("Hidden"), () => instance.ChangeShowHologram(false));
+                // Tab 0 (Visible icon) shows the hologram and tab 1 (Hidden icon) hides it.
+                snapToPosShortCutsSelection3.SelectNoNotify(instance.ShowHologram ? 0 : 1);
+                elementFactory.CreateInspectorSignalConnector(window, instance.ObjectSignalConnector, "Object Signal");
+            }
+        }
+    }
+}
