@@ -1,0 +1,114 @@
+// The host's part for the builder: loads the scene, runs the frame loop and reads typed input lines:
+//   show                      prints the visible UI as an indented tree
+//   click <name or text>      clicks the visible element with that name, else with that text
+//   type <name> <text>        sets the value of the visible field with that name
+//   wait <seconds>            runs the frame loop for that long on its own clock
+//   quit                      ends the program (so does the end of the input)
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UIElements;
+
+namespace WorldBuilder.Player
+{
+    public static class Program
+    {
+        public static int Main()
+        {
+            Scene.Load();
+            FrameLoop.Step();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0)
+                    continue;
+                string[] parts = line.Split(' ', 2);
+                string argument = parts.Length > 1 ? parts[1] : "";
+                switch (parts[0])
+                {
+                    case "quit":
+                        return 0;
+                    case "show":
+                        Console.Write(Show(UIDocument.PanelRoot, 0));
+                        break;
+                    case "click":
+                        Click(argument);
+                        break;
+                    case "type":
+                        string[] field = argument.Split(' ', 2);
+                        Type(field[0], field.Length > 1 ? field[1] : "");
+                        break;
+                    case "wait":
+                        FrameLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
+                        break;
+                    default:
+                        Console.WriteLine("? unknown input: " + line);
+                        break;
+                }
+                FrameLoop.Step();
+            }
+            return 0;
+        }
+
+        static bool IsShown(VisualElement element) => element.style.display.value != DisplayStyle.None;
+
+        static System.Collections.Generic.IEnumerable<VisualElement> Visible(VisualElement element)
+        {
+            if (!IsShown(element))
+                yield break;
+            yield return element;
+            foreach (VisualElement child in element.Children())
+            {
+                foreach (VisualElement visible in Visible(child))
+                    yield return visible;
+            }
+        }
+
+        static string Show(VisualElement element, int depth)
+        {
+            if (!IsShown(element))
+                return "";
+            var text = new StringBuilder();
+            text.Append(' ', depth * 2).Append(element.GetType().Name);
+            if (!string.IsNullOrEmpty(element.name))
+                text.Append(" #").Append(element.name);
+            foreach (string className in element.GetClasses())
+                text.Append(" .").Append(className);
+            object value = element.GetType().GetProperty("value")?.GetValue(element);
+            if (element is TextElement textElement && !string.IsNullOrEmpty(textElement.text))
+                text.Append(" \"").Append(textElement.text).Append('"');
+            if (value != null)
+                text.Append(" = ").Append(value);
+            text.AppendLine();
+            foreach (VisualElement child in element.Children())
+                text.Append(Show(child, depth + 1));
+            return text.ToString();
+        }
+
+        static VisualElement Find(string nameOrText) =>
+            Visible(UIDocument.PanelRoot).LastOrDefault(e => e.name == nameOrText)
+            ?? Visible(UIDocument.PanelRoot).LastOrDefault(e => e is TextElement t && t.text == nameOrText);
+
+        static void Click(string nameOrText)
+        {
+            VisualElement element = Find(nameOrText);
+            if (element == null)
+                Console.WriteLine("? nothing to click: " + nameOrText);
+            else
+                element.SendEvent(new ClickEvent());
+        }
+
+        static void Type(string name, string text)
+        {
+            VisualElement element = Find(name);
+            var property = element?.GetType().GetProperty("value");
+            if (property == null)
+                Console.WriteLine("? no field: " + name);
+            else
+                property.SetValue(element, Convert.ChangeType(text, property.PropertyType, CultureInfo.InvariantCulture));
+        }
+    }
+}

@@ -1,0 +1,72 @@
+// The host's part for the builder: the scene's game objects with the project's components, their
+// serialized fields set as the scene file would set them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UIElements;
+
+namespace WorldBuilder.Player
+{
+    public static class Scene
+    {
+        /// <summary>The scene's game objects, each with its components; a UIDocument gets its view.</summary>
+        static readonly (string Name, Type[] Components)[] s_Objects =
+        {
+            ("StartMenu", new[] { typeof(UIDocument), typeof(UIStartMenuController) }),
+        };
+
+        /// <summary>Creates every object inactive, sets the serialized fields, then activates them all.</summary>
+        public static List<GameObject> Load()
+        {
+            var objects = new List<GameObject>();
+            foreach (var (name, componentTypes) in s_Objects)
+            {
+                var gameObject = new GameObject(name, false);
+                foreach (Type type in componentTypes)
+                    gameObject.AddComponent(type);
+                objects.Add(gameObject);
+            }
+            var components = objects.SelectMany(o => o.GetComponentsInChildren<Component>(true)).ToList();
+            foreach (Component component in components)
+                SetSerializedFields(component, components);
+            foreach (GameObject gameObject in objects)
+                gameObject.SetActive(true);
+            return objects;
+        }
+
+        /// <summary>
+        /// A reference goes to a component of the field's type, on the same object first; a UIDocument's
+        /// view is the UXML named after the other component on its object.
+        /// </summary>
+        static void SetSerializedFields(Component component, List<Component> components)
+        {
+            if (component is UIDocument document)
+            {
+                Component controller = component.gameObject.GetComponentsInChildren<MonoBehaviour>(true)
+                    .FirstOrDefault(c => !(c is UIDocument));
+                if (controller != null)
+                    document.visualTreeAsset = VisualTreeAsset.Load(ViewPath(controller.GetType().Name));
+                return;
+            }
+            for (Type type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(component) != null)
+                        continue;
+                    if (typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType.IsInterface)
+                    {
+                        object target = components.FirstOrDefault(c => c.gameObject == component.gameObject && field.FieldType.IsInstanceOfType(c))
+                            ?? components.FirstOrDefault(field.FieldType.IsInstanceOfType);
+                        field.SetValue(component, target);
+                    }
+                }
+            }
+        }
+
+        static string ViewPath(string viewName) => Path.Combine(AppContext.BaseDirectory, "UI", viewName + ".uxml");
+    }
+}

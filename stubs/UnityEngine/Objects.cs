@@ -1,0 +1,283 @@
+// Stand-in for the Unity engine's scene objects (host program, not rebuilt): game objects with
+// components, the transform hierarchy, and the MonoBehaviour messages the frame loop sends.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal bool m_Destroyed;
+
+        public virtual string name { get; set; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = a is null || a.m_Destroyed;
+            bool bNull = b is null || b.m_Destroyed;
+            if (aNull || bNull)
+                return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => o != null;
+        public override bool Equals(object other) => other is Object o ? this == o : other is null && this == null;
+        public override int GetHashCode() => base.GetHashCode();
+
+        public static void Destroy(Object obj)
+        {
+            if (obj == null)
+                return;
+            FrameLoop.Destroy(obj);
+        }
+
+        public static T FindObjectOfType<T>() where T : Object => FindAnyObjectByType<T>();
+
+        public static T FindAnyObjectByType<T>() where T : Object =>
+            FrameLoop.ActiveComponents().OfType<T>().FirstOrDefault();
+    }
+
+    public sealed class GameObject : Object
+    {
+        readonly List<Component> m_Components = new List<Component>();
+        bool m_ActiveSelf = true;
+
+        public GameObject(string name) : this(name, true) { }
+
+        /// <summary>A host-side constructor: an inactive object gets its components' Awake on SetActive(true).</summary>
+        public GameObject(string name, bool active)
+        {
+            this.name = name;
+            m_ActiveSelf = active;
+            FrameLoop.Register(this);
+            AddComponent<Transform>();
+        }
+
+        public Transform transform => (Transform)m_Components[0];
+        public GameObject gameObject => this;
+        public bool activeSelf => m_ActiveSelf;
+        public bool activeInHierarchy => m_ActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+        internal IEnumerable<Component> Components => m_Components;
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value)
+                return;
+            m_ActiveSelf = value;
+            foreach (var behaviour in GetComponentsInChildren<MonoBehaviour>(true))
+                behaviour.UpdateEnabledState();
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            var component = (Component)Activator.CreateInstance(type, true);
+            component.m_GameObject = this;
+            m_Components.Add(component);
+            if (component is MonoBehaviour behaviour)
+                behaviour.UpdateEnabledState();
+            return component;
+        }
+
+        public T GetComponent<T>() => m_Components.OfType<T>().FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var result = new List<T>();
+            if (includeInactive || activeInHierarchy)
+            {
+                result.AddRange(m_Components.OfType<T>());
+                foreach (var child in transform.Children)
+                    result.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+            }
+            return result.ToArray();
+        }
+
+        internal void RemoveComponent(Component component) => m_Components.Remove(component);
+    }
+
+    public class Component : Object
+    {
+        internal GameObject m_GameObject;
+
+        public GameObject gameObject => m_GameObject;
+        public Transform transform => m_GameObject.transform;
+
+        public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
+
+        public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+    }
+
+    public class Transform : Component
+    {
+        Transform m_Parent;
+        readonly List<Transform> m_Children = new List<Transform>();
+
+        public Vector3 localPosition { get; set; } = Vector3.zero;
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        internal IEnumerable<Transform> Children => m_Children;
+
+        public Transform parent
+        {
+            get => m_Parent;
+            set => SetParent(value);
+        }
+
+        public int childCount => m_Children.Count;
+        public Transform GetChild(int index) => m_Children[index];
+
+        /// <summary>Keeps the world position, rotation and scale, as the engine does by default.</summary>
+        public void SetParent(Transform newParent)
+        {
+            Vector3 worldPosition = position;
+            Quaternion worldRotation = rotation;
+            Vector3 worldScale = lossyScale;
+            m_Parent?.m_Children.Remove(this);
+            m_Parent = newParent;
+            newParent?.m_Children.Add(this);
+            position = worldPosition;
+            rotation = worldRotation;
+            localScale = m_Parent == null ? worldScale : Divide(worldScale, m_Parent.lossyScale);
+        }
+
+        public Vector3 position
+        {
+            get => m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition);
+            set => localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
+        }
+
+        public Quaternion rotation
+        {
+            get => m_Parent == null ? localRotation : m_Parent.rotation * localRotation;
+            set => localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
+        }
+
+        public Vector3 eulerAngles
+        {
+            get => rotation.eulerAngles;
+            set => rotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get => localRotation.eulerAngles;
+            set => localRotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 lossyScale => m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
+
+        public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
+
+        public Vector3 InverseTransformPoint(Vector3 point) =>
+            Divide(Quaternion.Inverse(rotation) * (point - position), lossyScale);
+
+        static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(a.x / b.x, a.y / b.y, a.z / b.z);
+    }
+
+    public class Behaviour : Component
+    {
+        bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                m_Enabled = value;
+                if (this is MonoBehaviour behaviour)
+                    behaviour.UpdateEnabledState();
+            }
+        }
+
+        public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy && !m_Destroyed;
+    }
+
+    /// <summary>
+    /// Its messages (Awake, OnEnable, Start, Update, OnDisable, OnDestroy) are found by name, as the
+    /// engine does, and sent by the frame loop.
+    /// </summary>
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_Awoken;
+        internal bool m_Started;
+        bool m_WasEnabled;
+
+        internal void UpdateEnabledState()
+        {
+            if (!gameObject.activeInHierarchy || m_Destroyed)
+                return;
+            if (!m_Awoken)
+            {
+                m_Awoken = true;
+                FrameLoop.Add(this);
+                SendMessage("Awake");
+            }
+            bool isEnabled = isActiveAndEnabled;
+            if (isEnabled == m_WasEnabled)
+                return;
+            m_WasEnabled = isEnabled;
+            SendMessage(isEnabled ? "OnEnable" : "OnDisable");
+        }
+
+        internal void Disable()
+        {
+            if (m_WasEnabled)
+            {
+                m_WasEnabled = false;
+                SendMessage("OnDisable");
+            }
+        }
+
+        internal object SendMessage(string message)
+        {
+            MethodInfo method = FindMessage(GetType(), message);
+            if (method == null)
+                return null;
+            object result = method.Invoke(this, null);
+            if (result is System.Collections.IEnumerator routine)
+                StartCoroutine(routine);
+            return result;
+        }
+
+        static MethodInfo FindMessage(Type type, string message)
+        {
+            for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                MethodInfo method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                if (method != null)
+                    return method;
+            }
+            return null;
+        }
+
+        internal bool HasMessage(string message) => FindMessage(GetType(), message) != null;
+
+        public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => FrameLoop.StartCoroutine(this, routine);
+
+        public void StopCoroutine(Coroutine routine) => FrameLoop.StopCoroutine(routine);
+
+        public void StopAllCoroutines() => FrameLoop.StopCoroutines(this);
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HeaderAttribute : Attribute
+    {
+        public HeaderAttribute(string header) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class ContextMenu : Attribute
+    {
+        public ContextMenu(string itemName) { }
+    }
+}

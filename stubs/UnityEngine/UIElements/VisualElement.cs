@@ -1,0 +1,163 @@
+// Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): a retained element tree
+// with names, classes, inline style and event dispatch; no layout or drawing.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.UIElements
+{
+    public enum DisplayStyle
+    {
+        Flex,
+        None
+    }
+
+    public struct StyleEnum<T> where T : struct
+    {
+        public T value;
+        public StyleEnum(T v) { value = v; }
+        public static implicit operator StyleEnum<T>(T v) => new StyleEnum<T>(v);
+    }
+
+    /// <summary>The inline style of an element.</summary>
+    public interface IStyle
+    {
+        StyleEnum<DisplayStyle> display { get; set; }
+    }
+
+    class InlineStyle : IStyle
+    {
+        public StyleEnum<DisplayStyle> display { get; set; }
+    }
+
+    public class VisualElement
+    {
+        readonly List<VisualElement> m_Children = new List<VisualElement>();
+        readonly List<string> m_Classes = new List<string>();
+        readonly Dictionary<Type, List<Delegate>> m_Callbacks = new Dictionary<Type, List<Delegate>>();
+
+        public string name { get; set; }
+        public VisualElement parent { get; private set; }
+        public IStyle style { get; } = new InlineStyle();
+
+        public int childCount => m_Children.Count;
+        public VisualElement this[int index] => m_Children[index];
+        public IEnumerable<VisualElement> Children() => m_Children;
+
+        public void Add(VisualElement child) => Insert(m_Children.Count, child);
+
+        public void Insert(int index, VisualElement child)
+        {
+            child.RemoveFromHierarchy();
+            child.parent = this;
+            m_Children.Insert(index, child);
+        }
+
+        public void Remove(VisualElement child)
+        {
+            if (m_Children.Remove(child))
+                child.parent = null;
+        }
+
+        public void RemoveFromHierarchy() => parent?.Remove(this);
+
+        public void Clear()
+        {
+            foreach (var child in m_Children.ToList())
+                Remove(child);
+        }
+
+        public IEnumerable<string> GetClasses() => m_Classes;
+        public bool ClassListContains(string className) => m_Classes.Contains(className);
+
+        public void AddToClassList(string className)
+        {
+            if (!m_Classes.Contains(className))
+                m_Classes.Add(className);
+        }
+
+        public void RegisterCallback<TEventType>(EventCallback<TEventType> callback) where TEventType : EventBase
+        {
+            if (!m_Callbacks.TryGetValue(typeof(TEventType), out var list))
+                m_Callbacks[typeof(TEventType)] = list = new List<Delegate>();
+            list.Add(callback);
+        }
+
+        /// <summary>Sends the event to this element and then up through its parents.</summary>
+        public void SendEvent(EventBase evt)
+        {
+            evt.target ??= this;
+            for (VisualElement element = this; element != null && !evt.isPropagationStopped; element = element.parent)
+            {
+                evt.currentTarget = element;
+                if (element.m_Callbacks.TryGetValue(evt.GetType(), out var list))
+                {
+                    foreach (var callback in list.ToList())
+                        callback.DynamicInvoke(evt);
+                }
+                element.ExecuteDefaultAction(evt);
+            }
+        }
+
+        protected virtual void ExecuteDefaultAction(EventBase evt) { }
+
+        /// <summary>The element and its descendants, depth first.</summary>
+        internal IEnumerable<VisualElement> Descendants()
+        {
+            yield return this;
+            foreach (var child in m_Children)
+            {
+                foreach (var element in child.Descendants())
+                    yield return element;
+            }
+        }
+    }
+
+    public static class UQueryExtensions
+    {
+        public static T Q<T>(this VisualElement e, string name = null, string className = null) where T : VisualElement =>
+            e.Descendants().OfType<T>().FirstOrDefault(x => (name == null || x.name == name) && (className == null || x.ClassListContains(className)));
+
+        public static VisualElement Q(this VisualElement e, string name = null, string className = null) => e.Q<VisualElement>(name, className);
+    }
+
+    public class TextElement : VisualElement
+    {
+        public virtual string text { get; set; } = "";
+    }
+
+    public class Label : TextElement
+    {
+        public Label() { }
+        public Label(string text) { this.text = text; }
+    }
+
+    public class Button : TextElement
+    {
+        public event Action clicked;
+
+        public Button() { }
+        public Button(Action clickEvent) { clicked += clickEvent; }
+
+        protected override void ExecuteDefaultAction(EventBase evt)
+        {
+            if (evt is ClickEvent)
+            {
+                evt.StopPropagation();
+                clicked?.Invoke();
+            }
+        }
+    }
+
+    public delegate void EventCallback<in TEventType>(TEventType evt);
+
+    public abstract class EventBase
+    {
+        public VisualElement target { get; set; }
+        public VisualElement currentTarget { get; internal set; }
+        public bool isPropagationStopped { get; private set; }
+        public void StopPropagation() => isPropagationStopped = true;
+    }
+
+    public class ClickEvent : EventBase { }
+}
