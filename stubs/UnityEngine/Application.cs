@@ -39,6 +39,8 @@ namespace UnityEngine
 
         public static string persistentDataPath => Create(Path.Combine(DataRoot, "Persistent"));
         public static string temporaryCachePath => Create(Path.Combine(DataRoot, "Cache"));
+        /// <summary>The data shipped with the program, in StreamingAssets beside it.</summary>
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         /// <summary>The product version of the program the host runs.</summary>
         public static string version

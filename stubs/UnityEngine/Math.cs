@@ -38,6 +38,14 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
+    public struct Vector2Int
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+    }
+
     public struct Vector3
     {
         public float x;
@@ -173,5 +181,8 @@ namespace Unity.Mathematics
         public float z;
 
         public float3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+
+        public static implicit operator float3(UnityEngine.Vector3 v) => new float3(v.x, v.y, v.z);
+        public static implicit operator UnityEngine.Vector3(float3 v) => new UnityEngine.Vector3(v.x, v.y, v.z);
     }
 }

@@ -36,6 +36,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindAnyObjectByType<T>();
 
+        public static T[] FindObjectsOfType<T>() where T : Object => FrameLoop.ActiveComponents().OfType<T>().ToArray();
+
         public static T FindAnyObjectByType<T>() where T : Object =>
             FrameLoop.ActiveComponents().OfType<T>().FirstOrDefault();
     }

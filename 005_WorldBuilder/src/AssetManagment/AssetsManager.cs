@@ -1,4 +1,4 @@
-using Nuro.Processes;
+using Daltavio.Processes;
 using UnityEngine;
 using System.Collections.Generic;
 using WorldBuilder.Core;

@@ -1,7 +1,7 @@
 using System.Collections;
-using Nuro.Processes;
+using Daltavio.Processes;
 using UnityEngine;
-using static Nuro.Processes.Process;
+using static Daltavio.Processes.Process;
 
 namespace WorldBuilder.AssetManagment
 {

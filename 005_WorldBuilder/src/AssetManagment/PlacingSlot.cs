@@ -1,5 +1,5 @@
 using System;
-using Nuro.Processes;
+using Daltavio.Processes;
 using WorldBuilder.Plugins;
 
 namespace WorldBuilder.AssetManagment
@@ -71,7 +71,7 @@ namespace WorldBuilder.AssetManagment
                 m_LoadAssetProcess = new LoadAssetProcess(m_Asset);
                 m_LoadAssetProcess.onFinished += (status) =>
                 {
-                    if (status == Process.ProcessStatus.COMPLETED)
+                    if (status == Process.ProcessStatus.SUCCESS)
                     {
                         OnAssetAssignmentChanged?.Invoke(m_Asset);
                     }

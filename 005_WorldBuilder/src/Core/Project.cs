@@ -8,7 +8,7 @@ using System.Linq;
 using UnityEngine;
 using WorldBuilder.Plugins;
 using WorldBuilder.Publishing;
-using WorldBuilder.Scripts.Serialization;
+using Scripts.Serialization;
 using WorldBuilder.Settings;
 
 namespace WorldBuilder.Core

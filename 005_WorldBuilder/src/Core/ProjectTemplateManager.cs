@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using WorldBuilder.Core.Processes;
 using WorldBuilder.Plugins;
-using WorldBuilder.Scripts.Serialization;
+using Scripts.Serialization;
 
 namespace WorldBuilder.Core
 {

@@ -297,7 +297,7 @@ namespace WorldBuilder.UI
             var loadThumbnailProcess = new DownloadImageWebRequestProcess("Load project thumbnail", thumbnailPath);
             loadThumbnailProcess.onFinished += (status) =>
             {
-                if (status == Daltavio.Processes.Process.ProcessStatus.Success)
+                if (status == Daltavio.Processes.Process.ProcessStatus.SUCCESS)
                     m_SelectedProjectThumbnail.style.backgroundImage = loadThumbnailProcess.ResultTexture;
                 else
                     m_SelectedProjectThumbnail.style.backgroundImage = m_DefaultThumbnail;

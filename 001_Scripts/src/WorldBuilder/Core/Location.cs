@@ -101,7 +101,7 @@ namespace WorldBuilder.Core
             return location;
         }
 
-        private static Newtonsoft.Json.JsonSerializerSettings CreateJsonSerializerSettings()
+        public static Newtonsoft.Json.JsonSerializerSettings CreateJsonSerializerSettings()
         {
             var jsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings()
             {

@@ -25,7 +25,7 @@ namespace WorldBuilder.Core.Commands
             var exportProcess = new ExportProcess(referenceProvider, export, project, m_SelectedLocations);
             exportProcess.onFinished += (status) =>
             {
-                if (status == Nuro.Processes.Process.ProcessStatus.COMPLETED)
+                if (status == Daltavio.Processes.Process.ProcessStatus.SUCCESS)
                 {
                     project.AddExport(export);
                 }

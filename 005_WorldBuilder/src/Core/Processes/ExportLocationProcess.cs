@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using Nuro.Processes;
+using Daltavio.Processes;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using System.IO;
 using UnityEngine;
-using Nuro.Processes;
+using Daltavio.Processes;
 using WorldBuilder.Core;
 using WorldBuilder.Core.Serialization;
 using WorldBuilder.Plugins.Serialization;

@@ -1,4 +1,4 @@
-using Nuro.Processes;
+using Daltavio.Processes;
 using System.Collections;
 using System.IO;
 using UnityEngine;
@@ -94,7 +94,7 @@ namespace WorldBuilder.Core.Processes
                     yield return new WaitForSeconds(ERROR_WAIT_DURATION);
                     m_ScreenController.LoadingFailed(errorMessage);
                 }
-                else if (serializeProcess.Status == ProcessStatus.Finished)
+                else if (serializeProcess.Status == ProcessStatus.SUCCESS)
                 {
                     LocationManager.ChangeCurrentLocation(locationToLoad);
                     locationToLoad.SetLocationData(serializeProcess.LocationDataResult);

@@ -1,0 +1,6 @@
+namespace WorldBuilder.AssetManagment
+{
+    public class AssetImport : IAssetImporter
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace WorldBuilder.Core.Commands
+{
+    public interface ICommandMapper
+    {
+    }
+}

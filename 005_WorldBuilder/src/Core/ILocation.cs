@@ -1,0 +1,8 @@
+namespace WorldBuilder.Core
+{
+    public interface ILocation
+    {
+        string Name { get; }
+        string LogicPath { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using WorldBuilder.Settings;
+
+namespace WorldBuilder.Core
+{
+    public interface IProject
+    {
+        ISettingsSystem ProjectSettings { get; }
+    }
+}

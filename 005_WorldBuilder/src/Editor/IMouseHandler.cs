@@ -1,0 +1,6 @@
+namespace WorldBuilder.Editor
+{
+    public interface IMouseHandler
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace WorldBuilder.Hopper
+{
+    public interface IHopperReference
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace WorldBuilder.Plugins
+{
+    [System.Flags]
+    public enum PluginFeatureFlags
+    {
+        None = 0,
+        HasAssetsProvider = 1
+    }
+}

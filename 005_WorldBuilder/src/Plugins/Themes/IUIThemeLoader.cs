@@ -1,0 +1,6 @@
+namespace WorldBuilder.Plugins.Themes
+{
+    public interface IUIThemeLoader
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace WorldBuilder.Plugins.UI
+{
+    public interface IIconProvider
+    {
+    }
+}

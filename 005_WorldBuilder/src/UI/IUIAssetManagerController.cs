@@ -1,0 +1,6 @@
+namespace WorldBuilder.UI
+{
+    public interface IUIAssetManagerController
+    {
+    }
+}
