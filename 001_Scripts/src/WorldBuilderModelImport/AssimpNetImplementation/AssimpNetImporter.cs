@@ -36,7 +36,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             m_Model.Node = GenerateNode(m_Scene.RootNode, m_Scene.MeshCount <= 1);
             m_Model.Node.Name = Path.GetFileNameWithoutExtension(path);
             m_Model.MeshCount = m_Scene.MeshCount;
-            m_Model.ScaleFactor = (float)m_Scene.Metadata["UnitScaleFactor"].Data;
+            m_Model.ScaleFactor = m_Scene.Metadata.TryGetValue("UnitScaleFactor", out var unitScale) ? (float)unitScale.Data : 1f;
 
             return m_Model;
         }
@@ -67,7 +67,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             m_Model.Node = GenerateNode(m_Scene.RootNode, m_Scene.MeshCount <= 1);
             m_Model.Node.Name = Path.GetFileNameWithoutExtension(filePath);
             m_Model.MeshCount = m_Scene.MeshCount;
-            m_Model.ScaleFactor = (float)m_Scene.Metadata["UnitScaleFactor"].Data;
+            m_Model.ScaleFactor = m_Scene.Metadata.TryGetValue("UnitScaleFactor", out var unitScale) ? (float)unitScale.Data : 1f;
 
             return m_Model;
         }
@@ -94,7 +94,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             m_Model.Node = GenerateNode(m_Scene.RootNode, m_Scene.MeshCount <= 1);
             m_Model.Node.Name = Path.GetFileNameWithoutExtension(filePath);
             m_Model.MeshCount = m_Scene.MeshCount;
-            m_Model.ScaleFactor = (float)m_Scene.Metadata["UnitScaleFactor"].Data;
+            m_Model.ScaleFactor = m_Scene.Metadata.TryGetValue("UnitScaleFactor", out var unitScale) ? (float)unitScale.Data : 1f;
 
             return m_Model;
         }
