@@ -36,7 +36,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             m_Model.Node = GenerateNode(m_Scene.RootNode, m_Scene.MeshCount <= 1);
             m_Model.Node.Name = Path.GetFileNameWithoutExtension(path);
             m_Model.MeshCount = m_Scene.MeshCount;
-            m_Model.ScaleFactor = (float)m_Scene.Metadata["UnitScaleFactor"].Data;
+            m_Model.ScaleFactor = m_Scene.Metadata.TryGetValue("UnitScaleFactor", out var unitScale) ? (float)unitScale.Data : 1f;
 
             return m_Model;
         }
@@ -50,7 +50,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             using (MemoryStream stream = new MemoryStream(file))
             {
                 m_Scene = importer.ImportFileFromStream(stream,
-                    PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate, Path.GetExtension(filePath));
+                    PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate | PostProcessSteps.GenerateNormals, Path.GetExtension(filePath));
             }
 
             if (m_Scene.HasTextures)
@@ -67,7 +67,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             m_Model.Node = GenerateNode(m_Scene.RootNode, m_Scene.MeshCount <= 1);
             m_Model.Node.Name = Path.GetFileNameWithoutExtension(filePath);
             m_Model.MeshCount = m_Scene.MeshCount;
-            m_Model.ScaleFactor = (float)m_Scene.Metadata["UnitScaleFactor"].Data;
+            m_Model.ScaleFactor = m_Scene.Metadata.TryGetValue("UnitScaleFactor", out var unitScale) ? (float)unitScale.Data : 1f;
 
             return m_Model;
         }
@@ -78,7 +78,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             var importer = new AssimpContext();
 
             m_Scene = importer.ImportFileFromStream(file,
-                PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate, Path.GetExtension(filePath));
+                PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate | PostProcessSteps.GenerateNormals, Path.GetExtension(filePath));
 
             if (m_Scene.HasTextures)
             {
@@ -94,7 +94,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             m_Model.Node = GenerateNode(m_Scene.RootNode, m_Scene.MeshCount <= 1);
             m_Model.Node.Name = Path.GetFileNameWithoutExtension(filePath);
             m_Model.MeshCount = m_Scene.MeshCount;
-            m_Model.ScaleFactor = (float)m_Scene.Metadata["UnitScaleFactor"].Data;
+            m_Model.ScaleFactor = m_Scene.Metadata.TryGetValue("UnitScaleFactor", out var unitScale) ? (float)unitScale.Data : 1f;
 
             return m_Model;
         }
