@@ -18,11 +18,14 @@ namespace WorldBuilder.Player
             ("StartMenu", new[] { typeof(UIDocument), typeof(UIStartMenuController) }),
         };
 
+        /// <summary>Loads the builder's scene.</summary>
+        public static List<GameObject> Load() => Load(s_Objects);
+
         /// <summary>Creates every object inactive, sets the serialized fields, then activates them all.</summary>
-        public static List<GameObject> Load()
+        public static List<GameObject> Load(params (string Name, Type[] Components)[] scene)
         {
             var objects = new List<GameObject>();
-            foreach (var (name, componentTypes) in s_Objects)
+            foreach (var (name, componentTypes) in scene)
             {
                 var gameObject = new GameObject(name, false);
                 foreach (Type type in componentTypes)
@@ -39,7 +42,7 @@ namespace WorldBuilder.Player
 
         /// <summary>
         /// A reference goes to a component of the field's type, on the same object first; a UIDocument's
-        /// view is the UXML named after the other component on its object.
+        /// view is the UXML named after the other component on its object, where there is one.
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
         {
@@ -47,7 +50,7 @@ namespace WorldBuilder.Player
             {
                 Component controller = component.gameObject.GetComponentsInChildren<MonoBehaviour>(true)
                     .FirstOrDefault(c => !(c is UIDocument));
-                if (controller != null)
+                if (controller != null && File.Exists(ViewPath(controller.GetType().Name)))
                     document.visualTreeAsset = VisualTreeAsset.Load(ViewPath(controller.GetType().Name));
                 return;
             }

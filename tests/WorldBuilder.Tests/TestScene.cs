@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// A scene loaded by the host's own loader for one test, with its own data folder; disposing it
+/// destroys the scene's objects.
+/// </summary>
+sealed class TestScene : IDisposable
+{
+    readonly List<GameObject> m_Objects;
+
+    public string DataFolder { get; } = RepoPaths.NewTempFolder();
+
+    public TestScene(params (string Name, Type[] Components)[] scene)
+    {
+        Environment.SetEnvironmentVariable(Application.DataRootVariable, DataFolder);
+        m_Objects = WorldBuilder.Player.Scene.Load(scene);
+        FrameLoop.Step();
+    }
+
+    public T Get<T>() => m_Objects.SelectMany(o => o.GetComponentsInChildren<T>(true)).First();
+
+    /// <summary>Runs frames until the condition holds, at most the given time on the loop's clock.</summary>
+    public static void RunUntil(Func<bool> condition, float seconds = 30)
+    {
+        for (float end = Time.time + seconds; !condition() && Time.time < end;)
+            FrameLoop.Step();
+        Xunit.Assert.True(condition(), "condition not met in time");
+    }
+
+    public void Dispose()
+    {
+        foreach (GameObject gameObject in m_Objects)
+            UnityEngine.Object.Destroy(gameObject);
+        FrameLoop.Step();
+    }
+}
