@@ -75,9 +75,9 @@ namespace WorldBuilder.Core
 			// The URL keeps its opening quote unclosed. The server address and port must match the
 			// %DOMAIN% value PatchVrml writes.
 			var hopperParams = "-vrml \"http://localhost:8000/download/" + location.Name + ".vrml";
-			var serverConfigPath = $"HttpServer\\config.json";
+			var serverConfigPath = Path.Combine("HttpServer", "config.json");
 			var pathToServe = project.TestPath.Replace('\\', '/');
-			var serverPath = "HttpServer\\HttpServer.exe";
+			var serverPath = Path.Combine("HttpServer", "HttpServer.exe");
 
 
 			ContainerProcess playProcess = new ContainerProcess("PlayProcess");

@@ -11,12 +11,12 @@ namespace WorldBuilder.Core.Commands
     {
         /// <summary>
         /// Looks up the process manager in the scene each time and ends the process registered as
-        /// "http_server"; there is no null check on the lookup.
+        /// "http-server-process", the server TestModeManager starts; there is no null check on the lookup.
         /// </summary>
         public override bool Do(IReferenceProvider referenceProvider)
         {
             var processManager = Object.FindObjectOfType<ExternalProcessManager>();
-            processManager.EndExternalProcess("http_server");
+            processManager.EndExternalProcess("http-server-process");
             return true;
         }
     }
