@@ -14,6 +14,9 @@ namespace UnityEngine
     {
         SKBitmap m_Bitmap;
 
+        /// <summary>The decoded image; null until an image is loaded.</summary>
+        internal SKBitmap Bitmap => m_Bitmap;
+
         public Texture2D(int width, int height)
         {
             this.width = width;
