@@ -55,10 +55,10 @@ public static class UILocalAssetImportPanel
         TextField descriptionTextField = uiFactory.CreateTextField(leftContainer, "Description", TextFieldStyles.HalfHeight);
         descriptionTextField.multiline = true;
 
-        uiFactory.CreateSetPathGUI(leftContainer, "Icon", ExtentionLabelByAssetType(AssetTypes.Image), ExtentionsByAssetType(AssetTypes.Image), out TextField iconPathTextField, TextFieldStyles.HalfHeight);
+        uiFactory.CreateSetPathGUI(leftContainer, "Icon", ExtentionLabelByAssetType(AssetTypes.Images), ExtentionsByAssetType(AssetTypes.Images), out TextField iconPathTextField, TextFieldStyles.HalfHeight);
 
         // Thumbnails accept both image and mesh endings, with "webp" left out of the image list.
-        List<AssetTypes> assetTypesLisForThumbnails = new List<AssetTypes>() { AssetTypes.Image, AssetTypes.Mesh };
+        List<AssetTypes> assetTypesLisForThumbnails = new List<AssetTypes>() { AssetTypes.Images, AssetTypes.Prefabs };
         IUIPathsElement thumbnailPathsElement = m_ReferenceProvider.ElementFactory.CreateSetPathsGUI(leftContainer, "Thumbnails", ExtentionLabelByAssetTypes(assetTypesLisForThumbnails), ExtentionsByAssetTypes(assetTypesLisForThumbnails, true), true, TextFieldStyles.HalfHeight);
         thumbnailPathsElement.TextField.style.flexGrow = 1.0f;
 
@@ -66,7 +66,7 @@ public static class UILocalAssetImportPanel
         // Only the creator fields and the licence are pre-filled; name, description, icon and
         // thumbnails start empty.
         creatorNameTextField.value = preFilledData.CreatorName;
-        uiFactory.CreateSetPathGUI(rightContainer, "Creator icon", ExtentionLabelByAssetType(AssetTypes.Image), ExtentionsByAssetType(AssetTypes.Image), out TextField creatorIconPathTextField, TextFieldStyles.HalfHeight);
+        uiFactory.CreateSetPathGUI(rightContainer, "Creator icon", ExtentionLabelByAssetType(AssetTypes.Images), ExtentionsByAssetType(AssetTypes.Images), out TextField creatorIconPathTextField, TextFieldStyles.HalfHeight);
         creatorIconPathTextField.value = preFilledData.CreatorIconPath;
         TextField creatorUrlTextField = uiFactory.CreateTextField(rightContainer, "Creator url", TextFieldStyles.HalfHeight);
         creatorUrlTextField.value = preFilledData.CreatorUrl;
@@ -148,7 +148,7 @@ public static class UILocalAssetImportPanel
         if(assetType == AssetTypes.Mov)
         {
             extentions.AddRange(AssetTypeSettings.GetFileEndingsByAssetType(AssetTypes.Mov));
-            extentions.AddRange(AssetTypeSettings.GetFileEndingsByAssetType(AssetTypes.Image));
+            extentions.AddRange(AssetTypeSettings.GetFileEndingsByAssetType(AssetTypes.Images));
         }
         else
         {

@@ -129,7 +129,7 @@ namespace CyvaZo.InspectorViews.Views
                     // The callback reads m_SelectionDropdownField, which is only assigned once
                     // this call returns. The starting selection is applied later through SetValue.
                     m_SelectionDropdownField = elementFactory.CreateInspectorAssetSelectionDropdownField(
-                        textAssetContainer, AssetTypes.TextAsset, "Text Asset", new Guid(), (asset) =>
+                        textAssetContainer, AssetTypes.TextFiles, "Text Asset", new Guid(), (asset) =>
                         {
                             m_AssetIndex = m_SelectionDropdownField.GetIndex();
                             // For an asset that is not yet loaded, the handler subscribes before
@@ -147,7 +147,7 @@ namespace CyvaZo.InspectorViews.Views
                         });
 
                     List<WorldBuilder.AssetManagment.Asset> textAssets = 
-                        WorldBuilder.AssetManagment.AssetDatabase.Instance.Search(new List<AssetTypes>() { AssetTypes.TextAsset });
+                        WorldBuilder.AssetManagment.AssetDatabase.Instance.Search(new List<AssetTypes>() { AssetTypes.TextFiles });
                     
                     // This is an index into the search result and is passed to SetValue below. No
                     // stored asset, or one not found, falls back to 0.
