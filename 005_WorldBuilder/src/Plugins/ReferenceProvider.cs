@@ -19,8 +19,8 @@ namespace WorldBuilder.Plugins
 {
     /// <summary>
     /// The scene's reference provider: each system is the scene's component of that kind, the
-    /// builder settings are read from builderSettings.json, and the project and location are the
-    /// open ones.
+    /// builder settings are read from builderSettings.json, the asset database and importer are
+    /// the builder's one objects, and the project and location are the open ones.
     /// </summary>
     public class ReferenceProvider : MonoBehaviour, IReferenceProvider
     {
@@ -37,6 +37,7 @@ namespace WorldBuilder.Plugins
 
         #region Fields
         private readonly SettingsSystem m_BuilderSettings = new SettingsSystem();
+        private readonly AssetImport m_AssetImporter = new AssetImport();
         #endregion
 
         #region Events
@@ -49,8 +50,8 @@ namespace WorldBuilder.Plugins
         public ILocalizationSystem LocalizationSystem => Find<ILocalizationSystem>();
         public IParameterSystem GlobalParameters => Find<IParameterSystem>();
         public IPluginProvider PluginProvider => Find<IPluginProvider>();
-        public IAssetDatabase AssetDatabase => Find<IAssetDatabase>();
-        public IAssetImporter AssetImporter => Find<IAssetImporter>();
+        public IAssetDatabase AssetDatabase => WorldBuilder.AssetManagment.AssetDatabase.Instance;
+        public IAssetImporter AssetImporter => m_AssetImporter;
         public IProject Project => ProjectManager.CurrentProject;
         public ILocation LoadedLocation => LocationManager.CurrentLocation;
         public Transform HiddenVisualObjectsParent => m_HiddenVisualObjectsParent;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using WorldBuilder;
 using WorldBuilder.AssetManagment;
-using WorldBuilder.Input.Interactions;
 using WorldBuilder.Plugins;
 using UnityEngine;
 

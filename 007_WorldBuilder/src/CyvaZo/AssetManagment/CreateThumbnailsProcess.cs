@@ -38,9 +38,9 @@ namespace CyvaZo.AssetManagment
             foreach (var videoThumbnail in videoThumbnailPaths)
             {
                 // Path.GetExtension keeps the dot, so "clip.mp4" gives ".mp4". Paths whose
-                // extension does not map to VideoAsset are dropped.
+                // extension does not map to Videos are dropped.
                 if (AssetTypeSettings.GetAssetTypeByFileEnding(Path.GetExtension(videoThumbnail)) ==
-                    AssetTypes.VideoAsset)
+                    AssetTypes.Videos)
                 {
                     m_ThumbnailVideoPaths.Add(videoThumbnail);
                 }

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace WorldBuilder.AssetManagment
+{
+    /// <summary>
+    /// The file endings each asset type takes, written without the dot.
+    /// </summary>
+    public static class AssetTypeSettings
+    {
+        #region Public Methods
+
+        /// <summary>
+        /// An empty array for types that come from no file.
+        /// </summary>
+        public static string[] GetFileEndingsByAssetType(AssetTypes assetType)
+        {
+            if (s_FileEndingsByAssetType.TryGetValue(assetType, out string[] fileEndings))
+                return fileEndings;
+
+            return new string[0];
+        }
+
+        /// <summary>
+        /// Takes the ending with or without its dot (".mp4" or "mp4"), in any case; Empty when no
+        /// type takes it.
+        /// </summary>
+        public static AssetTypes GetAssetTypeByFileEnding(string fileEnding)
+        {
+            string ending = (fileEnding ?? string.Empty).TrimStart('.').ToLowerInvariant();
+
+            foreach (var fileEndings in s_FileEndingsByAssetType)
+            {
+                if (fileEndings.Value.Contains(ending))
+                    return fileEndings.Key;
+            }
+
+            return AssetTypes.Empty;
+        }
+
+        #endregion Public Methods
+
+        #region Private Fields
+
+        private static readonly Dictionary<AssetTypes, string[]> s_FileEndingsByAssetType = new Dictionary<AssetTypes, string[]>
+        {
+            { AssetTypes.Prefabs, new[] { "fbx", "obj", "gltf", "glb", "dae", "ply", "stl", "3ds" } },
+            { AssetTypes.TextFiles, new[] { "txt", "json" } },
+            { AssetTypes.Images, new[] { "png", "jpg", "jpeg", "webp" } },
+            { AssetTypes.Audio, new[] { "mp3", "wav", "ogg" } },
+            { AssetTypes.Videos, new[] { "mp4", "webm", "m4v", "ogv" } },
+            { AssetTypes.Mov, new[] { "mov" } },
+        };
+
+        #endregion Private Fields
+    }
+}
