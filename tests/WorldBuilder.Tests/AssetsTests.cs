@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using CyvaZo.AssetManagment;
 using Daltavio.Processes;
+using SkiaSharp;
 using UnityEngine;
 using WorldBuilder.AssetManagment;
+using WorldBuilder.Core;
 using WorldBuilder.Plugins;
+using WorldBuilder.Plugins.UI;
+using WorldBuilder.Settings;
+using WorldBuilderModelImport.AssimpNetImplementation;
 using Xunit;
 
 public class AssetsTests
@@ -48,5 +54,110 @@ public class AssetsTests
         RunUntil(() => welcome.IsLoaded);
         Assert.Same(welcome, loaded);
         Assert.Equal("Welcome to this world.\n", ((TextAsset)welcome.GetObject()).text);
+    }
+
+    // A project whose Assets folder the imports go into; the files to import lie in their own folder.
+    readonly ReferenceProvider m_References = NewReferenceProvider();
+    readonly string m_Project = RepoPaths.NewTempFolder();
+    readonly string m_Sources = RepoPaths.NewTempFolder();
+
+    public AssetsTests()
+    {
+        ProjectManager.SetCurrentProject(new Project(m_Project, new SettingsSystem(), new BuilderProjectSettings()));
+    }
+
+    string Source(string name, byte[] content)
+    {
+        File.WriteAllBytes(Path.Combine(m_Sources, name), content);
+        return Path.Combine(m_Sources, name);
+    }
+
+    static byte[] Png(int width, int height)
+    {
+        using var bitmap = new SKBitmap(width, height);
+        return SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100).ToArray();
+    }
+
+    Process Import(AssetTypes type, params string[] paths)
+    {
+        Process import = m_References.AssetImporter.CreateImportProcess(
+            new ImportData(type, "Mine", "", "", new List<string>(), "", "", "", "", paths));
+        import.Start();
+        RunUntil(import.IsFinished);
+        return import;
+    }
+
+    Asset Imported(Process import)
+    {
+        Assert.Equal(Process.ProcessStatus.SUCCESS, import.Status);
+        Asset asset = ((ImportAssetProcess)import).ImportedAsset;
+        Assert.Same(asset, AssetDatabase.Instance.Search(asset.MetaData.Id));
+        Assert.Contains(asset, AssetDatabase.Instance.Search(new List<AssetTypes> { asset.MetaData.AssetType }));
+        Assert.All(asset.FilePaths, path => Assert.Equal(Path.Combine(m_Project, "Assets", asset.MetaData.Id.ToString()), Path.GetDirectoryName(path)));
+        Assert.All(asset.FilePaths, path => Assert.True(File.Exists(path)));
+        return asset;
+    }
+
+    [Fact]
+    public void ImportedImageLandsInAssetsWithADownSizedThumbnail()
+    {
+        Asset asset = Imported(Import(AssetTypes.Images, Source("photo.png", Png(600, 400))));
+
+        Assert.Equal(("Mine", "photo.png"), (asset.MetaData.Name, Path.GetFileName(asset.Url)));
+        Thumbnail thumbnail = Assert.Single(asset.Thumbnails);
+        Assert.Equal((Thumbnail.ThumbnailType.Image, 256, 171), (thumbnail.Type, thumbnail.Texture.width, thumbnail.Texture.height));
+        Assert.Equal(600, ((Texture2D)asset.GetObject()).width);
+    }
+
+    [Fact]
+    public void ImportedVideoGetsAVideoThumbnail()
+    {
+        Asset asset = Imported(Import(AssetTypes.Videos, Source("clip.MP4", new byte[] { 0, 0, 0, 32 })));
+
+        Thumbnail thumbnail = Assert.Single(asset.Thumbnails);
+        Assert.Equal((Thumbnail.ThumbnailType.Video, asset.Url), (thumbnail.Type, thumbnail.Path));
+    }
+
+    [Fact]
+    public void ImportedObjModelComesFromTheFileWithItsMaterials()
+    {
+        Source("quad.mtl", System.Text.Encoding.ASCII.GetBytes("newmtl Red\nKd 1 0.5 0.25\nnewmtl Blue\nKd 0 0 1\n"));
+        string obj = Source("quad.obj", System.Text.Encoding.ASCII.GetBytes("mtllib quad.mtl\no Quad\n" +
+            "v 0 0 0\nv 2 0 0\nv 2 0 3\nv 0 0 3\nvt 0 0\nvt 1 0\nvt 1 1\nvt 0 1\nvn 0 1 0\n" +
+            "usemtl Red\nf 1/1/1 2/2/1 3/3/1 4/4/1\nusemtl Blue\nf 1/1/1 3/3/1 4/4/1\n"));
+
+        Model model = (Model)Imported(Import(AssetTypes.Prefabs, obj)).GetObject();
+
+        Mesh3D mesh = model.Node.Children[0].Mesh;
+        Assert.Equal((7, 7, 7), (mesh.Vertices.Count, mesh.Normals.Count, mesh.UVs.Count));
+        Assert.Equal(new[] { 2, 1, 0, 3, 2, 0 }, mesh.SubMeshes[0].Indices);
+        Assert.Equal(new[] { new Vector3(1, 0.5f, 0.25f), new Vector3(0, 0, 1) }, mesh.SubMeshes.Select(s => s.Material.AlbedoColor));
+    }
+
+    [Fact]
+    public void ImportedPlyModelGetsNormals()
+    {
+        string ply = Source("tri.ply", System.Text.Encoding.ASCII.GetBytes("ply\nformat ascii 1.0\nelement vertex 3\n" +
+            "property float x\nproperty float y\nproperty float z\nelement face 1\nproperty list uchar int vertex_indices\n" +
+            "end_header\n0 0 0\n1 0 0\n0 1 0\n3 0 1 2\n"));
+
+        Mesh3D mesh = ((Model)Imported(Import(AssetTypes.Prefabs, ply)).GetObject()).Node.Mesh;
+
+        Assert.Equal((3, 3, 0), (mesh.Vertices.Count, mesh.Normals.Count, mesh.UVs.Count));
+        Assert.Equal(new[] { 2, 1, 0 }, Assert.Single(mesh.SubMeshes).Indices);
+    }
+
+    [Theory]
+    [InlineData(null)]
+    [InlineData("notes.txt")]
+    public void ImportWithoutAFileOrWithAnEndingTheTypeDoesNotTakeAddsNothing(string file)
+    {
+        int before = AssetDatabase.Instance.Search(AllTypes).Count;
+
+        Process import = Import(AssetTypes.Images, file == null ? new string[0] : new[] { Source(file, new byte[] { 65 }) });
+
+        Assert.Equal(Process.ProcessStatus.Failed, import.Status);
+        Assert.Equal(before, AssetDatabase.Instance.Search(AllTypes).Count);
+        Assert.False(Directory.Exists(Path.Combine(m_Project, "Assets")));
     }
 }
