@@ -65,24 +65,23 @@ namespace WorldBuilder.AssetManagment
             }
 
             // While a load is running, a later assignment changes m_Asset without starting a new
-            // load; the pending callback reports whichever asset is current when it finishes.
+            // load; when the pending load finishes, the asset current then is assigned again, so
+            // it is loaded in turn before it is reported.
             if (m_LoadAssetProcess == null)
             {
                 m_LoadAssetProcess = new LoadAssetProcess(m_Asset);
                 m_LoadAssetProcess.onFinished += (status) =>
                 {
+                    m_LoadAssetProcess = null;
                     if (status == Process.ProcessStatus.SUCCESS)
                     {
-                        OnAssetAssignmentChanged?.Invoke(m_Asset);
+                        AssignAsset(referenceProvider, m_Asset);
                     }
                     else
                     {
-                        // On a failed load the slot is cleared, and this branch returns before
-                        // m_LoadAssetProcess is reset to null.
+                        // On a failed load the slot is cleared.
                         AssignAsset(referenceProvider, null);
-                        return;
                     }
-                    m_LoadAssetProcess = null;
                 };
 
                 referenceProvider.ProgressScreen.Show(m_LoadAssetProcess);
