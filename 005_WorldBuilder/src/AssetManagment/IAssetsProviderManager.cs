@@ -1,0 +1,6 @@
+namespace WorldBuilder.AssetManagment
+{
+    public interface IAssetsProviderManager
+    {
+    }
+}
