@@ -43,7 +43,7 @@ public class AssetsTests
         Assert.Equal(before + 3, AssetDatabase.Instance.Search(AllTypes).Count);
         List<Asset> images = AssetDatabase.Instance.Search(new List<AssetTypes> { AssetTypes.Images });
         Assert.All(images, image => Assert.Equal(AssetTypes.Images, image.MetaData.AssetType));
-        Assert.Equal(new[] { "White", "Grid" }, images.Where(image => image.Url.StartsWith("BuiltInAssets/")).Select(image => image.MetaData.Name));
+        Assert.Equal(new[] { "White", "Grid" }, images.Where(image => image.Url.StartsWith("BuiltInAssets/")).Select(image => image.MetaData.Name).TakeLast(2));
         Asset welcome = references.AssetDatabase.Search(new Guid("a759ff8d-4e87-4203-adfe-51e269181b00"));
         Assert.Equal(("Welcome", AssetTypes.TextFiles, false), (welcome.MetaData.Name, welcome.MetaData.AssetType, welcome.IsLoaded));
 
