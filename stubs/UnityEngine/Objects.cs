@@ -76,8 +76,13 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
+        /// <summary>Adds first the components that the type's RequireComponent attributes name and the object lacks.</summary>
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                    if (required != null && !m_Components.Any(required.IsInstanceOfType))
+                        AddComponent(required);
             var component = (Component)Activator.CreateInstance(type, true);
             component.m_GameObject = this;
             m_Components.Add(component);
@@ -87,6 +92,8 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_Components.OfType<T>().FirstOrDefault();
+
+        public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -113,6 +120,8 @@ namespace UnityEngine
         public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+
+        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
     }
 
     public class Transform : Component
