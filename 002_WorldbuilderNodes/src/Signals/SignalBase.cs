@@ -1,3 +1,6 @@
+using System;
+using Newtonsoft.Json;
+
 namespace WorldBuilder.Signals
 {
     /// <summary>
@@ -5,5 +8,23 @@ namespace WorldBuilder.Signals
     /// </summary>
     public abstract class SignalBase
     {
+        /// <summary>
+        /// Raised by every signal whose value changed, with the signal and its new value; signal
+        /// connectors listen to it.
+        /// </summary>
+        public static event Action<SignalBase, object> OnAnyValueChanged;
+
+        [JsonProperty]
+        protected Guid m_Id = Guid.NewGuid();
+
+        public Guid Id => m_Id;
+
+        /// <summary>
+        /// A signal calls this each time its value changes.
+        /// </summary>
+        protected void NotifyValueChanged(object newValue)
+        {
+            OnAnyValueChanged?.Invoke(this, newValue);
+        }
     }
 }
