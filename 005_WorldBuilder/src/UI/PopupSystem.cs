@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UIElements;
 using WorldBuilder.Plugins.UI;
@@ -22,6 +23,22 @@ namespace WorldBuilder.UI
             window.Add(new Label(title) { name = "PopupTitle" });
             window.Add(new Label(message) { name = "PopupMessage" });
             window.Add(new Button(layer.RemoveFromHierarchy) { name = "PopupOkButton", text = "OK" });
+            layer.Add(window);
+            m_Document.rootVisualElement.Add(layer);
+            return window;
+        }
+
+        /// <summary>
+        /// Either button closes the popup, then runs its action.
+        /// </summary>
+        public VisualElement ShowYesNoPopup(string title, string message, Action onYes, Action onNo = null)
+        {
+            VisualElement layer = new VisualElement { name = "PopupLayer" };
+            VisualElement window = new VisualElement { name = "Popup" };
+            window.Add(new Label(title) { name = "PopupTitle" });
+            window.Add(new Label(message) { name = "PopupMessage" });
+            window.Add(new Button(() => { layer.RemoveFromHierarchy(); onYes?.Invoke(); }) { name = "PopupYesButton", text = "Yes" });
+            window.Add(new Button(() => { layer.RemoveFromHierarchy(); onNo?.Invoke(); }) { name = "PopupNoButton", text = "No" });
             layer.Add(window);
             m_Document.rootVisualElement.Add(layer);
             return window;
