@@ -1,5 +1,5 @@
 // Stand-in for the engine's input and screen (host program, not rebuilt): the host sets the mouse
-// position and the screen size.
+// position; the screen has the reference resolution.
 namespace UnityEngine
 {
     public static class Input
@@ -15,11 +15,5 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
     }
 }
