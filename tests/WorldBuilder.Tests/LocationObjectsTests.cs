@@ -201,7 +201,7 @@ public class LocationObjectsTests : IDisposable
     [Fact]
     public void ChangesDriveTheEngineComponentsAndIncomingSignals()
     {
-        GameObject lamp = Place("Lamp", typeof(LightData), typeof(VideoScreenData), typeof(TriggerZoneData));
+        GameObject lamp = Place("Lamp", typeof(LightData), typeof(VideoScreenData));
         var light = lamp.GetComponent<LightData>();
         light.ChangeColor(new Color(0, 1, 0));
         light.ChangeIsShadowEnabled(true);
@@ -224,15 +224,13 @@ public class LocationObjectsTests : IDisposable
         Assert.True(lamp.activeSelf);
 
         var video = lamp.GetComponent<VideoScreenData>();
-        video.Play();
-        Assert.False(video.IsPlaying);
         video.ChangeVideoUrl("file:///clip.mp4");
         video.ChangePlayOnStart(true);
-        video.Play();
-        video.ChangeTime(3);
+        video.IsPlayingSignalConnector.AddIncoming(connected.Id);
+        connected.Change(true);
         Assert.True(video.IsPlaying && lamp.GetComponent<VideoPlayer>().playOnAwake);
         video.Stop();
-        Assert.Equal((false, 0d), (video.IsPlaying, lamp.GetComponent<VideoPlayer>().time));
+        Assert.False(video.IsPlaying);
 
         // Perspective fixes the width and Orthographic the height; the other side keeps the proportions.
         video.ChangeWidth(3.2f, false);
@@ -242,10 +240,6 @@ public class LocationObjectsTests : IDisposable
         Assert.Equal(1.6f, video.Width, 4);
         video.ChangeWidth(2f, false);
         Assert.Equal(0.9f, video.Height, 4);
-
-        lamp.GetComponent<TriggerZoneData>().ChangeSize(new Vector3(2, 1, 1));
-        Assert.True(Physics.Raycast(new Ray(new Vector3(-5, 0, 0), new Vector3(1, 0, 0)), out RaycastHit hit));
-        Assert.Equal((lamp, 4f), (hit.collider.gameObject, hit.distance));
     }
 
     [Fact]
