@@ -120,8 +120,6 @@ namespace UnityEngine
         public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
     }
 
     public class Transform : Component
