@@ -253,9 +253,9 @@ namespace WorldBuilder.Core
             }
 
             m_Exports.Remove(export);
-            if (File.Exists(export.ExportPath))
+            if (Directory.Exists(export.ExportPath))
             {
-                File.Delete(export.ExportPath);
+                Directory.Delete(export.ExportPath, true);
             }
 
             m_AreExportsDirty = true;

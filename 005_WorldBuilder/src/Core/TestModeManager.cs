@@ -4,9 +4,8 @@ using WorldBuilder.Plugins;
 using WorldBuilder.UI;
 using Daltavio.Processes;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using WorldBuilder.Publishing;
-using WorldBuilder.Localization;
+using WorldBuilder.Core.Localization;
 using WorldBuilder.Core.Utils;
 
 using System;

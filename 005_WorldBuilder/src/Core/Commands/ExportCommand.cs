@@ -31,9 +31,8 @@ namespace WorldBuilder.Core.Commands
                 }
                 else
                 {
-                    // On any non-completed status the export folder is removed; Directory.Delete
-                    // without the recursive flag throws if the folder is not empty.
-                    Directory.Delete(export.ExportPath);
+                    // On any non-completed status the export folder is removed with what it holds.
+                    Directory.Delete(export.ExportPath, true);
                 }
             };
             referenceProvider.ProgressScreen.Show(exportProcess);

@@ -5,12 +5,10 @@ using System.IO;
 using UnityEngine;
 using Daltavio.Processes;
 using WorldBuilder.Core;
-using WorldBuilder.Core.Serialization;
 using WorldBuilder.Plugins.Serialization;
 using WorldBuilder.Plugins;
 using WorldBuilder.Publishing;
 using SkiaSharp;
-using Unity.VisualScripting;
 
 namespace WorldBuilder.Core.Processes
 {

@@ -38,6 +38,26 @@ namespace WorldBuilder.Plugins.Serialization
         }
 
         /// <summary>
+        /// Packs the files of each listed asset that the open project keeps in its Assets folder
+        /// into the archive, under the asset's id.
+        /// </summary>
+        public static void AddAssetsToLocationFile(AssetExportList assetExportList, ZipArchive archive)
+        {
+            foreach (string assetId in assetExportList.Assets)
+            {
+                string assetFolder = Path.Combine(ProjectManager.CurrentProject.AssetPath, assetId);
+                if (!Directory.Exists(assetFolder))
+                {
+                    continue;
+                }
+                foreach (string file in Directory.GetFiles(assetFolder, "*", SearchOption.AllDirectories))
+                {
+                    archive.CreateEntryFromFile(file, assetId + "/" + Path.GetRelativePath(assetFolder, file).Replace('\\', '/'));
+                }
+            }
+        }
+
+        /// <summary>
         /// Creates one game object for each object of a location's file, adds its data components
         /// with their saved values, and registers it with the object manager.
         /// </summary>
