@@ -2,6 +2,7 @@
 //   show                      prints the visible UI as an indented tree
 //   click <name or text>      clicks the visible element with that name, else with that text
 //   type <name> <text>        sets the value of the visible field with that name
+//   key <key>                 presses a keyboard key (for example F12)
 //   wait <seconds>            runs the frame loop for that long on its own clock
 //   quit                      ends the program (so does the end of the input)
 using System;
@@ -42,6 +43,9 @@ namespace WorldBuilder.Player
                     case "type":
                         string[] field = argument.Split(' ', 2);
                         Type(field[0], field.Length > 1 ? field[1] : "");
+                        break;
+                    case "key":
+                        UnityEngine.InputSystem.InputAction.PressKey(argument);
                         break;
                     case "wait":
                         FrameLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
