@@ -17,6 +17,8 @@ namespace WorldBuilder.Player
     {
         public static int Main()
         {
+            // The builder finds the programs it ships (HttpServer/) beside itself.
+            Environment.CurrentDirectory = AppContext.BaseDirectory;
             Scene.Load();
             FrameLoop.Step();
             string line;
