@@ -4,6 +4,19 @@ using System;
 
 namespace SFB
 {
+    /// <summary>A named group of file endings a file dialog offers.</summary>
+    public struct ExtensionFilter
+    {
+        public string Name;
+        public string[] Extensions;
+
+        public ExtensionFilter(string filterName, params string[] filterExtensions)
+        {
+            Name = filterName;
+            Extensions = filterExtensions;
+        }
+    }
+
     public static class StandaloneFileBrowser
     {
         public static void OpenFolderPanelAsync(string title, string directory, bool multiselect, Action<string[]> cb) =>
@@ -11,6 +24,9 @@ namespace SFB
 
         public static void OpenFilePanelAsync(string title, string directory, string extension, bool multiselect, Action<string[]> cb) =>
             cb(Ask(title + " (*." + extension + ")", directory));
+
+        public static void OpenFilePanelAsync(string title, string directory, ExtensionFilter[] extensions, bool multiselect, Action<string[]> cb) =>
+            cb(Ask(title + " (" + string.Join("; ", Array.ConvertAll(extensions, e => e.Name + ": *." + string.Join(" *.", e.Extensions))) + ")", directory));
 
         static string[] Ask(string title, string directory)
         {

@@ -88,6 +88,10 @@ namespace UnityEngine
 
         public T GetComponent<T>() => m_Components.OfType<T>().FirstOrDefault();
 
+        public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
+
+        public Component GetComponent(Type type) => m_Components.FirstOrDefault(type.IsInstanceOfType);
+
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();

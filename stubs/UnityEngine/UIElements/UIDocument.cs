@@ -7,7 +7,11 @@ using System.Xml.Linq;
 
 namespace UnityEngine.UIElements
 {
-    public class PanelSettings : Object { }
+    public class PanelSettings : Object
+    {
+        /// <summary>The size the views are designed for; the host's screen has it.</summary>
+        public Vector2Int referenceResolution { get; set; } = new Vector2Int(1920, 1080);
+    }
 
     public class VisualTreeAsset : Object
     {

@@ -17,20 +17,24 @@ namespace UnityEngine.UIElements
         public T value;
         public StyleEnum(T v) { value = v; }
         public static implicit operator StyleEnum<T>(T v) => new StyleEnum<T>(v);
+        public static bool operator ==(StyleEnum<T> a, T b) => a.value.Equals(b);
+        public static bool operator !=(StyleEnum<T> a, T b) => !a.value.Equals(b);
+        public override bool Equals(object obj) => obj is StyleEnum<T> other && value.Equals(other.value);
+        public override int GetHashCode() => value.GetHashCode();
     }
 
     /// <summary>The inline style of an element.</summary>
-    public interface IStyle
+    public partial interface IStyle
     {
         StyleEnum<DisplayStyle> display { get; set; }
     }
 
-    class InlineStyle : IStyle
+    partial class InlineStyle : IStyle
     {
         public StyleEnum<DisplayStyle> display { get; set; }
     }
 
-    public class VisualElement
+    public partial class VisualElement
     {
         readonly List<VisualElement> m_Children = new List<VisualElement>();
         readonly List<string> m_Classes = new List<string>();
@@ -44,7 +48,11 @@ namespace UnityEngine.UIElements
         public VisualElement this[int index] => m_Children[index];
         public IEnumerable<VisualElement> Children() => m_Children;
 
-        public void Add(VisualElement child) => Insert(m_Children.Count, child);
+        public void Add(VisualElement child)
+        {
+            child.RemoveFromHierarchy();
+            Insert(m_Children.Count, child);
+        }
 
         public void Insert(int index, VisualElement child)
         {
@@ -90,6 +98,7 @@ namespace UnityEngine.UIElements
             for (VisualElement element = this; element != null && !evt.isPropagationStopped; element = element.parent)
             {
                 evt.currentTarget = element;
+                evt.propagationPhase = element == evt.target ? PropagationPhase.AtTarget : PropagationPhase.BubbleUp;
                 if (element.m_Callbacks.TryGetValue(evt.GetType(), out var list))
                 {
                     foreach (var callback in list.ToList())
@@ -141,7 +150,7 @@ namespace UnityEngine.UIElements
 
         protected override void ExecuteDefaultAction(EventBase evt)
         {
-            if (evt is ClickEvent)
+            if (evt is ClickEvent && enabledInHierarchy)
             {
                 evt.StopPropagation();
                 clicked?.Invoke();
@@ -151,11 +160,12 @@ namespace UnityEngine.UIElements
 
     public delegate void EventCallback<in TEventType>(TEventType evt);
 
-    public abstract class EventBase
+    public abstract partial class EventBase
     {
         public VisualElement target { get; set; }
         public VisualElement currentTarget { get; internal set; }
         public bool isPropagationStopped { get; private set; }
+        public PropagationPhase propagationPhase { get; internal set; }
         public void StopPropagation() => isPropagationStopped = true;
     }
 

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine's key codes (host program, not rebuilt): the keys the builder reads.
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27
+    }
+}

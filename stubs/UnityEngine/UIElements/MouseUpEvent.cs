@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): a mouse button released
+// over an element.
+namespace UnityEngine.UIElements
+{
+    public class MouseUpEvent : EventBase
+    {
+        public int button { get; set; }
+        public Vector2 mousePosition { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): an element whose content
+// can scroll; nothing is laid out, so it holds its content itself.
+namespace UnityEngine.UIElements
+{
+    public class ScrollView : VisualElement
+    {
+        public ScrollView() : this(ScrollViewMode.Vertical) { }
+
+        public ScrollView(ScrollViewMode scrollViewMode)
+        {
+            mode = scrollViewMode;
+        }
+
+        public ScrollViewMode mode { get; set; }
+        public ScrollerVisibility horizontalScrollerVisibility { get; set; }
+        public ScrollerVisibility verticalScrollerVisibility { get; set; }
+    }
+}

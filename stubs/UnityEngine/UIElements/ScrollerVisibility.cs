@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): when a scroll view shows its scroll bars.
+namespace UnityEngine.UIElements
+{
+    public enum ScrollerVisibility
+    {
+        Auto,
+        AlwaysVisible,
+        Hidden
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): a length style value or
+// keyword.
+namespace UnityEngine.UIElements
+{
+    public struct StyleLength
+    {
+        public Length value;
+        public StyleKeyword keyword;
+
+        public StyleLength(Length v) { value = v; keyword = StyleKeyword.Undefined; }
+        public StyleLength(StyleKeyword k) { value = default; keyword = k; }
+
+        public static implicit operator StyleLength(float v) => new StyleLength(v);
+        public static implicit operator StyleLength(Length v) => new StyleLength(v);
+        public static implicit operator StyleLength(StyleKeyword k) => new StyleLength(k);
+
+        public override string ToString() => keyword == StyleKeyword.Undefined ? value.value.ToString(System.Globalization.CultureInfo.InvariantCulture) : keyword.ToString();
+    }
+}
