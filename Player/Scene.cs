@@ -16,6 +16,13 @@ namespace WorldBuilder.Player
         static readonly (string Name, Type[] Components)[] s_Objects =
         {
             ("StartMenu", new[] { typeof(UIDocument), typeof(UIStartMenuController) }),
+            ("ReferenceProvider", new[] { typeof(WorldBuilder.Plugins.ReferenceProvider) }),
+            ("UIElementFactory", new[] { typeof(WorldBuilder.UI.UIElementFactory) }),
+            ("LocalizationSystem", new[] { typeof(WorldBuilder.Core.Localization.LocalizationSystem) }),
+            ("IconProvider", new[] { typeof(WorldBuilder.UI.IconProvider) }),
+            ("PopupSystem", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.PopupSystem) }),
+            ("ColorPicker", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIColorPickerController) }),
+            ("UICustomThemeLoader", new[] { typeof(WorldBuilder.UI.UICustomThemeLoader) }),
         };
 
         /// <summary>Creates every object inactive, sets the serialized fields, then activates them all.</summary>
@@ -39,7 +46,7 @@ namespace WorldBuilder.Player
 
         /// <summary>
         /// A reference goes to a component of the field's type, on the same object first; a UIDocument's
-        /// view is the UXML named after the other component on its object.
+        /// view is the UXML named after the other component on its object, where there is one.
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
         {
@@ -47,21 +54,38 @@ namespace WorldBuilder.Player
             {
                 Component controller = component.gameObject.GetComponentsInChildren<MonoBehaviour>(true)
                     .FirstOrDefault(c => !(c is UIDocument));
-                if (controller != null)
+                if (controller != null && File.Exists(ViewPath(controller.GetType().Name)))
                     document.visualTreeAsset = VisualTreeAsset.Load(ViewPath(controller.GetType().Name));
                 return;
             }
-            for (Type type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+            SetFields(component, component, components);
+        }
+
+        /// <summary>
+        /// Sets the serialized fields of a component or of a [Serializable] object it holds. A
+        /// missing [Serializable] object is made, as loading a scene makes it, and its fields are
+        /// set in turn.
+        /// </summary>
+        static void SetFields(object owner, Component component, List<Component> components)
+        {
+            for (Type type = owner.GetType(); type != null && type.Assembly != typeof(Component).Assembly && type != typeof(object); type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(component) != null)
+                    if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(owner) != null)
                         continue;
                     if (typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType.IsInterface)
                     {
                         object target = components.FirstOrDefault(c => c.gameObject == component.gameObject && field.FieldType.IsInstanceOfType(c))
                             ?? components.FirstOrDefault(field.FieldType.IsInstanceOfType);
-                        field.SetValue(component, target);
+                        field.SetValue(owner, target);
+                    }
+                    else if (field.FieldType.IsClass && field.FieldType.IsSerializable && field.FieldType.Assembly != typeof(object).Assembly
+                        && !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
+                    {
+                        object value = Activator.CreateInstance(field.FieldType, true);
+                        field.SetValue(owner, value);
+                        SetFields(value, component, components);
                     }
                 }
             }

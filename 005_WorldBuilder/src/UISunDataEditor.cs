@@ -135,7 +135,7 @@ public class UISunDataEditor : MonoBehaviour
         colorField.SetColorPickerWindowOffset(new Vector2(374, -583));
 
         // Intensity
-        Slider intensitySlider = uiFactory.CreateSlider(firstContainer, "Intensity", 0f, 200f, true, SliderStyles.Number, "%");
+        Slider intensitySlider = uiFactory.CreateSlider(firstContainer, "Intensity", 0f, 200f, true, SliderStyles.Default, "%");
         // Data intensity is shown scaled by 25, e.g. 4 reads as 100% and the 200% slider maximum
         // stores 8.
         intensitySlider.value = sunData.Intensity * 25f;
@@ -146,7 +146,7 @@ public class UISunDataEditor : MonoBehaviour
         });
 
         // Horizontal angle
-        Slider horizontalAngleSlider = uiFactory.CreateSlider(secondContainer, "Horizontal Angle", 0f, 360f, true, SliderStyles.Number, "°");
+        Slider horizontalAngleSlider = uiFactory.CreateSlider(secondContainer, "Horizontal Angle", 0f, 360f, true, SliderStyles.Default, "°");
         
         float horizontalAngle = sunData.YAngle;
         // Negative yaw is wrapped into the 0..360 slider range, e.g. -90 shows as 270; the slider
@@ -161,7 +161,7 @@ public class UISunDataEditor : MonoBehaviour
         });
 
         // Vertical angle
-        Slider verticalAngleSlider = uiFactory.CreateSlider(secondContainer, "Vertical Angle", -90f, 90f, true, SliderStyles.Number, "°");
+        Slider verticalAngleSlider = uiFactory.CreateSlider(secondContainer, "Vertical Angle", -90f, 90f, true, SliderStyles.Default, "°");
         verticalAngleSlider.value = sunData.XAngle;
         verticalAngleSlider.RegisterValueChangedCallback((evt) =>
         {

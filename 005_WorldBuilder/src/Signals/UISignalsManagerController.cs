@@ -90,7 +90,7 @@ namespace WorldBuilder.Signals
             // Clearing first lets each open rebuild the page from scratch without duplicating
             // controls.
             pageRoot.Clear();
-            m_ElementFactory.CreateLabel(pageRoot, "Signals", LabelStyles.PAGE_TITLE);
+            m_ElementFactory.CreateLabel(pageRoot, "Signals", LabelStyles.Header1);
 
             VisualElement filterContainer = m_ElementFactory.CreateContainer(pageRoot, ContainerStyles.FILTER_BAR);
             filterContainer.name = "FilterContainer";
@@ -235,7 +235,7 @@ namespace WorldBuilder.Signals
             typeLabel.text = m_SignalTypeLabels[GetIndexForEventType(evt.SignalType)];
             typeLabel.AddToClassList(SIGNAL_LABEL_BASE_STYLE_NAME);
             typeLabel.AddToClassList(GetLabelStyleNameFromSignalType(evt.SignalType));
-            Toggle alwaysInvokeToggle = m_ElementFactory.CreateToggle(null, "", evt.AlwaysInvoke, ToggleStyles.FANCY_CENTERED, "", "");
+            Toggle alwaysInvokeToggle = m_ElementFactory.CreateToggle(null, "", evt.AlwaysInvoke, ToggleStyles.Fancy, "", "");
             alwaysInvokeToggle.RegisterValueChangedCallback(callEvent => evt.SetAlwaysInvoke(callEvent.newValue));
 
             VisualElement changeDefaultValueContainer = new VisualElement() { };
@@ -307,7 +307,7 @@ namespace WorldBuilder.Signals
             alwaysInvokeContainer.style.marginLeft = 2;
             alwaysInvokeContainer.style.marginRight = 4;
             alwaysInvokeContainer.style.justifyContent = Justify.Center;
-            Toggle alwaysInvokeToggle = m_ElementFactory.CreateToggle(alwaysInvokeContainer, "", true, ToggleStyles.FANCY_CENTERED, "", "");
+            Toggle alwaysInvokeToggle = m_ElementFactory.CreateToggle(alwaysInvokeContainer, "", true, ToggleStyles.Fancy, "", "");
 
             m_SetDefaultElementContainer = m_ElementFactory.CreateContainer(m_CreateSection);
             m_SetDefaultElementContainer.style.width = widths[3];

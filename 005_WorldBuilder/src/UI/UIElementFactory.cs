@@ -152,11 +152,11 @@ namespace WorldBuilder.UI
         #region Toggles
 
 
-        public Toggle CreateToggle(VisualElement parent, string labelText, bool startValue, ToggleStyles styles = ToggleStyles.Normal, string name = "", string tooltip = "")
+        public Toggle CreateToggle(VisualElement parent, string labelText, bool startValue, ToggleStyles styles = ToggleStyles.Standard, string name = "", string tooltip = "")
         {
             return m_ToggleFactory.CreateToggle(parent, labelText, startValue, styles, name, tooltip);
         }
-        public Toggle CreateToggleLocalized(VisualElement parent, string labelKey, bool startValue, ToggleStyles styles = ToggleStyles.Normal, string name = "", string tooltip = "")
+        public Toggle CreateToggleLocalized(VisualElement parent, string labelKey, bool startValue, ToggleStyles styles = ToggleStyles.Standard, string name = "", string tooltip = "")
         {
             return m_ToggleFactory.CreateToggle(parent, LocalizationSystem.Localize(labelKey), startValue, styles, name, tooltip);
         }
@@ -170,11 +170,11 @@ namespace WorldBuilder.UI
 
         #region TextFields
 
-        public TextField CreateTextField(VisualElement parent, string labelText, TextFieldStyles styles = TextFieldStyles.Normal, string name = "", string tooltip = "")
+        public TextField CreateTextField(VisualElement parent, string labelText, TextFieldStyles styles = TextFieldStyles.Standard, string name = "", string tooltip = "")
         {
             return m_TextFieldFactory.CreateTextField(parent, labelText, styles, name, tooltip);
         }
-        public TextField CreateTextFieldLocalized(VisualElement parent, string labelKey, TextFieldStyles styles = TextFieldStyles.Normal, string name = "", string tooltip = "")
+        public TextField CreateTextFieldLocalized(VisualElement parent, string labelKey, TextFieldStyles styles = TextFieldStyles.Standard, string name = "", string tooltip = "")
         {
             return m_TextFieldFactory.CreateTextField(parent, LocalizationSystem.Localize(labelKey), styles, name, tooltip);
         }
@@ -252,7 +252,7 @@ namespace WorldBuilder.UI
         /// </summary>
         public DropdownField CreateInspectorDropdownField(VisualElement parent, string labelText, List<string> entries, int startIndex, string name = "", string tooltip = "")
         {
-            return m_DropdownFactory.CreateDropdownField(parent, labelText, entries, startIndex, DropdownStyles.InspectorDropdown, LabelStyles.InspectorLabel, name, tooltip);
+            return m_DropdownFactory.CreateDropdownField(parent, labelText, entries, startIndex, DropdownStyles.InspectorDropdown, LabelStyles.InspectorDesc, name, tooltip);
         }
         /// <summary>
         /// Overload returning the plugin-facing wrapper instead of a raw DropdownField. The cast
@@ -335,7 +335,7 @@ namespace WorldBuilder.UI
         /// labels and widths describe the table columns; the shared factory decides how they are
         /// matched up.
         /// </summary>
-        public IUITable CreateTable(VisualElement parent, string[] labels, int[] widths, TableStyles style = TableStyles.Normal, TableLabelStyles labelStyle = TableLabelStyles.Normal, TableEntryStyles entryStyle = TableEntryStyles.Normal, string name = "", IUITable.Selectability selectability = IUITable.Selectability.NonSelectable)
+        public IUITable CreateTable(VisualElement parent, string[] labels, int[] widths, TableStyles style = TableStyles.Normal, TableLabelStyles labelStyle = TableLabelStyles.Normal, TableEntryStyles entryStyle = TableEntryStyles.None, string name = "", IUITable.Selectability selectability = IUITable.Selectability.NonSelectable)
         {
             return m_ListFactory.CreateTable(parent, labels, widths, style, labelStyle, entryStyle, name, selectability);
         }
@@ -407,7 +407,7 @@ namespace WorldBuilder.UI
         /// The chosen path is stored under parameterKey in the given settings system, so the field
         /// and the setting share the key.
         /// </summary>
-        public VisualElement CreateSetApplicationPathGUI(VisualElement parent, string label, string buttonLabel, ISettingsSystem settingsSystem, string parameterKey, TextFieldStyles textFieldStyles = TextFieldStyles.Normal, string name = "")
+        public VisualElement CreateSetApplicationPathGUI(VisualElement parent, string label, string buttonLabel, ISettingsSystem settingsSystem, string parameterKey, TextFieldStyles textFieldStyles = TextFieldStyles.Standard, string name = "")
         {
             return m_SetPathGUIFactory.CreateSetApplicationPathGUI(parent, label, buttonLabel, settingsSystem, parameterKey, m_ContainerFactory, m_TextFieldFactory, m_ButtonFactory, textFieldStyles, name);
         }
@@ -415,11 +415,11 @@ namespace WorldBuilder.UI
         /// The created text field is returned through textField so the caller can read or set the
         /// path after building.
         /// </summary>
-        public VisualElement CreateSetPathGUI(VisualElement parent, string label, string extentionLabel, string[] extentions, out TextField textField, TextFieldStyles textFieldStyle = TextFieldStyles.Normal, string name = "", string buttonLabel = "...")
+        public VisualElement CreateSetPathGUI(VisualElement parent, string label, string extentionLabel, string[] extentions, out TextField textField, TextFieldStyles textFieldStyle = TextFieldStyles.Standard, string name = "", string buttonLabel = "...")
         {
             return m_SetPathGUIFactory.CreateSetPathGUI(parent, label, m_ContainerFactory, m_TextFieldFactory, m_ButtonFactory, extentionLabel, extentions, out textField, textFieldStyle, name, buttonLabel);
         }
-        public IUIPathsElement CreateSetPathsGUI(VisualElement parent, string label, string extentionLabel, string[] extentions, bool multiplePaths = true, TextFieldStyles textFieldStyle = TextFieldStyles.Normal, string name = "", string buttonLabel = "...")
+        public IUIPathsElement CreateSetPathsGUI(VisualElement parent, string label, string extentionLabel, string[] extentions, bool multiplePaths = true, TextFieldStyles textFieldStyle = TextFieldStyles.Standard, string name = "", string buttonLabel = "...")
         {
             return m_SetPathGUIFactory.CreateSetPathsGUI(parent, label, m_ContainerFactory, m_TextFieldFactory, m_ButtonFactory, multiplePaths, extentionLabel, extentions, textFieldStyle, name, buttonLabel);
         }
@@ -497,7 +497,7 @@ namespace WorldBuilder.UI
         public IUIColorField CreateInspectorColorField(VisualElement parent, Color color, Action<Color> callback = null, string label = "")
         {
             UIColorPickerController colorPickerController = Object.FindAnyObjectByType<UIColorPickerController>();
-            return m_ColorPickerFactory.CreateInspectorColorField(color, parent, colorPickerController, m_LabelFactory, LabelStyles.InspectorLabel, callback, label);
+            return m_ColorPickerFactory.CreateInspectorColorField(color, parent, colorPickerController, m_LabelFactory, LabelStyles.InspectorDesc, callback, label);
         }
 
 
@@ -537,7 +537,7 @@ namespace WorldBuilder.UI
         {
             return m_SliderFactory.CreateInspectorVector3Slider(m_ReferenceProvider, m_LabelFactory, m_SignalConnectorFactory, parent, start, end, showInputField, unit, signalConnectors);
         }
-        public Slider CreateSlider(VisualElement parent, string label, float start, float end, bool showInputField, SliderStyles styles = SliderStyles.Normal, string unit = "")
+        public Slider CreateSlider(VisualElement parent, string label, float start, float end, bool showInputField, SliderStyles styles = SliderStyles.Default, string unit = "")
         {
             return m_SliderFactory.CreateSlider(parent, label, start, end, showInputField, styles, unit);
         }
@@ -565,12 +565,11 @@ namespace WorldBuilder.UI
         #region Hierachy TreeView
 
         /// <summary>
-        /// This overload always passes false for reorderable and ignores isReorderable, so a tree
-        /// built with a manipulator is never reorderable.
+        /// addManipulator, when given, builds a manipulator for each row from the row's object.
         /// </summary>
         public IUIHierarchyTreeView CreateHierachyTreeView(VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable = false)
         {
-            return m_HierachyTreeViewFactory.CreateHierachyTreeView(this, parent, selectionType, addManipulator, false);
+            return m_HierachyTreeViewFactory.CreateHierachyTreeView(this, parent, selectionType, addManipulator, isReorderable);
         }
         /// <summary>
         /// No per-row manipulator in this overload; only reordering is configurable.

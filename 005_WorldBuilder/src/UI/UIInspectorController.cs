@@ -192,7 +192,7 @@ namespace WorldBuilder.UI
             m_Window.style.width = 300f;
             m_Window.style.display = DisplayStyle.None;
 
-            m_Scrollview = m_ElementFactory.CreateScrollView(m_Window);
+            m_Scrollview = m_ElementFactory.CreateScrollView(m_Window, ScrollViewMode.Vertical);
             m_Scrollview.horizontalScrollerVisibility = ScrollerVisibility.Hidden;
 
             // Starts the window in its closed state and takes the blocking layer back out.

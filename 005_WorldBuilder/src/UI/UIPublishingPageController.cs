@@ -153,7 +153,7 @@ namespace WorldBuilder.UI
 				var actionsRow = new VisualElement();
 				actionsRow.style.flexDirection = FlexDirection.Row;
 				
-				var deleteButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, icon: m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
+				var deleteButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, iconTexture: m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
 				deleteButton.clicked += () =>
 				{
 					// The lambda captures this row's export, so the delete always removes the
@@ -195,14 +195,14 @@ namespace WorldBuilder.UI
 				var actionsRow = new VisualElement();
 				actionsRow.style.flexDirection = FlexDirection.Row;
 				
-				var editButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, icon: m_ReferenceProvider.IconProvider.GetIconByName("Edit"));
+				var editButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, iconTexture: m_ReferenceProvider.IconProvider.GetIconByName("Edit"));
 				editButton.clicked += () =>
 				{
 					var plugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
 					plugin?.OpenEditPublishingTarget(publishingTarget);
 				};
 				
-				var deleteButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, icon: m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
+				var deleteButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, iconTexture: m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
 				deleteButton.clicked += () =>
 				{
 					Action action = () => project.DeletePublishingTarget(publishingTarget);

@@ -34,7 +34,7 @@ namespace WorldBuilder.UI
             }
 
             pageRoot.Clear();
-            m_ElementFactory.CreateLabelLocalized(pageRoot, THEMES_SETTINGS_PAGE_TITLE_KEY, LabelStyles.HEADER_STYLE);
+            m_ElementFactory.CreateLabelLocalized(pageRoot, THEMES_SETTINGS_PAGE_TITLE_KEY, LabelStyles.Header1);
             var useCustomTheme = m_ElementFactory.CreateToggleLocalized(pageRoot, THEMES_SETTINGS_PAGE_USE_CUSTOM_THEME_KEY, m_ThemeLoader.UseSelectedTheme, ToggleStyles.NONE);
             useCustomTheme.RegisterValueChangedCallback(evt =>
             {
@@ -42,7 +42,7 @@ namespace WorldBuilder.UI
             });
             // The dropdown is seeded with the current theme id, while the cancel paths below reset
             // it to the current theme name.
-            var themeSelectionDropdown = m_ElementFactory.CreateDropdownFieldLocalized(pageRoot, THEMES_SETTINGS_PAGE_THEME_SELECTION_KEY, m_ThemeLoader.AvailableThemeNames, m_ThemeLoader.GetCurrentThemeId(), DropdownStyles.DEFAULT_STYLE, LabelStyles.NONE);
+            var themeSelectionDropdown = m_ElementFactory.CreateDropdownFieldLocalized(pageRoot, THEMES_SETTINGS_PAGE_THEME_SELECTION_KEY, m_ThemeLoader.AvailableThemeNames, m_ThemeLoader.GetCurrentThemeId(), DropdownStyles.Normal, LabelStyles.Normal);
             themeSelectionDropdown.RegisterValueChangedCallback(evt =>
             {
                 DropDownValueChangedCallback(themeSelectionDropdown, evt.newValue);

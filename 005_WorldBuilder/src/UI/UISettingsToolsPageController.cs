@@ -23,7 +23,7 @@ namespace WorldBuilder.UI
             }
 
             pageRoot.Clear();
-            m_ElementFactory.CreateLabelLocalized(pageRoot, TOOLS_SETTINGS_PAGE_TITLE_KEY, LabelStyles.HEADER_STYLE);
+            m_ElementFactory.CreateLabelLocalized(pageRoot, TOOLS_SETTINGS_PAGE_TITLE_KEY, LabelStyles.Header1);
             // "hopperPath" is the name of the settings member being written, so it has to match
             // that member's name in BuilderSettings.
             m_ElementFactory.CreateSetApplicationPathGUI(pageRoot, "Hopper path", "Change Path", m_ReferenceProvider.BuilderSettings, "hopperPath", TextFieldStyles.CONTINUED_STYLE);

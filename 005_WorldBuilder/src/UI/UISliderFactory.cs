@@ -161,7 +161,7 @@ namespace WorldBuilder.UI
                 VisualElement tempVisualElement = visualElements[i];
                 tempVisualElement.style.flexDirection = FlexDirection.Row;
 
-                Label label = labelFactory.CreateLabel(tempVisualElement, vectorTags[i], LabelStyles.Default);
+                Label label = labelFactory.CreateLabel(tempVisualElement, vectorTags[i], LabelStyles.Normal);
                 label.AddToClassList(INSPECTOR_SLIDER_VECTOR3_LABEL_STYLE_NAME);
 
                 tempVisualElement.Add(label);

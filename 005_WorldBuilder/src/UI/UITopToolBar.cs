@@ -37,7 +37,7 @@ namespace WorldBuilder.UI
             IUIDropdownMenu editDropdownMenu = m_ElementFactory.CreateDropdownMenuLocalized(
                 topToolBar,
                 "LOCATION_VIEW_TOP_TOOLBAR_DROPDOWN_MENU",
-                ButtonStyles.DropdownMenuButton,
+                ButtonStyles.DropdownMenu,
                 ""
                 ,
                 "#LOCATION_VIEW_TOP_TOOLBAR_DROPDOWN_MENU"

@@ -28,11 +28,11 @@ namespace CyvaZo.AssetManagment
             m_Parent = referenceProvider.HUD_UIRoot.Q(PARENT_NAME);
             if (m_Parent == null)
                 return;
-            m_Window = elementFactory.CreateWindow(m_Parent, WindowStyles.Shadow | WindowStyles.HideCloseButton | WindowStyles.Centered, "LocalAssetImportTypeSelectionWindow", true, CloseWindow);
+            m_Window = elementFactory.CreateWindow(m_Parent, WindowStyles.BlockingLayer | WindowStyles.Shadow | WindowStyles.HideCloseButton | WindowStyles.Centered, "LocalAssetImportTypeSelectionWindow", true, CloseWindow);
 
             CreateUpperArea(referenceProvider, elementFactory, m_Window);
 
-            VisualElement scrollView = elementFactory.CreateContainer(m_Window, ContainerStyles.Horizontal | ContainerStyles.Translucent);
+            VisualElement scrollView = elementFactory.CreateContainer(m_Window, ContainerStyles.HorizontalDirection | ContainerStyles.Translucent);
             scrollView.style.flexWrap = Wrap.Wrap;
 
             CreateImportButtons(referenceProvider, elementFactory, scrollView, importAssetTypes);
@@ -79,7 +79,7 @@ namespace CyvaZo.AssetManagment
                 if (m_SubcaptionKeyByAssetType.ContainsKey(assetType))
                     subcaptionString = m_SubcaptionKeyByAssetType[assetType];
 
-                ButtonStyles importButtonStyle = ButtonStyles.HalfHeight | ButtonStyles.Normal;
+                ButtonStyles importButtonStyle = ButtonStyles.HalfHeight | ButtonStyles.None;
 
                 // Right margin on every button except the sixth of each row.
                 if ((i + 1) % 6 != 0)

@@ -8,5 +8,18 @@ namespace WorldBuilder.Core.Components
     /// </summary>
     public abstract class DataComponentBase : MonoBehaviour
     {
+        /// <summary>
+        /// Called when the component's inspector opens.
+        /// </summary>
+        public virtual void OnInspectorOpened()
+        {
+        }
+
+        /// <summary>
+        /// Called when the component's inspector closes.
+        /// </summary>
+        public virtual void OnInspectorClosed()
+        {
+        }
     }
 }

@@ -1,0 +1,11 @@
+namespace WorldBuilder.AssetManagment
+{
+    /// <summary>
+    /// The kinds of assets.
+    /// </summary>
+    public enum AssetTypes
+    {
+        Image,
+        Video
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using UnityEngine.UIElements;
+using WorldBuilder.AssetManagment;
+
+namespace WorldBuilder.UI
+{
+    /// <summary>
+    /// A dropdown listing the stored assets of one type.
+    /// </summary>
+    public interface IUIAssetSelectionDropdownField
+    {
+        DropdownField DropdownField { get; }
+
+        void SetValue(int index);
+
+        void SetValueWithoutNotify(Guid selectedAssetId);
+
+        void AddOnSelectedCallback(Action<Asset> onSelectedCallback);
+
+        int GetIndex();
+    }
+}

@@ -1,0 +1,9 @@
+namespace WorldBuilder.UI
+{
+    /// <summary>
+    /// One tag.
+    /// </summary>
+    public interface IUITag
+    {
+    }
+}
