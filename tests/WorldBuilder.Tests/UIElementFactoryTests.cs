@@ -34,6 +34,14 @@ public class UIElementFactoryTests
         Assert.Equal(new[] { "text-field-fancy", "text-field-no-border" }, field.GetClasses());
         Assert.Equal("Name", field.labelElement.text);
         Assert.Contains("text-field-standard", standard.GetClasses());
+
+        TextField mail = factory.CreateTextField(scene.Root, "Mail", TextFieldStyles.ValidateEmail);
+        TextField password = factory.CreateTextField(scene.Root, "Password", TextFieldStyles.ValidatePassword);
+        mail.value = "ann@example";
+        bool invalidWithoutDomain = mail.ClassListContains("text-field-invalid");
+        mail.value = "ann@example.org";
+        Assert.Equal((true, false), (invalidWithoutDomain, mail.ClassListContains("text-field-invalid")));
+        Assert.True(password.isPasswordField && password.ClassListContains("text-field-invalid"));
     }
 
     [Fact]
