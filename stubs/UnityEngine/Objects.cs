@@ -95,6 +95,8 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
 
+        public Component GetComponent(Type type) => m_Components.FirstOrDefault(type.IsInstanceOfType);
+
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();

@@ -95,7 +95,7 @@ public class LocationObjectsTests : IDisposable
         return gameObject;
     }
 
-    Button PopupButton(string name) => m_Document.rootVisualElement.Q<Button>(name);
+    Button PopupButton(string text) => TestScene.FindByText<Button>(m_Document.rootVisualElement, text);
 
     [Fact]
     public void SavedLocationLoadsWithItsObjectsComponentsAndData()
@@ -140,9 +140,9 @@ public class LocationObjectsTests : IDisposable
         bool continued = false;
         new AskForSavingLoadedLocationCommand(() => continued = true).Execute();
         Assert.False(continued);
-        PopupButton("PopupYesButton").SendEvent(new ClickEvent());
+        PopupButton("Yes").SendEvent(new ClickEvent());
         Assert.True(continued);
-        Assert.Null(PopupButton("PopupYesButton"));
+        Assert.Null(PopupButton("Yes"));
 
         // The project opened again reads the location from its zip alone.
         var reopened = new Project(projectPath, new SettingsSystem(), new BuilderProjectSettings());
@@ -190,7 +190,7 @@ public class LocationObjectsTests : IDisposable
 
         bool continued = false;
         new AskForSavingLoadedLocationCommand(() => continued = true).Execute();
-        PopupButton("PopupNoButton").SendEvent(new ClickEvent());
+        PopupButton("No").SendEvent(new ClickEvent());
 
         Assert.True(continued);
         using ZipArchive archive = ZipFile.OpenRead(LocationManager.CurrentLocation.LocationPath);

@@ -30,6 +30,14 @@ sealed class TestScene : IDisposable
         Xunit.Assert.True(condition(), "condition not met in time");
     }
 
+    /// <summary>The first element of the type under the root whose text is the given one.</summary>
+    public static T FindByText<T>(UnityEngine.UIElements.VisualElement root, string text) where T : UnityEngine.UIElements.TextElement
+    {
+        if (root is T element && element.text == text)
+            return element;
+        return root.Children().Select(child => FindByText<T>(child, text)).FirstOrDefault(found => found != null);
+    }
+
     public void Dispose()
     {
         foreach (GameObject gameObject in m_Objects)
