@@ -4,8 +4,6 @@ using Newtonsoft.Json.Linq;
 using Worldbuilder.Nodes.FileIO;
 using System;
 using WorldBuilder.UI;
-using Worldbuilder.Data;
-using Worldbuilder.Client;
 
 namespace WorldBuilder.Nodes
 {

@@ -33,7 +33,8 @@ namespace WorldBuilder.Nodes
         public NodeTree LocationNodeTree => m_LocationNodeTree;
         private Worldbuilder.Nodes.FileIO.NodeFile m_LocationNodeFile;
         public Worldbuilder.Nodes.FileIO.NodeFile LocationNodeFile => m_LocationNodeFile;
-        public string LocationNodeFilePath => m_ReferenceProvider.LoadedLocation.LogicPath;
+        private string m_LocationNodeFilePath;
+        public string LocationNodeFilePath => m_LocationNodeFilePath;
 
         private NodeFactory m_NodeFactory = new NodeFactory();
 
@@ -74,6 +75,7 @@ namespace WorldBuilder.Nodes
         {
             // Replaces the provider obtained in Start.
             m_ReferenceProvider = referenceProvider;
+            m_LocationNodeFilePath = path;
             m_LocationNodeFile = LoadNodeTree(path, out m_LocationNodeTree);
             // CompileIO runs only after BuildTree has created every node.
             m_LocationNodeTree.CompileIO();
@@ -159,6 +161,10 @@ namespace WorldBuilder.Nodes
             // A new NodeFile each time, because SaveToJsonString appends and would throw on
             // duplicate keys.
             var nodeFile = new Worldbuilder.Nodes.FileIO.NodeFile();
+            // Nodes that were not shown keep the position they were loaded with.
+            foreach (var position in m_LocationNodeFile.NodePosition)
+                if (nodeTree.NodeList.ContainsKey(position.Key))
+                    nodeFile.NodePosition[position.Key] = position.Value;
             var jsonString = nodeFile.SaveToJsonString(nodeTree);
 
             // CreateText overwrites an existing file.

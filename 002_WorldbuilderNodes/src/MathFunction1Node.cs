@@ -66,6 +66,17 @@ namespace WorldBuilder.Nodes
                 Guid.NewGuid(), NodeTree.INVALID_GUID, Guid.NewGuid(), NodeTree.INVALID_GUID);
         }
 
+        // This instance constructors is used when loading from .node file
+        public MathFunction1Node(NodeTree nodeTree, NodeFile nodeFile, NodeFileEntry nodeFileEntry)
+            : base(nodeTree, nodeFileEntry.Identity)
+        {
+            MakeIO(nodeFileEntry.Identity, nodeFile.StringList[nodeFileEntry.ExtraDataStringId],
+                nodeFileEntry.Inputs[0].Identity, nodeFileEntry.Inputs[0].ConnectionGuid,
+                nodeFileEntry.Inputs[1].Identity, nodeFileEntry.Inputs[1].ConnectionGuid,
+                nodeFileEntry.Outputs[0].Identity, nodeFileEntry.Outputs[0].ConnectionGuid,
+                nodeFileEntry.Outputs[1].Identity, nodeFileEntry.Outputs[1].ConnectionGuid);
+        }
+
         void MakeIO(Guid nodeInstanceGuid, string operation, Guid flowInputId, Guid flowInputRef, Guid aInputId, Guid aInputRef,
             Guid flowOutputId, Guid flowOutputRef, Guid floatOutputId, Guid floatOutputRef)
         {
@@ -130,15 +141,15 @@ namespace WorldBuilder.Nodes
                         m_Result = Mathf.Tan(Mathf.Deg2Rad * value);
                         break;
                     case "deg asin":
-                        // The input is converted to radians before Asin, and the result is
-                        // returned in radians, not degrees.
-                        m_Result = Mathf.Asin(Mathf.Deg2Rad * value);
+                        // The inverse "deg" functions give their angle in degrees; "deg asin" of 1
+                        // gives 90.
+                        m_Result = Mathf.Rad2Deg * Mathf.Asin(value);
                         break;
                     case "deg acos":
-                        m_Result = Mathf.Acos(Mathf.Deg2Rad * value);
+                        m_Result = Mathf.Rad2Deg * Mathf.Acos(value);
                         break;
                     case "deg atan":
-                        m_Result = Mathf.Atan(Mathf.Deg2Rad * value);
+                        m_Result = Mathf.Rad2Deg * Mathf.Atan(value);
                         break;
                     case "deg to rad":
                         m_Result = Mathf.Deg2Rad * value;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using WorldBuilder.Nodes.IO;
 using Worldbuilder.Nodes.FileIO;
 using WorldBuilder.Core.Components;
-using Worldbuilder.Data;
 
 namespace WorldBuilder.Nodes
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using WorldBuilder.Nodes.IO;
 using Worldbuilder.Nodes.FileIO;
 using WorldBuilder.Core.Components;
-using Worldbuilder.Data;
 using UnityEngine;
 
 namespace WorldBuilder.Nodes
@@ -117,8 +116,8 @@ namespace WorldBuilder.Nodes
 
 
             // The object is looked up by its id each time the node runs. If no object is
-            // connected, the lookup has nothing to resolve.
-            Transform transfrom = ObjectManager.Instance.GetObjectIdentifierData(m_GameObjectInput.GetGameObjectId()).gameObject.transform;
+            // connected, the lookup finds nothing and the node only passes the flow on.
+            Transform transfrom = ObjectManager.Instance.GetObjectIdentifierData(m_GameObjectInput.GetGameObjectId())?.gameObject.transform;
             var angle = m_AngleFloat.GetFloat();
             var axis = m_AxisInput.GetVector3();
             var exteriorAxis = m_ExteriorAxisInput.GetVector3();
@@ -126,7 +125,11 @@ namespace WorldBuilder.Nodes
 
             // A connected self axis takes priority. The rotation around an outside point is used
             // only when the self axis is not connected.
-            if (m_AxisInput.HasValidConnection())
+            if (transfrom == null)
+            {
+                // No object has that id, so nothing turns.
+            }
+            else if (m_AxisInput.HasValidConnection())
             {
                 // Rotates about the given axis in the object's own local space by the angle in
                 // degrees. For example, axis (0,1,0) with angle 90 turns the object a quarter turn

@@ -1,7 +1,6 @@
 using System;
 using Worldbuilder.Nodes.FileIO;
 using WorldBuilder.Core.Components;
-using Worldbuilder.Data;
 using UnityEngine;
 using WorldBuilder.Nodes.IO;
 

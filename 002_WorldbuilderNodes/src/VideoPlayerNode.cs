@@ -269,7 +269,7 @@ public class VideoPlayerNode : NodeBase
 	private void CreateAssetSelectionDropdown(IUIElementFactory elementFactory, VisualElement window)
 	{
 		IUIAssetSelectionDropdownField dropdown = elementFactory.CreateAssetSelectionDropdownField(null,
-			AssetTypes.Video, "Video Asset", Guid.Parse(m_AssetGuidString),
+			AssetTypes.Videos, "Video Asset", Guid.Parse(m_AssetGuidString),
 			asset =>
 			{
 				// The id is stored right away, but it reaches VideoScreenData only once the asset

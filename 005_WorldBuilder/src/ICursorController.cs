@@ -1,3 +1,10 @@
 public interface ICursorController
 {
+    enum Modes
+    {
+        Normal,
+        Clicking,
+    }
+
+    void SetCursor(Modes mode);
 }

@@ -36,6 +36,17 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindAnyObjectByType<T>();
 
+        /// <summary>
+        /// Copies a game object (its components with their serialized field values, and its children)
+        /// under the given parent; a component gives the copy of its game object's component.
+        /// </summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            GameObject copy = GameObject.Clone(source, parent);
+            return original is GameObject ? (T)(Object)copy : (T)(object)copy.GetComponent<Component>(original.GetType());
+        }
+
         public static T[] FindObjectsOfType<T>() where T : Object => FrameLoop.ActiveComponents().OfType<T>().ToArray();
 
         public static T FindAnyObjectByType<T>() where T : Object =>
@@ -101,6 +112,35 @@ namespace UnityEngine
         }
 
         internal void RemoveComponent(Component component) => m_Components.Remove(component);
+
+        internal Component GetComponent<T>(Type type) => m_Components.FirstOrDefault(type.IsInstanceOfType);
+
+        internal static GameObject Clone(GameObject source, Transform parent)
+        {
+            var copy = new GameObject(source.name + "(Clone)", false);
+            copy.transform.SetParent(parent);
+            copy.transform.localPosition = source.transform.localPosition;
+            copy.transform.localRotation = source.transform.localRotation;
+            copy.transform.localScale = source.transform.localScale;
+            foreach (Component component in source.m_Components.Skip(1))
+            {
+                var clone = (Component)Activator.CreateInstance(component.GetType(), true);
+                clone.m_GameObject = copy;
+                for (Type type = component.GetType(); type != typeof(Component); type = type.BaseType)
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly && !field.IsNotSerialized)
+                            field.SetValue(clone, field.GetValue(component));
+                    }
+                }
+                copy.m_Components.Add(clone);
+            }
+            foreach (Transform child in source.transform.Children.ToList())
+                Clone(child.gameObject, copy.transform);
+            copy.SetActive(source.activeSelf);
+            return copy;
+        }
     }
 
     public class Component : Object
@@ -171,6 +211,23 @@ namespace UnityEngine
         {
             get => localRotation.eulerAngles;
             set => localRotation = Quaternion.Euler(value);
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            Quaternion turn = Quaternion.AngleAxis(angle, axis);
+            if (relativeTo == Space.Self)
+                localRotation = localRotation * turn;
+            else
+                rotation = turn * rotation;
+        }
+
+        /// <summary>Turns the transform's position and rotation by angle degrees about the line through point.</summary>
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion turn = Quaternion.AngleAxis(angle, axis);
+            position = point + turn * (position - point);
+            rotation = turn * rotation;
         }
 
         public Vector3 lossyScale => m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
@@ -266,6 +323,12 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => FrameLoop.StopCoroutine(routine);
 
         public void StopAllCoroutines() => FrameLoop.StopCoroutines(this);
+    }
+
+    public enum Space
+    {
+        World,
+        Self
     }
 
     [AttributeUsage(AttributeTargets.Field)]

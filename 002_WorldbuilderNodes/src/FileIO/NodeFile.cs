@@ -68,7 +68,7 @@ namespace Worldbuilder.Nodes.FileIO
         public Dictionary<Guid, Guid> GameObjectReferenceList;
 
         /// <summary>
-        /// Only nodes with a NodeBox get a position, so a missing key means no position was saved.
+        /// A node with a NodeBox saves the position of its box, replacing any position already here.
         /// </summary>
         public Dictionary<Guid, UnityEngine.Vector2> NodePosition = new Dictionary<Guid, UnityEngine.Vector2>();
 
@@ -109,7 +109,7 @@ namespace Worldbuilder.Nodes.FileIO
                 SaveOutputs(nodeValue, nodeFileEntry);
 
                 if (nodeValue.NodeBox != null)
-                    NodePosition.Add(nodeValue.NodeInstanceGuid, nodeValue.NodeBox.layout.position);
+                    NodePosition[nodeValue.NodeInstanceGuid] = nodeValue.NodeBox.layout.position;
                 NodeFileEntries.Add(nodeFileEntry);
             }
 

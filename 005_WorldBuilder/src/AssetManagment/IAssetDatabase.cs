@@ -1,6 +1,9 @@
+using System;
+
 namespace WorldBuilder.AssetManagment
 {
     public interface IAssetDatabase
     {
+        Asset Search(Guid id);
     }
 }

@@ -128,10 +128,9 @@ namespace WorldBuilder.Core
             {
                 if(status == Process.ProcessStatus.SUCCESS)
                 {
-                    // The manager switches to this location before its data is set, so anything
-                    // reacting to the switch may see it without loaded data.
-                    LocationManager.ChangeCurrentLocation(location);
+                    // The data is set before the switch, so anything reacting to the switch sees it.
                     location.SetLocationData(loadlocationProcess.LocationDataResult);
+                    LocationManager.ChangeCurrentLocation(location);
                     m_BuilderProjectSettings.LastOpenLocation = location.Name;
                     SaveBuilderProjectSettings();
                     onSucceeded?.Invoke();

@@ -20,17 +20,17 @@ namespace UnityEngine.UIElements
     }
 
     /// <summary>The inline style of an element.</summary>
-    public interface IStyle
+    public partial interface IStyle
     {
         StyleEnum<DisplayStyle> display { get; set; }
     }
 
-    class InlineStyle : IStyle
+    partial class InlineStyle : IStyle
     {
         public StyleEnum<DisplayStyle> display { get; set; }
     }
 
-    public class VisualElement
+    public partial class VisualElement
     {
         readonly List<VisualElement> m_Children = new List<VisualElement>();
         readonly List<string> m_Classes = new List<string>();
@@ -151,7 +151,7 @@ namespace UnityEngine.UIElements
 
     public delegate void EventCallback<in TEventType>(TEventType evt);
 
-    public abstract class EventBase
+    public abstract partial class EventBase
     {
         public VisualElement target { get; set; }
         public VisualElement currentTarget { get; internal set; }

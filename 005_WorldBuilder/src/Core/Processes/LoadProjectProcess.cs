@@ -96,8 +96,8 @@ namespace WorldBuilder.Core.Processes
                 }
                 else if (serializeProcess.Status == ProcessStatus.SUCCESS)
                 {
-                    LocationManager.ChangeCurrentLocation(locationToLoad);
                     locationToLoad.SetLocationData(serializeProcess.LocationDataResult);
+                    LocationManager.ChangeCurrentLocation(locationToLoad);
                 }
             }
 

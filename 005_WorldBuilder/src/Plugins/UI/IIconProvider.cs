@@ -1,6 +1,9 @@
+using UnityEngine;
+
 namespace WorldBuilder.Plugins.UI
 {
     public interface IIconProvider
     {
+        Texture2D GetIconByName(string name);
     }
 }

@@ -1,0 +1,10 @@
+namespace WorldBuilder.AssetManagment
+{
+    /// <summary>
+    /// The kinds of asset.
+    /// </summary>
+    public enum AssetTypes
+    {
+        Videos,
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine's key codes (host program, not rebuilt): the keys the project
+// reads, with the engine's numbers.
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Return = 13,
+        Escape = 27,
+        Delete = 127,
+        KeypadEnter = 271,
+        F8 = 289
+    }
+}
