@@ -16,6 +16,10 @@ namespace WorldBuilder.Player
         static readonly (string Name, Type[] Components)[] s_Objects =
         {
             ("StartMenu", new[] { typeof(UIDocument), typeof(UIStartMenuController) }),
+            ("ReferenceProvider", new[] { typeof(Plugins.ReferenceProvider) }),
+            ("SignalsManager", new[] { typeof(Signals.SignalsManager) }),
+            ("ObjectManager", new[] { typeof(Core.Components.ObjectManager) }),
+            ("LogicRunner", new[] { typeof(Nodes.LogicRunner) }),
         };
 
         /// <summary>Loads the builder's scene.</summary>
@@ -41,7 +45,8 @@ namespace WorldBuilder.Player
         }
 
         /// <summary>
-        /// A reference goes to a component of the field's type, on the same object first; a UIDocument's
+        /// A reference goes to a component of the field's type, on the same object first, and a GameObject
+        /// reference to the object named after the field; a UIDocument's
         /// view is the UXML named after the other component on its object, where there is one.
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
@@ -66,8 +71,22 @@ namespace WorldBuilder.Player
                             ?? components.FirstOrDefault(field.FieldType.IsInstanceOfType);
                         field.SetValue(component, target);
                     }
+                    else if (field.FieldType == typeof(GameObject))
+                        field.SetValue(component, components.Select(c => c.gameObject).FirstOrDefault(g => g.name == ObjectName(field.Name)));
                 }
             }
+        }
+
+        /// <summary>A GameObject field m_X, m_XGO or m_XPrefab refers to the object named X.</summary>
+        static string ObjectName(string fieldName)
+        {
+            string name = fieldName.StartsWith("m_") ? fieldName.Substring(2) : fieldName;
+            foreach (string suffix in new[] { "GO", "Prefab" })
+            {
+                if (name.EndsWith(suffix))
+                    name = name.Substring(0, name.Length - suffix.Length);
+            }
+            return name;
         }
 
         static string ViewPath(string viewName) => Path.Combine(AppContext.BaseDirectory, "UI", viewName + ".uxml");

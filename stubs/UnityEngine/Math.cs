@@ -77,8 +77,6 @@ namespace UnityEngine
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
-        public Vector3 normalized => magnitude > 1e-5f ? this * (1f / magnitude) : zero;
-
         /// <summary>t is clamped to 0..1.</summary>
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -133,7 +131,8 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis) => AxisAngle(axis.normalized, angle);
+        public static Quaternion AngleAxis(float angle, Vector3 axis) =>
+            AxisAngle(axis.magnitude > 1e-5f ? axis * (1f / axis.magnitude) : Vector3.zero, angle);
 
         /// <summary>Spherical interpolation along the shorter arc; t is clamped to 0..1.</summary>
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)

@@ -70,7 +70,6 @@ namespace WorldBuilder.Nodes.IO
             : base(nodeTree, ownerGuid, outputGuid, "", NodeFactory.VarType.Bool, NodeBase.SYMBOL_CIRCLE_FILLED)
         {
             GetBoolValue = getValue != null ? getValue : InternalGetBoolValue;
-            m_BoolValue = GetBoolValue.Invoke();
             m_CanEdit = canEdit;
         }
 

@@ -64,7 +64,6 @@ namespace WorldBuilder.Nodes.IO
             : base(nodeTree, ownerGuid, outputGuid, "", NodeFactory.VarType.Color, NodeBase.SYMBOL_CIRCLE_FILLED)
         {
             GetColorValue = getValue != null ? getValue : InternalGetColorValue;
-            m_ColorValue = GetColorValue.Invoke();
         }
 
         /// <summary>

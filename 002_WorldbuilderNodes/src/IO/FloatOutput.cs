@@ -70,7 +70,6 @@ namespace WorldBuilder.Nodes.IO
             else
                 GetFloatValue = InternalGetFloatValue;
 
-            m_FloatValue = GetFloatValue.Invoke();
             Type = NodeFactory.VarType.Float;
             m_SymbolColor = NodeTree.VarTypeColor(NodeFactory.VarType.Float);
         }

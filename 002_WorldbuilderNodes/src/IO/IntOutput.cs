@@ -70,7 +70,6 @@ namespace WorldBuilder.Nodes.IO
             else
                 GetIntValue = InternalGetIntValue;
 
-            m_IntValue = GetIntValue.Invoke();
             Type = NodeFactory.VarType.Int;
             m_SymbolColor = NodeTree.VarTypeColor(NodeFactory.VarType.Int);
         }

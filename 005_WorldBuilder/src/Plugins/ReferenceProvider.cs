@@ -82,7 +82,11 @@ namespace WorldBuilder.Plugins
         {
             m_BuilderSettings.Load(Path.Combine(Application.persistentDataPath, BUILDER_SETTINGS_FILE_NAME));
             ProjectManager.OnProjectLoaded += project => OnProjectLoaded?.Invoke(project);
-            LocationManager.OnLocationChanged += location => OnLocationLoaded?.Invoke(location);
+            LocationManager.OnLocationChanged += location =>
+            {
+                if (location != null)
+                    OnLocationLoaded?.Invoke(location);
+            };
         }
 
         private static T Find<T>()
