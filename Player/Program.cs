@@ -3,6 +3,12 @@
 //   click <name or text>      clicks the visible element with that name, else with that text
 //   type <name> <text>        sets the value of the visible field with that name
 //   wait <seconds>            runs the frame loop for that long on its own clock
+//   press <x> <y> [right] [ctrl]   presses a mouse button at a point of the panel
+//   move <x> <y>              moves the pointer there
+//   release <x> <y> [right]   releases the mouse button there
+//   wheel <x> <y> <delta>     turns the wheel there (a positive delta scrolls down)
+//   key <KeyCode>             presses a key on the focused element
+//   where <name or text>      prints the panel rectangle of the visible element
 //   quit                      ends the program (so does the end of the input)
 using System;
 using System.Globalization;
@@ -40,6 +46,14 @@ namespace WorldBuilder.Player
                     case "type":
                         string[] field = argument.Split(' ', 2);
                         Type(field[0], field.Length > 1 ? field[1] : "");
+                        break;
+                    case "press":
+                    case "move":
+                    case "release":
+                    case "wheel":
+                    case "key":
+                    case "where":
+                        Pointer(parts[0], argument.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                         break;
                     case "wait":
                         FrameLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
@@ -99,6 +113,36 @@ namespace WorldBuilder.Player
                 Console.WriteLine("? nothing to click: " + nameOrText);
             else
                 element.SendEvent(new ClickEvent());
+        }
+
+        /// <summary>The pointer, wheel and key lines, sent through the panel as the host's input.</summary>
+        static void Pointer(string verb, string[] words)
+        {
+            float Number(int index) => float.Parse(words[index], CultureInfo.InvariantCulture);
+            MouseButton button = words.Contains("right") ? MouseButton.RightMouse : MouseButton.LeftMouse;
+            EventModifiers modifiers = words.Contains("ctrl") ? EventModifiers.Control : EventModifiers.None;
+            switch (verb)
+            {
+                case "press":
+                    Panel.PointerDown(new Vector2(Number(0), Number(1)), button, modifiers);
+                    break;
+                case "move":
+                    Panel.PointerMove(new Vector2(Number(0), Number(1)), modifiers);
+                    break;
+                case "release":
+                    Panel.PointerUp(new Vector2(Number(0), Number(1)), button, modifiers);
+                    break;
+                case "wheel":
+                    Panel.Wheel(new Vector2(Number(0), Number(1)), Number(2));
+                    break;
+                case "key":
+                    Panel.KeyDown(Enum.Parse<KeyCode>(words[0]));
+                    break;
+                case "where":
+                    VisualElement element = Find(string.Join(' ', words));
+                    Console.WriteLine(element == null ? "? nothing named: " + string.Join(' ', words) : element.worldBound.ToString());
+                    break;
+            }
         }
 
         static void Type(string name, string text)

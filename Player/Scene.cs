@@ -20,18 +20,25 @@ namespace WorldBuilder.Player
             ("SignalsManager", new[] { typeof(Signals.SignalsManager) }),
             ("ObjectManager", new[] { typeof(Core.Components.ObjectManager) }),
             ("LogicRunner", new[] { typeof(Nodes.LogicRunner) }),
+            ("LogicController", new[] { typeof(UI.UILogicEditorController), typeof(Nodes.NodeTreeVisualizer) }),
+            ("LogicSimulation", new[] { typeof(UI.UILogicSimulationController) }),
+            ("SearchDialogPrefab", new[] { typeof(UIDocument), typeof(Nodes.SearchDialog) }),
+            ("Cursor", new[] { typeof(CursorController) }),
         };
 
         /// <summary>Loads the builder's scene.</summary>
         public static List<GameObject> Load() => Load(s_Objects);
 
-        /// <summary>Creates every object inactive, sets the serialized fields, then activates them all.</summary>
+        /// <summary>
+        /// Creates every object inactive, sets the serialized fields, then activates them all but the
+        /// prefabs (the objects named ...Prefab), which stay assets that copies are made of.
+        /// </summary>
         public static List<GameObject> Load(params (string Name, Type[] Components)[] scene)
         {
             var objects = new List<GameObject>();
             foreach (var (name, componentTypes) in scene)
             {
-                var gameObject = new GameObject(name, false);
+                var gameObject = new GameObject(name, false) { isPrefabAsset = name.EndsWith("Prefab") };
                 foreach (Type type in componentTypes)
                     gameObject.AddComponent(type);
                 objects.Add(gameObject);
@@ -39,14 +46,15 @@ namespace WorldBuilder.Player
             var components = objects.SelectMany(o => o.GetComponentsInChildren<Component>(true)).ToList();
             foreach (Component component in components)
                 SetSerializedFields(component, components);
-            foreach (GameObject gameObject in objects)
+            foreach (GameObject gameObject in objects.Where(o => !o.isPrefabAsset))
                 gameObject.SetActive(true);
             return objects;
         }
 
         /// <summary>
-        /// A reference goes to a component of the field's type, on the same object first, and a GameObject
-        /// reference to the object named after the field; a UIDocument's
+        /// A reference goes to a component of the field's type, on the same object first, a GameObject
+        /// reference to the object named after the field, a style sheet to the USS file named after the
+        /// class that declares it; a UIDocument's
         /// view is the UXML named after the other component on its object, where there is one.
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
@@ -68,27 +76,24 @@ namespace WorldBuilder.Player
                     if (typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType.IsInterface)
                     {
                         object target = components.FirstOrDefault(c => c.gameObject == component.gameObject && field.FieldType.IsInstanceOfType(c))
-                            ?? components.FirstOrDefault(field.FieldType.IsInstanceOfType);
+                            ?? components.FirstOrDefault(c => !c.gameObject.isPrefabAsset && field.FieldType.IsInstanceOfType(c));
                         field.SetValue(component, target);
                     }
+                    else if (field.FieldType == typeof(StyleSheet) && File.Exists(ViewPath(type.Name, ".uss")))
+                        field.SetValue(component, StyleSheet.Load(ViewPath(type.Name, ".uss")));
                     else if (field.FieldType == typeof(GameObject))
                         field.SetValue(component, components.Select(c => c.gameObject).FirstOrDefault(g => g.name == ObjectName(field.Name)));
                 }
             }
         }
 
-        /// <summary>A GameObject field m_X, m_XGO or m_XPrefab refers to the object named X.</summary>
+        /// <summary>A GameObject field m_X or m_XGO refers to the object named X.</summary>
         static string ObjectName(string fieldName)
         {
             string name = fieldName.StartsWith("m_") ? fieldName.Substring(2) : fieldName;
-            foreach (string suffix in new[] { "GO", "Prefab" })
-            {
-                if (name.EndsWith(suffix))
-                    name = name.Substring(0, name.Length - suffix.Length);
-            }
-            return name;
+            return name.EndsWith("GO") ? name.Substring(0, name.Length - 2) : name;
         }
 
-        static string ViewPath(string viewName) => Path.Combine(AppContext.BaseDirectory, "UI", viewName + ".uxml");
+        static string ViewPath(string viewName, string extension = ".uxml") => Path.Combine(AppContext.BaseDirectory, "UI", viewName + extension);
     }
 }

@@ -84,7 +84,7 @@ namespace WorldBuilder.Nodes
             m_Workspace.generateVisualContent -= OnRedraw;
             m_Workspace.generateVisualContent += OnRedraw;
 
-            m_Nodespace.Focus();
+            m_NodeRoot.Focus();
 
             ForceRedraw();
         }
@@ -278,7 +278,7 @@ namespace WorldBuilder.Nodes
                 }
             }
             
-            NodeRoot.MarkDirtyRepaint();
+            m_Workspace.MarkDirtyRepaint();
         }
         #endregion
         // --------------------------------------------------------------------

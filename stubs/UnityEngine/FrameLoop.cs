@@ -91,6 +91,7 @@ namespace UnityEngine
             foreach (var obj in s_ToDestroy.ToList())
                 DestroyNow(obj);
             s_ToDestroy.Clear();
+            UIElements.Panel.Repaint();
             FrameEnded?.Invoke();
         }
 

@@ -38,12 +38,26 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies a game object (its components with their serialized field values, and its children)
-        /// under the given parent; a component gives the copy of its game object's component.
+        /// under the given parent; references within the copied objects are made to refer to the
+        /// copies. A component gives the copy of its game object's component.
         /// </summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            GameObject copy = GameObject.Clone(source, parent);
+            var copies = new Dictionary<Object, Object>();
+            GameObject copy = GameObject.Clone(source, parent, copies);
+            foreach (Component component in copies.Values.OfType<Component>())
+            {
+                for (Type type = component.GetType(); type != typeof(Component); type = type.BaseType)
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (field.GetValue(component) is Object referenced && copies.TryGetValue(referenced, out Object referencedCopy))
+                            field.SetValue(component, referencedCopy);
+                    }
+                }
+            }
+            copy.SetActive(source.activeSelf || source.isPrefabAsset);
             return original is GameObject ? (T)(Object)copy : (T)(object)copy.GetComponent<Component>(original.GetType());
         }
 
@@ -68,6 +82,12 @@ namespace UnityEngine
             FrameLoop.Register(this);
             AddComponent<Transform>();
         }
+
+        /// <summary>
+        /// A host-side flag: a prefab asset stays out of the running scene (the host never activates
+        /// it), and Instantiate gives an active copy of it.
+        /// </summary>
+        public bool isPrefabAsset { get; set; }
 
         public Transform transform => (Transform)m_Components[0];
         public GameObject gameObject => this;
@@ -115,9 +135,11 @@ namespace UnityEngine
 
         internal Component GetComponent<T>(Type type) => m_Components.FirstOrDefault(type.IsInstanceOfType);
 
-        internal static GameObject Clone(GameObject source, Transform parent)
+        internal static GameObject Clone(GameObject source, Transform parent, Dictionary<Object, Object> copies)
         {
             var copy = new GameObject(source.name + "(Clone)", false);
+            copies[source] = copy;
+            copies[source.transform] = copy.transform;
             copy.transform.SetParent(parent);
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.localRotation = source.transform.localRotation;
@@ -135,10 +157,10 @@ namespace UnityEngine
                     }
                 }
                 copy.m_Components.Add(clone);
+                copies[component] = clone;
             }
             foreach (Transform child in source.transform.Children.ToList())
-                Clone(child.gameObject, copy.transform);
-            copy.SetActive(source.activeSelf);
+                Clone(child.gameObject, copy.transform, copies).SetActive(child.gameObject.activeSelf);
             return copy;
         }
     }

@@ -28,6 +28,9 @@ namespace UnityEngine.UIElements
         /// <summary>The pointer position in panel space when the event was sent.</summary>
         public Vector2 originalMousePosition { get; set; }
 
+        /// <summary>Called as the event reaches each element on its way.</summary>
+        internal virtual void OnCurrentTarget(VisualElement element) { }
+
         /// <summary>Stops the event here: no further callback, on this element or any other, gets it.</summary>
         public void StopImmediatePropagation()
         {
@@ -59,6 +62,9 @@ namespace UnityEngine.UIElements
         public int clickCount { get; set; }
 
         public bool ctrlKey => (modifiers & EventModifiers.Control) != 0;
+
+        internal override void OnCurrentTarget(VisualElement element) => localPosition = element.WorldToLocal(position);
+
         public bool shiftKey => (modifiers & EventModifiers.Shift) != 0;
         public bool altKey => (modifiers & EventModifiers.Alt) != 0;
         public bool commandKey => (modifiers & EventModifiers.Command) != 0;
@@ -74,6 +80,8 @@ namespace UnityEngine.UIElements
         public Vector2 localMousePosition { get; set; }
         public Vector3 delta { get; set; }
         public EventModifiers modifiers { get; set; }
+
+        internal override void OnCurrentTarget(VisualElement element) => localMousePosition = element.WorldToLocal(mousePosition);
     }
 
     public class KeyDownEvent : EventBase

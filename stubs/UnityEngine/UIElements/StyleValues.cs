@@ -172,8 +172,8 @@ namespace UnityEngine.UIElements
         public StyleLength width { get; set; } = new StyleLength { keyword = StyleKeyword.Null };
         public StyleLength height { get; set; } = new StyleLength { keyword = StyleKeyword.Null };
         public StyleLength marginLeft { get; set; } = new StyleLength { keyword = StyleKeyword.Null };
-        public StyleEnum<Position> position { get; set; }
-        public StyleEnum<FlexDirection> flexDirection { get; set; }
+        public StyleEnum<Position> position { get; set; } = new StyleEnum<Position> { keyword = StyleKeyword.Null };
+        public StyleEnum<FlexDirection> flexDirection { get; set; } = new StyleEnum<FlexDirection> { keyword = StyleKeyword.Null };
         public StyleColor backgroundColor { get; set; } = new StyleColor { keyword = StyleKeyword.Null };
         public StyleBackground backgroundImage { get; set; }
         public StyleBackgroundRepeat backgroundRepeat { get; set; }

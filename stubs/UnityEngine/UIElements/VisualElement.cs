@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): a retained element tree
-// with names, classes, inline style and event dispatch; no layout or drawing.
+// with names, classes, inline style and event dispatch.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,9 @@ namespace UnityEngine.UIElements
     public struct StyleEnum<T> where T : struct
     {
         public T value;
-        public StyleEnum(T v) { value = v; }
+        /// <summary>Null when the value was never set inline.</summary>
+        public StyleKeyword keyword;
+        public StyleEnum(T v) { value = v; keyword = StyleKeyword.Undefined; }
         public static implicit operator StyleEnum<T>(T v) => new StyleEnum<T>(v);
     }
 
@@ -83,19 +85,43 @@ namespace UnityEngine.UIElements
             list.Add(callback);
         }
 
-        /// <summary>Sends the event to this element and then up through its parents.</summary>
+        /// <summary>
+        /// Sends the event down from the root to this element (callbacks registered for the
+        /// trickle-down phase), then from this element up through its parents (the other callbacks and
+        /// the default actions).
+        /// </summary>
         public void SendEvent(EventBase evt)
         {
             evt.target ??= this;
-            for (VisualElement element = this; element != null && !evt.isPropagationStopped; element = element.parent)
+            var path = new List<VisualElement>();
+            for (VisualElement element = this; element != null; element = element.parent)
+                path.Insert(0, element);
+            foreach (VisualElement element in path)
             {
-                evt.currentTarget = element;
-                if (element.m_Callbacks.TryGetValue(evt.GetType(), out var list))
-                {
-                    foreach (var callback in list.ToList())
-                        callback.DynamicInvoke(evt);
-                }
-                element.ExecuteDefaultAction(evt);
+                if (evt.isPropagationStopped)
+                    return;
+                element.Invoke(evt, true);
+            }
+            for (int i = path.Count - 1; i >= 0 && !evt.isPropagationStopped; i--)
+            {
+                path[i].Invoke(evt, false);
+                if (!evt.isImmediatePropagationStopped)
+                    path[i].ExecuteDefaultAction(evt);
+            }
+        }
+
+        void Invoke(EventBase evt, bool trickleDown)
+        {
+            evt.currentTarget = this;
+            evt.OnCurrentTarget(this);
+            if (!m_Callbacks.TryGetValue(evt.GetType(), out var list))
+                return;
+            foreach (var callback in list.ToList())
+            {
+                if (evt.isImmediatePropagationStopped)
+                    return;
+                if ((m_TrickleDownCallbacks != null && m_TrickleDownCallbacks.Contains(callback)) == trickleDown)
+                    callback.DynamicInvoke(evt);
             }
         }
 

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): an element's geometry
-// from its inline style (left, top, width, height, scale about the top-left corner), focus,
-// pointer capture, enabled state, style sheets and repaint requests.
+// Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): an element's layout and
+// geometry (a plain flow of boxes; scale about the top-left corner), focus, pointer capture, enabled
+// state, style sheets and repaint requests.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,8 +22,6 @@ namespace UnityEngine.UIElements
     {
         public Vector3 scale { get; set; } = Vector3.one;
     }
-
-    public class StyleSheet : ScriptableObject { }
 
     public struct VisualElementStyleSheetSet
     {
@@ -56,8 +54,22 @@ namespace UnityEngine.UIElements
         /// <summary>True after MarkDirtyRepaint until the host paints the element.</summary>
         public bool isDirtyRepaint { get; internal set; }
 
-        /// <summary>The position and size in the parent's space, from the inline style (unset values are 0).</summary>
-        public Rect layout => new Rect(Pixels(style.left), Pixels(style.top), Pixels(style.width), Pixels(style.height));
+        /// <summary>
+        /// The position and size in the parent's space. An absolute element sits at its left and top;
+        /// the others follow each other in the parent's flex direction, shifted by left, top and
+        /// margin-left. An unset size is that of the content: text 8 by 16 per character, a field 100
+        /// by 16, else the children stacked. Values come from the inline style, else from the style
+        /// sheets on the element and its parents.
+        /// </summary>
+        public Rect layout
+        {
+            get
+            {
+                Vector2 size = Size();
+                Vector2 position = FlowPosition();
+                return new Rect(position.x, position.y, size.x, size.y);
+            }
+        }
 
         public Rect worldBound
         {
@@ -69,7 +81,85 @@ namespace UnityEngine.UIElements
             }
         }
 
-        static float Pixels(StyleLength length) => length.keyword == StyleKeyword.Undefined ? length.value.value : 0f;
+        bool IsShown => style.display.value != DisplayStyle.None;
+        bool IsAbsolute => (style.position.keyword != StyleKeyword.Null ? style.position.value : SheetValue("position") == "absolute" ? Position.Absolute : Position.Relative) == Position.Absolute;
+        bool IsRow => (style.flexDirection.keyword != StyleKeyword.Null ? style.flexDirection.value : SheetValue("flex-direction") == "row" ? FlexDirection.Row : FlexDirection.Column) == FlexDirection.Row;
+
+        string SheetValue(string property)
+        {
+            string value = null;
+            var chain = new List<VisualElement>();
+            for (VisualElement element = this; element != null; element = element.parent)
+                chain.Insert(0, element);
+            foreach (StyleSheet sheet in chain.SelectMany(element => element.m_StyleSheets).Where(sheet => sheet != null))
+            {
+                foreach (var (classes, properties) in sheet.m_Rules)
+                {
+                    if (classes.Any(ClassListContains) && properties.TryGetValue(property, out string found))
+                        value = found;
+                }
+            }
+            return value;
+        }
+
+        float? Length(StyleLength inline, string property)
+        {
+            if (inline.keyword == StyleKeyword.Undefined)
+                return inline.value.value;
+            string value = SheetValue(property);
+            return value != null && float.TryParse(value.Replace("px", ""), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float pixels) ? pixels : (float?)null;
+        }
+
+        Vector2 Size()
+        {
+            if (!IsShown)
+                return Vector2.zero;
+            Vector2 content = ContentSize();
+            return new Vector2(Length(style.width, "width") ?? content.x, Length(style.height, "height") ?? content.y);
+        }
+
+        Vector2 ContentSize()
+        {
+            float main = 0f, cross = 0f;
+            bool row = IsRow;
+            foreach (VisualElement child in m_Children.Where(c => c.IsShown && !c.IsAbsolute))
+            {
+                Vector2 size = child.Size();
+                float margin = child.Length(child.style.marginLeft, "margin-left") ?? 0f;
+                main += row ? size.x + margin : size.y;
+                cross = Mathf.Max(cross, row ? size.y : size.x + margin);
+            }
+            Vector2 content = row ? new Vector2(main, cross) : new Vector2(cross, main);
+            if (this is TextElement text && !string.IsNullOrEmpty(text.text))
+                content = new Vector2(Mathf.Max(content.x, 8f * text.text.Length), Mathf.Max(content.y, 16f));
+            for (Type type = GetType(); type != null; type = type.BaseType)
+            {
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(BaseField<>))
+                    content = new Vector2(Mathf.Max(content.x, 100f), Mathf.Max(content.y, 16f));
+            }
+            return content;
+        }
+
+        Vector2 FlowPosition()
+        {
+            var offset = new Vector2(Length(style.left, "left") ?? 0f, Length(style.top, "top") ?? 0f);
+            if (parent == null || IsAbsolute)
+                return offset;
+            offset.x += Length(style.marginLeft, "margin-left") ?? 0f;
+            bool row = parent.IsRow;
+            foreach (VisualElement sibling in parent.m_Children.TakeWhile(c => c != this).Where(c => c.IsShown && !c.IsAbsolute))
+            {
+                Vector2 size = sibling.Size();
+                if (row)
+                    offset.x += size.x + (sibling.Length(sibling.style.marginLeft, "margin-left") ?? 0f);
+                else
+                    offset.y += size.y;
+            }
+            return offset;
+        }
+
+        /// <summary>What generateVisualContent painted the last time the host painted the element.</summary>
+        public List<Painter2D.StrokedPath> paintedStrokes { get; internal set; } = new List<Painter2D.StrokedPath>();
 
         public Vector2 LocalToWorld(Vector2 point)
         {
