@@ -18,7 +18,7 @@ using Xunit;
 public class LogicTests
 {
     /// <summary>A graph file being written; ports are type letters in VarType order: &gt; flow, f i b s, 2 3 4 vectors, c colour, o object.</summary>
-    class Graph
+    internal class Graph
     {
         public readonly NodeFile File = new NodeFile { StringList = new(), IntList = new(), FloatList = new(), BoolList = new(), Vector4List = new() };
         public NodeFileEntry Last;
@@ -34,16 +34,14 @@ public class LogicTests
             };
             if (extra != null)
                 File.StringList[entry.ExtraDataStringId = Guid.NewGuid()] = extra;
-            File.NodePosition[entry.Identity] = new Vector2(10 * File.NodeFileEntries.Count, 20);
+            int n = File.NodeFileEntries.Count;
+            File.NodePosition[entry.Identity] = new Vector2(100 + 200 * (n % 4), 100 + 150 * (n / 4));
             File.NodeFileEntries.Add(entry);
             return entry;
         }
 
-        public static void Connect(NodeFileEntry from, int output, NodeFileEntry to, int input)
-        {
-            from.Outputs[output].ConnectionGuid = to.Inputs[input].Identity;
-            to.Inputs[input].ConnectionGuid = from.Outputs[output].Identity;
-        }
+        public static void Connect(NodeFileEntry from, int output, NodeFileEntry to, int input) =>
+            (from.Outputs[output].ConnectionGuid, to.Inputs[input].ConnectionGuid) = (to.Inputs[input].Identity, from.Outputs[output].Identity);
 
         /// <summary>Adds the node to the flow after the last one, its value inputs fed by the sources' first outputs.</summary>
         public NodeFileEntry Then(NodeFileEntry node, params NodeFileEntry[] sources)
@@ -66,7 +64,7 @@ public class LogicTests
     }
 
     /// <summary>A node giving fixed vectors and object ids to the inputs that reference its outputs.</summary>
-    class Source : NodeBase
+    internal class Source : NodeBase
     {
         public override Guid NodeClassGuid => Guid.Empty;
         public override string NodeClassName => "Source";
@@ -78,18 +76,22 @@ public class LogicTests
         }
     }
 
-    /// <summary>The scene's logic parts; a location opened here loads its graph through the reference provider.</summary>
-    sealed class LogicScene : IDisposable
+    /// <summary>The scene's logic parts and more; a location opened here loads its graph through the reference provider.</summary>
+    internal sealed class LogicScene : IDisposable
     {
-        public readonly TestScene Scene = new TestScene(
-            ("ReferenceProvider", new[] { typeof(ReferenceProvider) }),
-            ("SignalsManager", new[] { typeof(SignalsManager) }),
-            ("ObjectManager", new[] { typeof(ObjectManager) }),
-            ("LogicRunner", new[] { typeof(LogicRunner) }),
-            ("Loading", new[] { typeof(UnityEngine.UIElements.UIDocument), typeof(WorldBuilder.UI.UILoadingScreenController) }));
+        public readonly TestScene Scene;
         public readonly List<string> Logs = new List<string>();
 
-        public LogicScene() => Application.logMessageReceived += OnLog;
+        public LogicScene(params (string Name, Type[] Components)[] more)
+        {
+            Scene = new TestScene(new[]
+            {
+                ("ReferenceProvider", new[] { typeof(ReferenceProvider) }), ("SignalsManager", new[] { typeof(SignalsManager) }),
+                ("ObjectManager", new[] { typeof(ObjectManager) }), ("LogicRunner", new[] { typeof(LogicRunner) }),
+                ("Loading", new[] { typeof(UnityEngine.UIElements.UIDocument), typeof(WorldBuilder.UI.UILoadingScreenController) }),
+            }.Concat(more).ToArray());
+            Application.logMessageReceived += OnLog;
+        }
         void OnLog(string message, string stack, LogType type) => Logs.Add(message);
 
         public LogicRunner Runner => Scene.Get<LogicRunner>();
@@ -108,8 +110,7 @@ public class LogicTests
         public void Simulate(int frames)
         {
             Runner.SetRunTree(true);
-            for (int i = 0; i < frames; i++)
-                FrameLoop.Step();
+            Enumerable.Range(0, frames).ToList().ForEach(_ => FrameLoop.Step());
             Runner.SetRunTree(false);
         }
 
