@@ -85,8 +85,9 @@ public class LogicEditorTests
             Assert.Equal(space + new Vector2(30, 20), editor.Nodespace.layout.position);
             Drag(new Vector2(1, 1), update.NodeBox.worldBound.position + new Vector2(200, 80));
             Assert.Equal(new[] { update }, scene.Tree.NodeList.Values.Where(n => n.IsSelected));
-            Panel.Wheel(new Vector2(900, 500), 1);
-            Assert.Equal(1 / 1.5f, editor.Zoomer.ZoomFactor, 4);
+            Vector2 pointer = debug.NodeBox.worldBound.position;
+            Panel.Wheel(pointer, 1);
+            Assert.Equal((1 / 1.5f, pointer), (editor.Zoomer.ZoomFactor, debug.NodeBox.worldBound.position));
 
             scene.Scene.Get<UILogicEditorController>().BuildPage(false, page);
             NodeFile saved = NodeFile.LoadFromJsonString(File.ReadAllText(location.LogicPath));

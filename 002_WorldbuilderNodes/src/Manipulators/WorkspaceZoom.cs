@@ -82,7 +82,8 @@ namespace Worldbuilder.Nodes.Manipulators
                 ZoomFactor = Mathf.Clamp(ZoomFactor * m_ZoomSpeed, 0.4f, 5f);
 
             var centerAfter = m_NodeSpace.WorldToLocal(mousePos);
-            var delta = centerAfter - centerBefore;
+            // The difference is in node-space units, so it is scaled by the new zoom.
+            var delta = (centerAfter - centerBefore) * ZoomFactor;
 
             // Shifting by the difference keeps the same content under the cursor. It starts from
             // layout, the resolved position, not from the style value.
