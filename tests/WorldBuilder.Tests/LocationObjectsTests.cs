@@ -35,11 +35,6 @@ public class LocationObjectsTests : IDisposable
         public override void ExecuteCommand(Command command) => command.Do(FindAnyObjectByType<ReferenceProvider>());
     }
 
-    class TestSignal : SignalBase
-    {
-        public void Change(object value) => NotifyValueChanged(value);
-    }
-
     readonly GameObject m_Builder;
     readonly GameObject m_Sun;
     readonly GameObject m_StartPoint;
@@ -208,17 +203,19 @@ public class LocationObjectsTests : IDisposable
         light.ChangeIsShadowEnabled(false);
         Assert.Equal((0f, 1f, LightShadows.None), (lamp.GetComponent<Light>().color.r, lamp.GetComponent<Light>().color.g, lamp.GetComponent<Light>().shadows));
 
-        var connected = new TestSignal();
+        var connected = new FloatSignal("Level", false);
         light.RangeSignalConnector.AddIncoming(connected.Id);
         light.IntensitySignalConnector.AddIncoming(connected.Id);
-        connected.Change(12.5f);
-        new TestSignal().Change(99f);
+        connected.ChangeValue(12.5f);
+        new FloatSignal("Other", false).ChangeValue(99f);
         Assert.Equal((12.5f, 12.5f), (light.Range, lamp.GetComponent<Light>().range));
         Assert.Equal(12.5f, lamp.GetComponent<Light>().intensity);
 
         var visibility = lamp.GetComponent<VisibilityData>();
-        visibility.IsVisibleSignalConnector.AddIncoming(connected.Id);
-        connected.Change(false);
+        var shown = new BoolSignal("Shown", false);
+        shown.ChangeValue(true);
+        visibility.IsVisibleSignalConnector.AddIncoming(shown.Id);
+        shown.ChangeValue(false);
         Assert.False(lamp.activeSelf || visibility.IsVisible);
         visibility.ChangeVisibility(true);
         Assert.True(lamp.activeSelf);
@@ -226,8 +223,8 @@ public class LocationObjectsTests : IDisposable
         var video = lamp.GetComponent<VideoScreenData>();
         video.ChangeVideoUrl("file:///clip.mp4");
         video.ChangePlayOnStart(true);
-        video.IsPlayingSignalConnector.AddIncoming(connected.Id);
-        connected.Change(true);
+        video.IsPlayingSignalConnector.AddIncoming(shown.Id);
+        shown.ChangeValue(true);
         Assert.True(video.IsPlaying && lamp.GetComponent<VideoPlayer>().playOnAwake);
         video.Stop();
         Assert.False(video.IsPlaying);

@@ -17,5 +17,13 @@ namespace UnityEngine.UIElements
             element.RegisterCallback(callback);
             return true;
         }
+
+        public static bool UnregisterValueChangedCallback<T>(this INotifyValueChanged<T> control, EventCallback<ChangeEvent<T>> callback)
+        {
+            if (!(control is VisualElement element))
+                return false;
+            element.UnregisterCallback(callback);
+            return true;
+        }
     }
 }

@@ -6,7 +6,10 @@ namespace UnityEngine.UIElements
 {
     public abstract class TextInputBaseField<TValueType> : BaseField<TValueType>
     {
-        protected TextInputBaseField(string label) : base(label, new VisualElement()) { }
+        protected TextInputBaseField(string label) : base(label, new VisualElement { name = "unity-text-input" })
+        {
+            focusable = true;
+        }
 
         /// <summary>With delayed updates a typed value is committed on Enter or when the field loses focus.</summary>
         public bool isDelayed { get; set; }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): the element members the
 // builder's controls use beyond the tree itself: tooltip, class toggling, enabled state, the panel
-// it shows in, its transform, and its laid-out size (always zero: nothing is laid out).
+// it shows in, its transform, and its resolved size (always zero).
 using System;
 using System.Linq;
 
@@ -16,7 +16,6 @@ namespace UnityEngine.UIElements
         public bool enabledInHierarchy => enabledSelf && (parent == null || parent.enabledInHierarchy);
         public ITransform transform => m_Transform;
         public IResolvedStyle resolvedStyle => ResolvedStyle.Empty;
-        public Rect worldBound => new Rect(m_Transform.position.x, m_Transform.position.y, 0f, 0f);
 
         /// <summary>The element children go to; a plain element holds them itself.</summary>
         public virtual VisualElement contentContainer => this;

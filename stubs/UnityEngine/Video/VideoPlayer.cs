@@ -1,5 +1,5 @@
 // Stand-in for the engine's VideoPlayer component (host program, not rebuilt): it keeps its source,
-// settings, where it renders to and its play state; no video is decoded or shown.
+// or clip, settings, where it renders to and its play state; no video is decoded or shown.
 namespace UnityEngine.Video
 {
     public enum VideoRenderMode
@@ -11,8 +11,11 @@ namespace UnityEngine.Video
         APIOnly
     }
 
+    public class VideoClip : Object { }
+
     public sealed class VideoPlayer : Behaviour
     {
+        public VideoClip clip { get; set; }
         public string url { get; set; } = "";
         public VideoRenderMode renderMode { get; set; }
         public RenderTexture targetTexture { get; set; }
@@ -22,7 +25,7 @@ namespace UnityEngine.Video
         public bool isPlaying { get; private set; }
 
         /// <summary>Plays only with a source, as the engine does.</summary>
-        public void Play() => isPlaying = !string.IsNullOrEmpty(url);
+        public void Play() => isPlaying = clip != null || !string.IsNullOrEmpty(url);
 
         public void Pause() => isPlaying = false;
 

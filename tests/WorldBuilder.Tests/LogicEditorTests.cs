@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UIElements;
+using WorldBuilder.Nodes;
+using WorldBuilder.UI;
+using Worldbuilder.Nodes.FileIO;
+using Xunit;
+
+/// <summary>The Logic page's node editor, worked with the host's pointer and keys.</summary>
+public class LogicEditorTests
+{
+    static void Drag(Vector2 from, Vector2 to, MouseButton button = MouseButton.LeftMouse)
+    {
+        foreach (Action step in new Action[] { () => Panel.PointerDown(from, button), () => Panel.PointerMove(to), () => Panel.PointerUp(to, button) })
+        {
+            step();
+            FrameLoop.Step();
+        }
+    }
+
+    static Vector2 Port(NodeBase node, int index, bool output) =>
+        (output ? node.Outputs[index].ConnectorSymbol : node.Inputs[index].ConnectorSymbol).worldBound.center;
+
+    static string[] Items() => UIDocument.PanelRoot.Q<ListView>("VarList").Query<Label>().ToList().Select(l => l.text).ToArray();
+
+    [Fact]
+    public void TheLogicPageShowsTheGraphAndItsEditsAreSavedAndRunWhenItCloses()
+    {
+        using var scene = new LogicTests.LogicScene(("LogicController", new[] { typeof(UILogicEditorController), typeof(NodeTreeVisualizer) }),
+            ("LogicSimulation", new[] { typeof(UILogicSimulationController) }), ("SearchDialogPrefab", new[] { typeof(UIDocument), typeof(SearchDialog) }),
+            ("Cursor", new[] { typeof(CursorController) }));
+        var g = new LogicTests.Graph();
+        var entries = new[] { g.Node(UpdateNode.NODE_GUID, "", ">f"), g.Float(2.5f), g.Value(IntNode.NODE_GUID, 'i', 3), g.Node(DebugNode.NODE_GUID, ">s", ">") };
+        var (page, toolbar) = (new VisualElement { name = "Page" }, new VisualElement { name = "Toolbar" });
+        UIDocument.PanelRoot.Add(page);
+        UIDocument.PanelRoot.Add(toolbar);
+        try
+        {
+            var location = scene.Open("Editor", g);
+            var editor = scene.Scene.Get<NodeTreeVisualizer>();
+            var (update, number, count, debug) = (scene.Tree.NodeList[entries[0].Identity], scene.Tree.NodeList[entries[1].Identity],
+                scene.Tree.NodeList[entries[2].Identity], scene.Tree.NodeList[entries[3].Identity]);
+            scene.Scene.Get<UILogicEditorController>().BuildPage(true, page);
+            FrameLoop.Step();
+            Assert.Equal(entries.Select(e => g.File.NodePosition[e.Identity]), new[] { update, number, count, debug }.Select(n => n.NodeBox.layout.position));
+
+            Panel.PointerMove(new Vector2(900, 200));
+            Panel.KeyDown(KeyCode.F8);
+            FrameLoop.Step();
+            Assert.Contains("Update", Items());
+            UIDocument.PanelRoot.Q<TextField>("TextField").value = "x*";
+            Assert.Equal(new[] { "x*y", "x*(x,y)", "x*(x,y,z)" }, Items());
+            Vector2 title = UIDocument.PanelRoot.Q("Titlebar").worldBound.center;
+            Drag(title, title + new Vector2(30, 10));
+            Assert.Equal(new Vector2(930, 210), UIDocument.PanelRoot.Q("SearchBox").worldBound.position);
+            Panel.KeyDown(KeyCode.Escape);
+            FrameLoop.Step();
+            Assert.Null(UIDocument.PanelRoot.Q("SearchBox"));
+
+            Drag(Port(number, 0, true), new Vector2(700, 600));
+            UIDocument.PanelRoot.Q<TextField>("TextField").value = "x*y";
+            Vector2 item = UIDocument.PanelRoot.Q<ListView>("VarList").Query<Label>().First().worldBound.center;
+            Panel.PointerDown(item);
+            Panel.PointerUp(item);
+            FrameLoop.Step();
+            FrameLoop.Step();
+            NodeBase multiply = scene.Tree.NodeList.Values.OfType<MultiplyNode>().Single();
+            Assert.Equal((new Vector2(700, 600), number.Outputs[0].OutputGuid), (multiply.NodeBox.worldBound.position, multiply.Inputs[1].OutputReference));
+            Assert.Null(UIDocument.PanelRoot.Q("SearchBox"));
+            Drag(Port(number, 0, true), Port(multiply, 2, false));
+            Drag(Port(update, 0, true), Port(multiply, 0, false));
+            Drag(Port(multiply, 0, true), Port(debug, 0, false));
+            Drag(Port(multiply, 1, true), Port(debug, 1, false));
+            Assert.Equal(new[] { NodeFactory.VarType.Float, NodeFactory.VarType.Float, NodeFactory.VarType.String, NodeFactory.VarType.Flow, NodeFactory.VarType.Flow }
+                .Select(t => NodeTree.VarTypeColor(t).ToString()), editor.Workspace.paintedStrokes.Select(s => s.color.ToString()).OrderBy(c => c));
+
+            Drag(count.NodeBox.worldBound.position + new Vector2(4, 4), count.NodeBox.worldBound.position + new Vector2(4, 4));
+            Panel.KeyDown(KeyCode.Delete);
+            Vector2 grip = debug.NodeBox.worldBound.position + new Vector2(4, 4);
+            Drag(grip, grip + new Vector2(50, 20));
+            Vector2 space = editor.Nodespace.layout.position;
+            Drag(new Vector2(1500, 900), new Vector2(1530, 920), MouseButton.RightMouse);
+            Assert.Equal(space + new Vector2(30, 20), editor.Nodespace.layout.position);
+            Drag(new Vector2(1, 1), update.NodeBox.worldBound.position + new Vector2(200, 80));
+            Assert.Equal(new[] { update }, scene.Tree.NodeList.Values.Where(n => n.IsSelected));
+            Vector2 pointer = debug.NodeBox.worldBound.position;
+            Panel.Wheel(pointer, 1);
+            Assert.Equal((1 / 1.5f, pointer), (editor.Zoomer.ZoomFactor, debug.NodeBox.worldBound.position));
+
+            scene.Scene.Get<UILogicEditorController>().BuildPage(false, page);
+            NodeFile saved = NodeFile.LoadFromJsonString(File.ReadAllText(location.LogicPath));
+            Assert.Equal(new[] { update, number, debug, multiply }.Select(n => n.NodeInstanceGuid), saved.NodeFileEntries.Select(e => e.Identity));
+            Assert.Equal((new Vector2(750, 120), new Vector2(750, 200)), (saved.NodePosition[debug.NodeInstanceGuid], saved.NodePosition[multiply.NodeInstanceGuid]));
+            scene.Scene.Get<UILogicSimulationController>().Setup(toolbar);
+            Button simulate = toolbar.Q<Button>("LogicSimulationButton");
+            Assert.Equal("Start Simulation", simulate.text);
+            Panel.PointerDown(simulate.worldBound.center);
+            Panel.PointerUp(simulate.worldBound.center);
+            FrameLoop.Step();
+            Assert.Equal(("Stop Simulation", true, true), (simulate.text, scene.Runner.IsRunning, scene.Logs.Contains("6.25")));
+        }
+        finally
+        {
+            page.RemoveFromHierarchy();
+            toolbar.RemoveFromHierarchy();
+        }
+    }
+}
