@@ -23,7 +23,7 @@ public class LogicEditorTests
     static Vector2 Port(NodeBase node, int index, bool output) =>
         (output ? node.Outputs[index].ConnectorSymbol : node.Inputs[index].ConnectorSymbol).worldBound.center;
 
-    static string[] Items() => UIDocument.PanelRoot.Q<ListView>("VarList").Query<Label>().ToList().Select(l => l.text).ToArray();
+    static string[] Items() => UIDocument.PanelRoot.Q<ListView>("VarList").Query().ToList().OfType<Label>().Select(l => l.text).ToArray();
 
     [Fact]
     public void TheLogicPageShowsTheGraphAndItsEditsAreSavedAndRunWhenItCloses()
@@ -61,7 +61,7 @@ public class LogicEditorTests
 
             Drag(Port(number, 0, true), new Vector2(700, 600));
             UIDocument.PanelRoot.Q<TextField>("TextField").value = "x*y";
-            Vector2 item = UIDocument.PanelRoot.Q<ListView>("VarList").Query<Label>().First().worldBound.center;
+            Vector2 item = UIDocument.PanelRoot.Q<ListView>("VarList").Query().ToList().OfType<Label>().First().worldBound.center;
             Panel.PointerDown(item);
             Panel.PointerUp(item);
             FrameLoop.Step();

@@ -64,10 +64,6 @@ namespace UnityEngine.UIElements
         public bool ctrlKey => (modifiers & EventModifiers.Control) != 0;
 
         internal override void OnCurrentTarget(VisualElement element) => localPosition = element.WorldToLocal(position);
-
-        public bool shiftKey => (modifiers & EventModifiers.Shift) != 0;
-        public bool altKey => (modifiers & EventModifiers.Alt) != 0;
-        public bool commandKey => (modifiers & EventModifiers.Command) != 0;
     }
 
     public class PointerDownEvent : PointerEventBase { }
@@ -77,19 +73,13 @@ namespace UnityEngine.UIElements
     public class WheelEvent : EventBase
     {
         public Vector2 mousePosition { get; set; }
-        public Vector2 localMousePosition { get; set; }
         public Vector3 delta { get; set; }
-        public EventModifiers modifiers { get; set; }
-
-        internal override void OnCurrentTarget(VisualElement element) => localMousePosition = element.WorldToLocal(mousePosition);
     }
 
     public class KeyDownEvent : EventBase
     {
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
         public EventModifiers modifiers { get; set; }
-        public bool ctrlKey => (modifiers & EventModifiers.Control) != 0;
     }
 
     public class FocusOutEvent : EventBase { }

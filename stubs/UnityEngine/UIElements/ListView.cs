@@ -42,9 +42,6 @@ namespace UnityEngine.UIElements
 
         public object selectedItem => m_SelectedIndex >= 0 && m_ItemsSource != null && m_SelectedIndex < m_ItemsSource.Count ? m_ItemsSource[m_SelectedIndex] : null;
 
-        /// <summary>Chooses the selected item, as a double click or Enter does.</summary>
-        public void ChooseSelection() => itemsChosen?.Invoke(SelectedItems());
-
         public void Rebuild()
         {
             Clear();

@@ -6,12 +6,6 @@ namespace UnityEngine.UIElements
 {
     public class MeshGenerationContext
     {
-        public MeshGenerationContext(VisualElement visualElement)
-        {
-            this.visualElement = visualElement;
-        }
-
-        public VisualElement visualElement { get; }
         public Painter2D painter2D { get; } = new Painter2D();
     }
 
@@ -35,7 +29,6 @@ namespace UnityEngine.UIElements
 
         public void BeginPath() => m_Path = new List<Vector2>();
         public void MoveTo(Vector2 point) => m_Path.Add(point);
-        public void LineTo(Vector2 point) => m_Path.Add(point);
 
         public void BezierCurveTo(Vector2 p1, Vector2 p2, Vector2 p3)
         {

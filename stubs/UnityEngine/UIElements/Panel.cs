@@ -104,7 +104,7 @@ namespace UnityEngine.UIElements
             foreach (VisualElement element in Root.Descendants().Where(e => e.isDirtyRepaint).ToList())
             {
                 element.isDirtyRepaint = false;
-                var context = new MeshGenerationContext(element);
+                var context = new MeshGenerationContext();
                 element.generateVisualContent?.Invoke(context);
                 element.paintedStrokes = context.painter2D.strokes;
             }

@@ -43,15 +43,6 @@ namespace UnityEngine.UIElements
         public static implicit operator StyleLength(Length value) => new StyleLength(value);
     }
 
-    public struct StyleFloat
-    {
-        public float value;
-
-        public StyleFloat(float value) { this.value = value; }
-
-        public static implicit operator StyleFloat(float value) => new StyleFloat(value);
-    }
-
     public struct StyleColor
     {
         public Color value;

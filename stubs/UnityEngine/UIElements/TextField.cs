@@ -17,7 +17,6 @@ namespace UnityEngine.UIElements
         }
 
         public bool multiline { get; set; }
-        public bool isReadOnly { get; set; }
 
         public override void SetValueWithoutNotify(string newValue) => base.SetValueWithoutNotify(newValue ?? "");
     }

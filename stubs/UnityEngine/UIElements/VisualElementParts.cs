@@ -30,7 +30,6 @@ namespace UnityEngine.UIElements
         internal VisualElementStyleSheetSet(List<StyleSheet> sheets) { m_Sheets = sheets; }
 
         public void Add(StyleSheet styleSheet) => m_Sheets.Add(styleSheet);
-        public int count => m_Sheets.Count;
     }
 
     public partial class VisualElement
@@ -184,7 +183,6 @@ namespace UnityEngine.UIElements
         public void MarkDirtyRepaint() => isDirtyRepaint = true;
 
         public bool enabledSelf => m_EnabledSelf;
-        public bool enabledInHierarchy => m_EnabledSelf && (parent == null || parent.enabledInHierarchy);
 
         public void SetEnabled(bool value) => m_EnabledSelf = value;
 
@@ -197,14 +195,6 @@ namespace UnityEngine.UIElements
             VisualElement previous = focusedElement;
             focusedElement = target;
             previous?.SendEvent(new FocusOutEvent());
-        }
-
-        public void Blur()
-        {
-            if (focusedElement != this)
-                return;
-            focusedElement = null;
-            SendEvent(new FocusOutEvent());
         }
 
         public void CapturePointer(int pointerId) => s_PointerCaptures[pointerId] = this;
@@ -255,15 +245,11 @@ namespace UnityEngine.UIElements
         internal UQueryBuilder(IEnumerable<T> matches) { m_Matches = matches; }
 
         public List<T> ToList() => m_Matches.ToList();
-        public T First() => m_Matches.FirstOrDefault();
     }
 
     public static class UQueryExtensionsParts
     {
         public static UQueryBuilder<VisualElement> Query(this VisualElement e, string name = null, string className = null) =>
             new UQueryBuilder<VisualElement>(e.Descendants().Where(x => (name == null || x.name == name) && (className == null || x.ClassListContains(className))).ToList());
-
-        public static UQueryBuilder<T> Query<T>(this VisualElement e, string name = null, string className = null) where T : VisualElement =>
-            new UQueryBuilder<T>(e.Descendants().OfType<T>().Where(x => (name == null || x.name == name) && (className == null || x.ClassListContains(className))).ToList());
     }
 }
