@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         internal bool m_Destroyed;
 
@@ -60,6 +60,8 @@ namespace UnityEngine
 
         public Transform transform => (Transform)m_Components[0];
         public GameObject gameObject => this;
+        /// <summary>The layer the object is on; 0 is the Default layer.</summary>
+        public int layer { get; set; }
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -96,6 +98,10 @@ namespace UnityEngine
         public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
 
         public Component GetComponent(Type type) => m_Components.FirstOrDefault(type.IsInstanceOfType);
+
+        /// <summary>The component on this object, else on the nearest parent that has one.</summary>
+        public T GetComponentInParent<T>() =>
+            m_Components.OfType<T>().Any() || transform.parent == null ? GetComponent<T>() : transform.parent.gameObject.GetComponentInParent<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -181,6 +187,9 @@ namespace UnityEngine
             get => localRotation.eulerAngles;
             set => localRotation = Quaternion.Euler(value);
         }
+
+        public Vector3 right => rotation * new Vector3(1f, 0f, 0f);
+        public Vector3 up => rotation * new Vector3(0f, 1f, 0f);
 
         public Vector3 lossyScale => m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
 

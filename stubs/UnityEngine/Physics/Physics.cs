@@ -42,6 +42,12 @@ namespace UnityEngine
                 .ToArray();
         }
 
+        /// <summary>Every hit within the distance on a layer of the mask, nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
+        {
+            return RaycastAll(ray, maxDistance).Where(h => (layerMask & (1 << h.collider.gameObject.layer)) != 0).ToArray();
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
         {
             RaycastHit[] hits = RaycastAll(ray, maxDistance);
