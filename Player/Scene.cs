@@ -23,6 +23,16 @@ namespace WorldBuilder.Player
             ("PopupSystem", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.PopupSystem) }),
             ("ColorPicker", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIColorPickerController) }),
             ("UICustomThemeLoader", new[] { typeof(WorldBuilder.UI.UICustomThemeLoader) }),
+            ("PluginProvider", new[] { typeof(WorldBuilder.Plugins.PluginProvider) }),
+            ("ProgressScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProgressScreenController) }),
+            ("AssetDataProvider", new[] { typeof(WorldBuilder.UI.UIAssetDataProvider) }),
+            ("AssetManager", new[] { typeof(WorldBuilder.UI.UIAssetManagerController) }),
+            ("Main Camera", new[] { typeof(Camera) }),
+            ("MouseHandler", new[] { typeof(WorldBuilder.Editor.MouseHandler) }),
+            ("WorldEditor", new[] { typeof(WorldBuilder.Editor.WorldEditor) }),
+            ("ObjectManager", new[] { typeof(WorldBuilder.Core.Components.ObjectManager) }),
+            ("AssetsManager", new[] { typeof(WorldBuilder.AssetManagment.SpecialAssetsProvider), typeof(WorldBuilder.AssetManagment.PlacingManager), typeof(WorldBuilder.AssetManagment.AssetsManager) }),
+            ("PlacingToolbar", new[] { typeof(WorldBuilder.UI.UIPlacingToolbarController) }),
         };
 
         /// <summary>Loads the builder's scene.</summary>
@@ -75,6 +85,9 @@ namespace WorldBuilder.Player
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    // The scene's layer masks take every layer.
+                    if (field.FieldType == typeof(LayerMask) && field.IsDefined(typeof(SerializeField)))
+                        field.SetValue(owner, (LayerMask)~0);
                     if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(owner) != null)
                         continue;
                     if (typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType.IsInterface)

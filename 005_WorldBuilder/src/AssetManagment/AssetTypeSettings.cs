@@ -1,10 +1,14 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
+using WorldBuilder.Core.Components;
 
 namespace WorldBuilder.AssetManagment
 {
     /// <summary>
-    /// The file endings each asset type takes, written without the dot.
+    /// The file endings each asset type takes, written without the dot, and the data component an
+    /// asset of each type is applied to.
     /// </summary>
     public static class AssetTypeSettings
     {
@@ -38,6 +42,27 @@ namespace WorldBuilder.AssetManagment
             return AssetTypes.Empty;
         }
 
+        /// <summary>
+        /// The data component the asset applier writes an asset of the type into; null for types
+        /// that are not applied.
+        /// </summary>
+        public static Type GetApplyComponentType(AssetTypes assetType)
+        {
+            if (s_ApplyComponentTypeByAssetType.TryGetValue(assetType, out Type componentType))
+                return componentType;
+
+            return null;
+        }
+
+        /// <summary>
+        /// Whether the object carries the data component that an asset of the type is applied to.
+        /// </summary>
+        public static bool HasRequiredComponent(GameObject target, AssetTypes assetType)
+        {
+            Type componentType = GetApplyComponentType(assetType);
+            return target != null && componentType != null && target.GetComponent(componentType) != null;
+        }
+
         #endregion Public Methods
 
         #region Private Fields
@@ -50,6 +75,17 @@ namespace WorldBuilder.AssetManagment
             { AssetTypes.Audio, new[] { "mp3", "wav", "ogg" } },
             { AssetTypes.Videos, new[] { "mp4", "webm", "m4v", "ogv" } },
             { AssetTypes.Mov, new[] { "mov" } },
+        };
+
+        private static readonly Dictionary<AssetTypes, Type> s_ApplyComponentTypeByAssetType = new Dictionary<AssetTypes, Type>
+        {
+            { AssetTypes.Materials, typeof(VisualObjectData) },
+            { AssetTypes.Images, typeof(ImageScreenData) },
+            { AssetTypes.ImageCollection, typeof(ImageCollectionScreenData) },
+            { AssetTypes.TextFiles, typeof(TextObjectData) },
+            { AssetTypes.TextAnnotation, typeof(TextObjectData) },
+            { AssetTypes.Audio, typeof(AudioData) },
+            { AssetTypes.Videos, typeof(VideoScreenData) },
         };
 
         #endregion Private Fields

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using WorldBuilder.Core.Components;
+using WorldBuilder.Editor;
 using WorldBuilder.Plugins;
 
 namespace WorldBuilder.AssetManagment

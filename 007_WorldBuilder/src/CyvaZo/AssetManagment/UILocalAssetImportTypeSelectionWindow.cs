@@ -6,7 +6,6 @@ using WorldBuilder.Core.Localization;
 using WorldBuilder.Plugins;
 using WorldBuilder.Plugins.UI;
 using WorldBuilder.UI;
-using WorldBuilder.Utilities;
 
 namespace CyvaZo.AssetManagment
 {

@@ -8,7 +8,8 @@ namespace CyvaZo.AssetManagment
 {
     /// <summary>
     /// Imports local files as assets: opens the import panel for a type and imports what the
-    /// panel hands back through the builder's asset importer.
+    /// panel hands back through the builder's asset importer, then has the Assets page list the
+    /// assets again.
     /// </summary>
     public static class UILocalAssetImporter
     {
@@ -28,6 +29,8 @@ namespace CyvaZo.AssetManagment
             m_LastImportData = importData;
 
             Process importProcess = referenceProvider.AssetImporter.CreateImportProcess(importData);
+            // The Assets page lists the new asset once the import has ended.
+            importProcess.onFinished += status => referenceProvider.AssetManagerController?.Refresh();
             referenceProvider.ProgressScreen.Show(importProcess);
             importProcess.Start();
         }
