@@ -23,6 +23,11 @@ namespace WorldBuilder.Player
             ("PopupSystem", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.PopupSystem) }),
             ("ColorPicker", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIColorPickerController) }),
             ("UICustomThemeLoader", new[] { typeof(WorldBuilder.UI.UICustomThemeLoader) }),
+            ("PluginProvider", new[] { typeof(WorldBuilder.Plugins.PluginProvider) }),
+            ("ProcessManager", new[] { typeof(Daltavio.Processes.ProcessManager) }),
+            ("ProgressScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProgressScreenController) }),
+            ("WorldMenu", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIWorldMenuController), typeof(WorldBuilder.UI.UIMultiuserPageController), typeof(WorldBuilder.UI.UIExportPageController), typeof(WorldBuilder.UI.UIPublishingTargetsPageController), typeof(WorldBuilder.UI.UIPublishingPageController) }),
+            ("DeveloperDashboard", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIDeveloperDashboardController) }),
         };
 
         /// <summary>Loads the builder's scene.</summary>
@@ -49,7 +54,8 @@ namespace WorldBuilder.Player
 
         /// <summary>
         /// A reference goes to a component of the field's type, on the same object first; a UIDocument's
-        /// view is the UXML named after the other component on its object, where there is one.
+        /// view is the UXML named after the other component on its object, where there is one; a
+        /// template field's view is named after its class and the field (see TemplateName).
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
         {
@@ -83,6 +89,8 @@ namespace WorldBuilder.Player
                             ?? components.FirstOrDefault(field.FieldType.IsInstanceOfType);
                         field.SetValue(owner, target);
                     }
+                    else if (field.FieldType == typeof(VisualTreeAsset) && File.Exists(ViewPath(TemplateName(type, field))))
+                        field.SetValue(owner, VisualTreeAsset.Load(ViewPath(TemplateName(type, field))));
                     else if (field.FieldType.IsClass && field.FieldType.IsSerializable && field.FieldType.Assembly != typeof(object).Assembly
                         && !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
                     {
@@ -92,6 +100,13 @@ namespace WorldBuilder.Player
                     }
                 }
             }
+        }
+
+        /// <summary>A template field m_XTemplate (or m_X) of a class C is the view UI/C.X.uxml.</summary>
+        static string TemplateName(Type type, FieldInfo field)
+        {
+            string name = field.Name.StartsWith("m_") ? field.Name.Substring(2) : field.Name;
+            return type.Name + "." + (name.EndsWith("Template") ? name.Substring(0, name.Length - "Template".Length) : name);
         }
 
         static string ViewPath(string viewName) => Path.Combine(AppContext.BaseDirectory, "UI", viewName + ".uxml");

@@ -59,11 +59,24 @@ namespace UnityEngine
             return path;
         }
 
+        [ThreadStatic] static bool s_InLogCallback;
+
+        /// <summary>A message logged by a log callback goes to the console only, not to the callbacks again.</summary>
         internal static void Log(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
             (type == LogType.Log ? Console.Out : Console.Error).WriteLine(text);
-            logMessageReceived?.Invoke(text, Environment.StackTrace, type);
+            if (s_InLogCallback)
+                return;
+            s_InLogCallback = true;
+            try
+            {
+                logMessageReceived?.Invoke(text, Environment.StackTrace, type);
+            }
+            finally
+            {
+                s_InLogCallback = false;
+            }
         }
     }
 

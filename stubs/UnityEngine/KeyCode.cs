@@ -4,6 +4,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Escape = 27
+        Return = 13,
+        Escape = 27,
+        KeypadEnter = 271
     }
 }

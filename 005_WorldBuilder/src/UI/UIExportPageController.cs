@@ -10,7 +10,6 @@ using WorldBuilder.Core.Processes;
 using WorldBuilder.Plugins;
 using UnityEngine;
 using UnityEngine.UIElements;
-using UnityEngine.UIElements.Experimental;
 
 namespace WorldBuilder.UI
 {

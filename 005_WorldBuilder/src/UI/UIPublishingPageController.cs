@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Daltavio.Processes;
 using WorldBuilder.Core;
 using WorldBuilder.Core.Commands;
-using WorldBuilder.Core.Entities;
 using WorldBuilder.Core.Processes;
 using WorldBuilder.Plugins;
 using WorldBuilder.Publishing;
@@ -33,7 +32,7 @@ namespace WorldBuilder.UI
 		[SerializeField] private UIElementFactory m_ElementFactory;
 		[SerializeField] private ReferenceProvider m_ReferenceProvider;
 		
-		private const string DATE_FORMAT_PATTERN = "yyyy-MM-dd hh-mm-ss";
+		private const string DATE_FORMAT_PATTERN = "yyyy-MM-dd HH-mm-ss";
 
 		private VisualElement m_PageRoot;
 		private bool m_IsOpen;
@@ -146,8 +145,6 @@ namespace WorldBuilder.UI
 				
 				var labelExportName = new Label { text = export.Name };
 				
-				// The "hh" pattern gives a 12-hour clock with no AM/PM marker, so 09:00 and 21:00
-				// both show as 09.
 				var labelExportTimeStamp = new Label { text = export.ExportTimeStamp.ToString(DATE_FORMAT_PATTERN) };
 
 				var actionsRow = new VisualElement();

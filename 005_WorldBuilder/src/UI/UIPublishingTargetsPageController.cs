@@ -2,13 +2,11 @@ using System;
 using Daltavio.Processes;
 using WorldBuilder.Core;
 using WorldBuilder.Core.Commands;
-using WorldBuilder.Core.Entities;
 using WorldBuilder.Core.Processes;
 using WorldBuilder.Plugins;
 using WorldBuilder.Publishing;
 using UnityEngine;
 using UnityEngine.UIElements;
-using UnityEngine.UIElements.Experimental;
 
 namespace WorldBuilder.UI
 {

@@ -1,5 +1,4 @@
 using WorldBuilder.Core.Commands;
-using WorldBuilder.Core.Entities;
 using UnityEngine;
 using UnityEngine.UIElements;
 

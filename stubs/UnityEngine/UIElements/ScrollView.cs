@@ -2,7 +2,7 @@
 // can scroll; nothing is laid out, so it holds its content itself.
 namespace UnityEngine.UIElements
 {
-    public class ScrollView : VisualElement
+    public partial class ScrollView : VisualElement
     {
         public ScrollView() : this(ScrollViewMode.Vertical) { }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's UI documents (host program, not rebuilt): a view is read from its
-// UXML file, each element tag making the UI Toolkit element of that name.
+// UXML file, each element tag making the UI Toolkit element of that name and each attribute setting its
+// property of that name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +53,13 @@ namespace UnityEngine.UIElements
                         break;
                     case "text" when element is TextElement textElement:
                         textElement.text = attribute.Value;
+                        break;
+                    default:
+                        // Another attribute sets the property of its name: high-value sets highValue.
+                        string property = string.Concat(attribute.Name.LocalName.Split('-').Select((part, i) => i == 0 ? part : char.ToUpperInvariant(part[0]) + part.Substring(1)));
+                        var info = type.GetProperty(property);
+                        if (info != null && info.CanWrite)
+                            info.SetValue(element, Convert.ChangeType(attribute.Value, info.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
                         break;
                 }
             }

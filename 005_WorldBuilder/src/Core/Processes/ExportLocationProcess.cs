@@ -90,7 +90,7 @@ namespace WorldBuilder.Core.Processes
                 string multiuserAddress = m_ReferenceProvider.Project.ProjectSettings.ReadString("MultiuserAddress", "");
                 vrml = VrmlGenerator.InsertData(vrml, "%MULTIUSER_ADDRESS%", multiuserAddress);
 
-                int multiuserPort = m_ReferenceProvider.Project.ProjectSettings.ReadInt("MultiuserPort", 0);
+                int multiuserPort = m_ReferenceProvider.Project.ProjectSettings.ReadInt("MultiuserPort", 8080);
                 vrml = VrmlGenerator.InsertData(vrml, "%MULTIUSER_PORT%", multiuserPort.ToString());
             }
 
