@@ -36,6 +36,16 @@ namespace Daltavio.Processes
         }
         #endregion
 
+        #region Methods - Private
+        /// <summary>
+        /// The scene's manager is the instance, also when another was made before it.
+        /// </summary>
+        private void Awake()
+        {
+            s_Instance = this;
+        }
+        #endregion
+
         #region Methods - Internal
         internal void StartProcess(Process process)
         {
