@@ -1,7 +1,7 @@
 // The host's part for the builder: loads the scene, runs the frame loop and reads typed input lines:
 //   show                      prints the visible UI as an indented tree
 //   click <name or text>      clicks the visible element with that name, else with that text
-//   type <name> <text>        sets the value of the visible field with that name
+//   type <name> <text>        sets the value of the visible field with that name (or label text)
 //   key <key>                 presses a keyboard key (for example F12)
 //   wait <seconds>            runs the frame loop for that long on its own clock
 //   quit                      ends the program (so does the end of the input)
@@ -110,6 +110,9 @@ namespace WorldBuilder.Player
         static void Type(string name, string text)
         {
             VisualElement element = Find(name);
+            // A field is also found by its label's text.
+            while (element != null && element.GetType().GetProperty("value") == null)
+                element = element.parent;
             var property = element?.GetType().GetProperty("value");
             if (property == null)
                 Console.WriteLine("? no field: " + name);
