@@ -10,6 +10,7 @@ using WorldBuilder.Core.Processes;
 using WorldBuilder.Plugins;
 using UnityEngine;
 using UnityEngine.UIElements;
+using UnityEngine.UIElements.Experimental;
 
 namespace WorldBuilder.UI
 {

@@ -7,6 +7,7 @@ using WorldBuilder.Plugins;
 using WorldBuilder.Publishing;
 using UnityEngine;
 using UnityEngine.UIElements;
+using UnityEngine.UIElements.Experimental;
 
 namespace WorldBuilder.UI
 {
