@@ -39,6 +39,9 @@ namespace WorldBuilder.Player
             ("WorldEditor", new[] { typeof(WorldBuilder.Editor.WorldEditor) }),
             ("AssetsManager", new[] { typeof(WorldBuilder.AssetManagment.SpecialAssetsProvider), typeof(WorldBuilder.AssetManagment.PlacingManager), typeof(WorldBuilder.AssetManagment.AssetsManager) }),
             ("PlacingToolbar", new[] { typeof(WorldBuilder.UI.UIPlacingToolbarController) }),
+            ("ProcessManager", new[] { typeof(Daltavio.Processes.ProcessManager) }),
+            ("WorldMenu", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIWorldMenuController), typeof(WorldBuilder.UI.UIMultiuserPageController), typeof(WorldBuilder.UI.UIExportPageController), typeof(WorldBuilder.UI.UIPublishingTargetsPageController), typeof(WorldBuilder.UI.UIPublishingPageController) }),
+            ("DeveloperDashboard", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIDeveloperDashboardController) }),
         };
 
         /// <summary>Loads the builder's scene.</summary>
@@ -69,8 +72,9 @@ namespace WorldBuilder.Player
         /// <summary>
         /// A reference goes to a component of the field's type, on the same object first, a GameObject
         /// reference to the object named after the field, a style sheet to the USS file named after the
-        /// class that declares it; a UIDocument's view is the UXML named after the other component on
-        /// its object, where there is one.
+        /// class that declares it, a template field to the view named after its class and the field
+        /// (see TemplateName); a UIDocument's view is the UXML named after the other component on its
+        /// object, where there is one.
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
         {
@@ -111,6 +115,8 @@ namespace WorldBuilder.Player
                         field.SetValue(owner, StyleSheet.Load(ViewPath(type.Name, ".uss")));
                     else if (field.FieldType == typeof(GameObject))
                         field.SetValue(owner, components.Select(c => c.gameObject).FirstOrDefault(g => g.name == ObjectName(field.Name)));
+                    else if (field.FieldType == typeof(VisualTreeAsset) && File.Exists(ViewPath(TemplateName(type, field))))
+                        field.SetValue(owner, VisualTreeAsset.Load(ViewPath(TemplateName(type, field))));
                     else if (field.FieldType.IsClass && field.FieldType.IsSerializable && field.FieldType.Assembly != typeof(object).Assembly
                         && !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
                     {
@@ -120,6 +126,13 @@ namespace WorldBuilder.Player
                     }
                 }
             }
+        }
+
+        /// <summary>A template field m_XTemplate (or m_X) of a class C is the view UI/C.X.uxml.</summary>
+        static string TemplateName(Type type, FieldInfo field)
+        {
+            string name = field.Name.StartsWith("m_") ? field.Name.Substring(2) : field.Name;
+            return type.Name + "." + (name.EndsWith("Template") ? name.Substring(0, name.Length - "Template".Length) : name);
         }
 
         /// <summary>A GameObject field m_X or m_XGO refers to the object named X.</summary>

@@ -14,7 +14,7 @@ using WorldBuilder.Settings;
 using WorldBuilderModelImport.AssimpNetImplementation;
 using Xunit;
 
-public class AssetsTests
+public class AssetsTests : IDisposable
 {
     static readonly List<AssetTypes> AllTypes = Enum.GetValues<AssetTypes>().ToList();
 
@@ -54,10 +54,17 @@ public class AssetsTests
         RunUntil(() => welcome.IsLoaded);
         Assert.Same(welcome, loaded);
         Assert.Equal("Welcome to this world.\n", ((TextAsset)welcome.GetObject()).text);
+        UnityEngine.Object.Destroy(references.gameObject);
     }
 
     // A project whose Assets folder the imports go into; the files to import lie in their own folder.
     readonly ReferenceProvider m_References = NewReferenceProvider();
+
+    public void Dispose()
+    {
+        UnityEngine.Object.Destroy(m_References.gameObject);
+        FrameLoop.Step();
+    }
     readonly string m_Project = RepoPaths.NewTempFolder();
     readonly string m_Sources = RepoPaths.NewTempFolder();
 

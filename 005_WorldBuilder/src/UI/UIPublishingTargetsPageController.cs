@@ -2,7 +2,6 @@ using System;
 using Daltavio.Processes;
 using WorldBuilder.Core;
 using WorldBuilder.Core.Commands;
-using WorldBuilder.Core.Entities;
 using WorldBuilder.Core.Processes;
 using WorldBuilder.Plugins;
 using WorldBuilder.Publishing;
