@@ -30,6 +30,9 @@ namespace WorldBuilder.Player
             ("LogicSimulation", new[] { typeof(UI.UILogicSimulationController) }),
             ("SearchDialogPrefab", new[] { typeof(UIDocument), typeof(Nodes.SearchDialog) }),
             ("Cursor", new[] { typeof(CursorController) }),
+            ("SignalsManagerController", new[] { typeof(Signals.UISignalsManagerController) }),
+            ("SignalSelectionPanel", new[] { typeof(UIDocument), typeof(UI.UISignalSelectionPanel) }),
+            ("StyleColorProvider", new[] { typeof(UI.UIStyleColorProvider) }),
         };
 
         /// <summary>Loads the builder's scene.</summary>

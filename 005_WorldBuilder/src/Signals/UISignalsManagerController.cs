@@ -218,9 +218,7 @@ namespace WorldBuilder.Signals
                 if (m_SignalsManager.ValueNameExists(callEvent.newValue))
                 {
                     m_ReferenceProvider.PopupSystem.ShowErrorPopup($"Event with the name \"{callEvent.newValue}\" already exists.");
-                    // Assigning the value here raises another change event, but that one carries
-                    // the signal's current name and is handled by the same check.
-                    nameField.value = evt.Name;
+                    nameField.SetValueWithoutNotify(evt.Name);
                     return;
                 }
 
@@ -337,7 +335,7 @@ namespace WorldBuilder.Signals
                 DropdownStyles.BACKGROUND_LIGHT_SHADOW_ROUNDED,
                 true);
             m_TypeSelector.Root.style.flexGrow = 0;
-            foreach (SignalTypes type in Enum.GetValues(typeof(SignalTypes)))
+            foreach (SignalTypes type in Enum.GetValues(typeof(SignalTypes)).Cast<SignalTypes>().Distinct())
             {
                 // ALL is a filter value, not a creatable signal type, so it gets no dropdown
                 // entry.

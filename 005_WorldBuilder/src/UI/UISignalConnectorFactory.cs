@@ -6,29 +6,19 @@ using WorldBuilder.Signals;
 namespace WorldBuilder.UI
 {
     /// <summary>
-    /// Builds the element that stands for a value's signal connector, beside the value's field.
+    /// Builds the element that links a value's signal connector to signals, beside the value's field.
     /// </summary>
     [Serializable]
     public class UISignalConnectorFactory
     {
-        private const string SIGNAL_CONNECTOR_STYLE_NAME = "signal-connector";
         private const string INSPECTOR_ENTRY_STYLE_NAME = "data-component-inspector-entry";
 
-        private class SignalConnectorElement : IUISignalConnector
-        {
-            public VisualElement Root { get; set; }
-        }
-
         /// <summary>
-        /// The element is added to parent and holds the connector as its userData.
+        /// The element is added to parent.
         /// </summary>
         public IUISignalConnector CreateSignalConnector(IReferenceProvider referenceProvider, VisualElement parent, SignalConnector signalConnector)
         {
-            VisualElement root = new VisualElement();
-            root.AddToClassList(SIGNAL_CONNECTOR_STYLE_NAME);
-            root.userData = signalConnector;
-            parent?.Add(root);
-            return new SignalConnectorElement { Root = root };
+            return new UISignalConnector(referenceProvider, parent, signalConnector);
         }
 
         /// <summary>

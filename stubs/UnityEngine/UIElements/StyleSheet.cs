@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UI Toolkit style sheets (host program, not rebuilt): class rules
-// read from a USS file; the layout uses their position and size properties.
+// Stand-in for the Unity engine's UI Toolkit style sheets (host program, not rebuilt): class and
+// :root rules read from a USS file; the layout uses their position and size properties.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,7 @@ namespace UnityEngine.UIElements
         internal readonly List<(string[] Classes, Dictionary<string, string> Properties)> m_Rules =
             new List<(string[] Classes, Dictionary<string, string> Properties)>();
 
-        /// <summary>Reads the rules ".a, .b { property: value; }" of a USS file; other selectors are skipped.</summary>
+        /// <summary>Reads the rules ".a, :root { property: value; }" of a USS file; other selectors are skipped.</summary>
         public static StyleSheet Load(string path)
         {
             var sheet = new StyleSheet();
@@ -22,7 +22,7 @@ namespace UnityEngine.UIElements
                 string[] parts = block.Split('{');
                 if (parts.Length != 2)
                     continue;
-                string[] classes = parts[0].Split(',').Select(s => s.Trim()).Where(s => s.StartsWith(".")).Select(s => s.Substring(1)).ToArray();
+                string[] classes = parts[0].Split(',').Select(s => s.Trim()).Where(s => s.StartsWith(".") || s == ":root").Select(s => s.TrimStart('.')).ToArray();
                 var properties = parts[1].Split(';').Select(p => p.Split(':')).Where(p => p.Length == 2)
                     .ToDictionary(p => p[0].Trim(), p => p[1].Trim());
                 sheet.m_Rules.Add((classes, properties));
