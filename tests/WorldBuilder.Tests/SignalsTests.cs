@@ -6,6 +6,7 @@ using UnityEngine.UIElements;
 using WorldBuilder.Core.Commands;
 using WorldBuilder.Core.Components;
 using WorldBuilder.Core.Localization;
+using WorldBuilder.Nodes;
 using WorldBuilder.Plugins;
 using WorldBuilder.Signals;
 using WorldBuilder.UI;
@@ -123,6 +124,70 @@ public class SignalsTests
         finally
         {
             page.RemoveFromHierarchy();
+        }
+    }
+    [Fact]
+    public void InspectorValuesAreLinkedToSignalsThroughTheSelectionPanelAndFollowThemWhileSimulating()
+    {
+        using var scene = new LogicTests.LogicScene(s_Ui.Concat(new[] { ("SignalSelectionPanel", new[] { typeof(UIDocument), typeof(UISignalSelectionPanel) }),
+            ("StyleColorProvider", new[] { typeof(UIStyleColorProvider) }) }).ToArray());
+        var (level, shown, visitor) = (new FloatSignal("Level", false), new BoolSignal("Shown", false), new ObjectSignal("Visitor", false));
+        shown.SetDefaultValue(true);
+        shown.SetToDefaultValue();
+        var g = new LogicTests.Graph();
+        g.Last = g.Node(UpdateNode.NODE_GUID, "", ">f");
+        g.Then(g.Node(BoolSignalNode.NODE_GUID, ">b", ">b", shown.Id.ToString()), g.Value(BoolNode.NODE_GUID, 'b', false));
+        scene.Open("Park", g, level, shown, visitor, new IntSignal("Count", false));
+        GameObject lamp = scene.PlaceObject("Lamp").gameObject;
+        var (light, visibility, zone) = (lamp.AddComponent<LightData>(), lamp.AddComponent<VisibilityData>(), lamp.AddComponent<TriggerZoneData>());
+        var window = new VisualElement();
+        Panel.Add(window);
+        try
+        {
+            VisualElement panel = Panel.Q("SignalSelectionPanel");
+            scene.Scene.Get<UISignalSelectionPanel>().Setup(null, window);
+            var factory = scene.Scene.Get<UIElementFactory>();
+            factory.CreateInspectorSlider(window, 0, 200, true, "%", light.IntensitySignalConnector);
+            factory.CreateInspectorTabSelection(window, false, null, visibility.IsVisibleSignalConnector);
+            factory.CreateInspectorSignalConnector(window, zone.ObjectSignalConnector, "Object Signal");
+            var buttons = window.Query<Button>(UISignalConnector.INCOMING_BUTTON_NAME).ToList().Concat(window.Query<Button>(UISignalConnector.OUTGOING_BUTTON_NAME).ToList()).ToList();
+            string Link(Button button, params string[] choose)
+            {
+                Click(button);
+                var rows = panel.Query(className: "table-row").ToList();
+                rows.Where(row => choose.Contains(row.Q<Label>().text)).ToList().ForEach(Click);
+                string listed = string.Join(",", rows.Select(row => row.Q<Label>().text + (row.ClassListContains("table-row--selected") ? "+" : "")));
+                Click(ButtonNamed(panel, "Confirm"));
+                return listed;
+            }
+
+            Assert.Equal(3, buttons.Count);
+            Assert.Equal("Level+", Link(buttons[0], "Level"));
+            Assert.Equal(new Color(0x5c / 255f, 0xb8 / 255f, 0x5c / 255f).ToString(), panel.Q(className: "signal-connector-selection-possible-types-header").Q<Label>().style.backgroundColor.value.ToString());
+            Assert.Equal("Shown+", Link(buttons[1], "Shown"));
+            Assert.Equal("Visitor+", Link(buttons[2], "Visitor"));
+            Assert.Equal(new[] { level.Id, shown.Id, visitor.Id }.Select(id => id.ToString()),
+                light.IntensitySignalConnector.IncomingSignalGuids.Concat(visibility.IsVisibleSignalConnector.IncomingSignalGuids).Concat(zone.ObjectSignalConnector.OutgoingSignalGuids));
+            Assert.All(buttons, button => Assert.True(button.ClassListContains("signal-connector-button--connected")));
+
+            scene.Runner.SetRunTree(true);
+            FrameLoop.Step();
+            level.ChangeValue(80f);
+            scene.Runner.SetRunTree(false);
+            Assert.Equal((80f, false), (lamp.GetComponent<Light>().intensity, lamp.activeSelf));
+
+            Assert.Equal("Level", Link(buttons[0], "Level"));
+            level.ChangeValue(5f);
+            Assert.Equal((80f, 0), (lamp.GetComponent<Light>().intensity, light.IntensitySignalConnector.IncomingSignalGuids.Count));
+            Assert.False(buttons[0].ClassListContains("signal-connector-button--connected"));
+            Click(buttons[2]);
+            UnityEngine.UIElements.Panel.KeyDown(KeyCode.Escape);
+            FrameLoop.Run(1f);
+            Assert.Equal(DisplayStyle.None, panel.Children().Single().style.display.value);
+        }
+        finally
+        {
+            window.RemoveFromHierarchy();
         }
     }
 }

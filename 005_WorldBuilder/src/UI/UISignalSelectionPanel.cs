@@ -102,6 +102,7 @@ namespace WorldBuilder.UI
             // blocking layer sits above the rest of the UI and the window sits above the layer.
             m_Document.rootVisualElement.Add(m_BlockingLayer);
             m_Document.rootVisualElement.Add(m_Window);
+            m_BlockingLayer.Focus();
             m_Window.style.display = DisplayStyle.Flex;
             m_Window.transform.position = windowUpperRightCorner + 360f * Vector2.left;
             m_Window.style.display = DisplayStyle.Flex;
@@ -175,6 +176,7 @@ namespace WorldBuilder.UI
             m_BlockingLayer.style.right = 0;
             m_BlockingLayer.style.top = 0;
             m_BlockingLayer.style.bottom = 0;
+            m_BlockingLayer.focusable = true;
             m_BlockingLayer.RegisterCallback<MouseDownEvent>(evt =>
             {
                 // The AtTarget check means only clicks on the layer itself close the panel; clicks
