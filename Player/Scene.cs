@@ -42,6 +42,9 @@ namespace WorldBuilder.Player
             ("ProcessManager", new[] { typeof(Daltavio.Processes.ProcessManager) }),
             ("WorldMenu", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIWorldMenuController), typeof(WorldBuilder.UI.UIMultiuserPageController), typeof(WorldBuilder.UI.UIExportPageController), typeof(WorldBuilder.UI.UIPublishingTargetsPageController), typeof(WorldBuilder.UI.UIPublishingPageController) }),
             ("DeveloperDashboard", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIDeveloperDashboardController) }),
+            ("SignalsManagerController", new[] { typeof(Signals.UISignalsManagerController) }),
+            ("SignalSelectionPanel", new[] { typeof(UIDocument), typeof(UI.UISignalSelectionPanel) }),
+            ("StyleColorProvider", new[] { typeof(UI.UIStyleColorProvider) }),
         };
 
         /// <summary>Loads the builder's scene.</summary>
