@@ -4,7 +4,7 @@
 //   type <name> <text>        sets the value of the visible field with that name
 //   key <key>                 presses a keyboard key (for example F12)
 //   wait <seconds>            runs the frame loop for that long on its own clock
-//   quit                      ends the program (so does the end of the input)
+//   quit                      ends the program (so do the end of the input and Application.Quit)
 using System;
 using System.Globalization;
 using System.Linq;
@@ -20,39 +20,49 @@ namespace WorldBuilder.Player
         {
             // The builder finds the programs it ships (HttpServer/) beside itself.
             Environment.CurrentDirectory = AppContext.BaseDirectory;
+            bool quit = false;
+            Application.quitting += () => quit = true;
             Scene.Load();
             FrameLoop.Step();
             string line;
-            while ((line = Console.ReadLine()) != null)
+            while (!quit && (line = Console.ReadLine()) != null)
             {
                 line = line.Trim();
                 if (line.Length == 0)
                     continue;
                 string[] parts = line.Split(' ', 2);
                 string argument = parts.Length > 1 ? parts[1] : "";
-                switch (parts[0])
+                try
                 {
-                    case "quit":
-                        return 0;
-                    case "show":
-                        Console.Write(Show(UIDocument.PanelRoot, 0));
-                        break;
-                    case "click":
-                        Click(argument);
-                        break;
-                    case "type":
-                        string[] field = argument.Split(' ', 2);
-                        Type(field[0], field.Length > 1 ? field[1] : "");
-                        break;
-                    case "key":
-                        UnityEngine.InputSystem.InputAction.PressKey(argument);
-                        break;
-                    case "wait":
-                        FrameLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
-                        break;
-                    default:
-                        Console.WriteLine("? unknown input: " + line);
-                        break;
+                    switch (parts[0])
+                    {
+                        case "quit":
+                            return 0;
+                        case "show":
+                            Console.Write(Show(UIDocument.PanelRoot, 0));
+                            break;
+                        case "click":
+                            Click(argument);
+                            break;
+                        case "type":
+                            string[] field = argument.Split(' ', 2);
+                            Type(field[0], field.Length > 1 ? field[1] : "");
+                            break;
+                        case "key":
+                            UnityEngine.InputSystem.InputAction.PressKey(argument);
+                            break;
+                        case "wait":
+                            FrameLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
+                            break;
+                        default:
+                            Console.WriteLine("? unknown input: " + line);
+                            break;
+                    }
+                }
+                catch (Exception exception)
+                {
+                    // As the engine does with an exception thrown by an input's callback.
+                    Debug.LogException(exception);
                 }
                 FrameLoop.Step();
             }
@@ -88,6 +98,9 @@ namespace WorldBuilder.Player
                 text.Append(" \"").Append(textElement.text).Append('"');
             if (value != null)
                 text.Append(" = ").Append(value);
+            Texture2D image = element.style.backgroundImage.value.texture;
+            if (image != null)
+                text.Append(" [image ").Append(image.width).Append('x').Append(image.height).Append(']');
             text.AppendLine();
             foreach (VisualElement child in element.Children())
                 text.Append(Show(child, depth + 1));

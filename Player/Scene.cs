@@ -15,14 +15,43 @@ namespace WorldBuilder.Player
         /// <summary>The scene's game objects, each with its components; a UIDocument gets its view.</summary>
         static readonly (string Name, Type[] Components)[] s_Objects =
         {
-            ("StartMenu", new[] { typeof(UIDocument), typeof(UIStartMenuController) }),
+            ("ApplicationStarter", new[] { typeof(WorldBuilder.Core.ApplicationStarter) }),
+            ("StartUI", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProjectsScreenController), typeof(UIStartMenuController) }),
+            ("CreateProjectScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UICreateProjectScreenController) }),
+            ("HUD", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UISideBarController), typeof(WorldBuilder.UI.MenuController) }),
+            ("SettingsMenu", new[] { typeof(WorldBuilder.UI.UISettingsMenuController), typeof(WorldBuilder.UI.UISettingsThemesPageController), typeof(WorldBuilder.UI.UISettingsToolsPageController) }),
+            ("LocationManager", new[] { typeof(WorldBuilder.UI.UILocationManagerController) }),
+            ("WorldMenu", new[] { typeof(WorldBuilder.UI.UIWorldMenuController) }),
+            ("AssetManager", new[] { typeof(WorldBuilder.UI.UIAssetManagerController) }),
+            ("LocationView", new[] { typeof(WorldBuilder.UI.UILocationViewController) }),
+            ("SignalsManager", new[] { typeof(WorldBuilder.Signals.UISignalsManagerController) }),
+            ("Logic", new[] { typeof(WorldBuilder.UI.UILogicEditorController) }),
+            ("LoadingScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UILoadingScreenController) }),
+            ("ProgressScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProgressScreenController) }),
             ("ReferenceProvider", new[] { typeof(WorldBuilder.Plugins.ReferenceProvider) }),
+            ("PluginProvider", new[] { typeof(WorldBuilder.Plugins.PluginProvider) }),
+            ("ProcessManager", new[] { typeof(Daltavio.Processes.ProcessManager) }),
+            ("CommandSystem", new[] { typeof(WorldBuilder.Core.Commands.CommandSystem) }),
+            ("TestModeManager", new[] { typeof(WorldBuilder.Core.TestModeManager), typeof(WorldBuilder.Core.Utils.ExternalProcessManager) }),
+            ("ParameterSystem", new[] { typeof(WorldBuilder.Parameter.ParameterSystem) }),
             ("UIElementFactory", new[] { typeof(WorldBuilder.UI.UIElementFactory) }),
             ("LocalizationSystem", new[] { typeof(WorldBuilder.Core.Localization.LocalizationSystem) }),
             ("IconProvider", new[] { typeof(WorldBuilder.UI.IconProvider) }),
             ("PopupSystem", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.PopupSystem) }),
             ("ColorPicker", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIColorPickerController) }),
             ("UICustomThemeLoader", new[] { typeof(WorldBuilder.UI.UICustomThemeLoader) }),
+        };
+
+        /// <summary>
+        /// Fields the scene sets by hand: a reference to the component on the named object, a text,
+        /// or an event's call of a method of the scene's component of that type.
+        /// </summary>
+        static readonly (Type Component, string Field, object Value)[] s_Values =
+        {
+            (typeof(WorldBuilder.Plugins.ReferenceProvider), "m_StartUIDocument", "StartUI"),
+            (typeof(WorldBuilder.Plugins.ReferenceProvider), "m_HUDDocument", "HUD"),
+            (typeof(WorldBuilder.UI.UIProjectsScreenController), "m_Homepage", "https://example.org/"),
+            (typeof(WorldBuilder.UI.UIProjectsScreenController), "m_OnNewProject", (typeof(WorldBuilder.UI.UICreateProjectScreenController), "Show")),
         };
 
         /// <summary>Loads the builder's scene.</summary>
@@ -42,6 +71,11 @@ namespace WorldBuilder.Player
             var components = objects.SelectMany(o => o.GetComponentsInChildren<Component>(true)).ToList();
             foreach (Component component in components)
                 SetSerializedFields(component, components);
+            foreach (var (type, fieldName, value) in s_Values)
+            {
+                foreach (Component component in components.Where(type.IsInstanceOfType))
+                    SetValue(component, type.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public), value, components);
+            }
             foreach (GameObject gameObject in objects)
                 gameObject.SetActive(true);
             return objects;
@@ -49,7 +83,8 @@ namespace WorldBuilder.Player
 
         /// <summary>
         /// A reference goes to a component of the field's type, on the same object first; a UIDocument's
-        /// view is the UXML named after the other component on its object, where there is one.
+        /// view is the UXML named after the other component on its object, where there is one; a
+        /// template field m_X is the view UI/X.uxml.
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
         {
@@ -90,8 +125,25 @@ namespace WorldBuilder.Player
                         field.SetValue(owner, value);
                         SetFields(value, component, components);
                     }
+                    else if (field.FieldType == typeof(VisualTreeAsset) && File.Exists(ViewPath(field.Name.Substring(2))))
+                        field.SetValue(owner, VisualTreeAsset.Load(ViewPath(field.Name.Substring(2))));
                 }
             }
+        }
+
+        /// <summary>Sets a field from the table of fields the scene sets by hand; a missing object leaves a reference null.</summary>
+        static void SetValue(Component component, FieldInfo field, object value, List<Component> components)
+        {
+            if (value is ValueTuple<Type, string> call)
+            {
+                Component target = components.FirstOrDefault(call.Item1.IsInstanceOfType);
+                if (target != null)
+                    ((UnityEngine.Events.UnityEvent)field.GetValue(component)).AddListener(() => call.Item1.GetMethod(call.Item2).Invoke(target, null));
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType))
+                field.SetValue(component, components.FirstOrDefault(c => c.gameObject.name == (string)value && field.FieldType.IsInstanceOfType(c)));
+            else
+                field.SetValue(component, value);
         }
 
         static string ViewPath(string viewName) => Path.Combine(AppContext.BaseDirectory, "UI", viewName + ".uxml");

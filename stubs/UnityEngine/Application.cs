@@ -26,6 +26,9 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
+        /// <summary>Raised by Quit; the host ends its loop on it.</summary>
+        public static event Action quitting;
+
         static string DataRoot
         {
             get
@@ -52,6 +55,11 @@ namespace UnityEngine
                     ?? entry?.GetName().Version?.ToString() ?? "0";
             }
         }
+
+        /// <summary>The host has no browser: it prints the address it was asked to open.</summary>
+        public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
+
+        public static void Quit() => quitting?.Invoke();
 
         static string Create(string path)
         {

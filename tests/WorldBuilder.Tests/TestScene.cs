@@ -13,10 +13,11 @@ sealed class TestScene : IDisposable
 
     public string DataFolder { get; } = RepoPaths.NewTempFolder();
 
+    /// <summary>The given objects, or the builder's own scene when none are given.</summary>
     public TestScene(params (string Name, Type[] Components)[] scene)
     {
         Environment.SetEnvironmentVariable(Application.DataRootVariable, DataFolder);
-        m_Objects = WorldBuilder.Player.Scene.Load(scene);
+        m_Objects = scene.Length == 0 ? WorldBuilder.Player.Scene.Load() : WorldBuilder.Player.Scene.Load(scene);
         FrameLoop.Step();
     }
 

@@ -4,6 +4,7 @@ namespace WorldBuilder.Plugins
     public enum PluginFeatureFlags
     {
         None = 0,
-        HasAssetsProvider = 1
+        HasAssetsProvider = 1,
+        ExclusiveLogin = 2
     }
 }

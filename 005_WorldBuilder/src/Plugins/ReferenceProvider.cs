@@ -65,8 +65,8 @@ namespace WorldBuilder.Plugins
         public IUIProgressScreen ProgressScreen => Find<IUIProgressScreen>();
         public IUIAnimator UIAnimator => Find<IUIAnimator>();
         public IPopupSystem PopupSystem => Find<IPopupSystem>();
-        public IMenu MainMenu => Find<IMenu>();
-        public IMenu SettingsMenu => Find<IMenu>();
+        public IMenu MainMenu => Find<MenuController>();
+        public IMenu SettingsMenu => Find<UISettingsMenuController>();
         public VisualElement StartUIRoot => m_StartUIDocument.rootVisualElement;
         public VisualElement HUD_UIRoot => m_HUDDocument.rootVisualElement;
         public Vector2Int ReferenceResolution => m_ReferenceResolution;

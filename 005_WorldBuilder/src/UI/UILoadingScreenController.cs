@@ -1,10 +1,12 @@
 using UnityEngine;
 using UnityEngine.UIElements;
+using WorldBuilder.Plugins;
 
 namespace WorldBuilder.UI
 {
     /// <summary>
-    /// The overlay shown while a project loads, with the step being done or the error.
+    /// The overlay shown while a project loads, with the step being done or the error. A failed
+    /// load returns to the projects hub.
     /// </summary>
     public class UILoadingScreenController : MonoBehaviour
     {
@@ -14,6 +16,7 @@ namespace WorldBuilder.UI
 
         #region Serialized Fields
         [SerializeField] private UIDocument m_Document;
+        [SerializeField] private ReferenceProvider m_ReferenceProvider;
         #endregion
 
         #region Methods - Public
@@ -31,11 +34,19 @@ namespace WorldBuilder.UI
         {
             Debug.LogError(error);
             LoadingFinished();
+            m_ReferenceProvider.ProjectsScreenController.Show();
         }
 
         public void LoadingFinished()
         {
             m_Document.rootVisualElement.style.display = DisplayStyle.None;
+        }
+        #endregion
+
+        #region Methods - Private
+        private void Start()
+        {
+            LoadingFinished();
         }
         #endregion
     }

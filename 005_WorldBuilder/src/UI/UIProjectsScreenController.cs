@@ -97,7 +97,7 @@ namespace WorldBuilder.UI
         /// <inheritdoc />
         public void Show(bool updateProjectsSelection = false)
         {
-            m_Document.rootVisualElement.style.display = DisplayStyle.None;
+            m_Document.rootVisualElement.style.display = DisplayStyle.Flex;
             m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
             if (updateProjectsSelection)
                 BindProjectsList(ProjectManager.Projects);
@@ -138,7 +138,10 @@ namespace WorldBuilder.UI
 				StandaloneFileBrowser.OpenFolderPanelAsync("Open exiting project", ProjectManager.DefaultProjectsFolder, false, (paths) =>
 				{
 					if (paths.Length > 0)
+					{
 						ProjectManager.AddExitingProject(paths[0]);
+						BindProjectsList(ProjectManager.Projects);
+					}
 				});
 #endif
             };
@@ -346,21 +349,21 @@ namespace WorldBuilder.UI
             yield return new WaitForSeconds(1.5f);
             HandleLogout();
             yield return new WaitForSeconds(0.2f);
-            m_Document.rootVisualElement.style.display = DisplayStyle.Flex;
+            m_Document.rootVisualElement.style.display = DisplayStyle.None;
         }
 
         private IEnumerator TransitionToProjectView()
         {
             m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
             yield return new WaitForSeconds(1.5f);
-            m_Document.rootVisualElement.style.display = DisplayStyle.Flex;
+            m_Document.rootVisualElement.style.display = DisplayStyle.None;
         }
 
         private IEnumerator TransitionToNewProjectView()
         {
             m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
             yield return new WaitForSeconds(1.5f);
-            m_Document.rootVisualElement.style.display = DisplayStyle.Flex;
+            m_Document.rootVisualElement.style.display = DisplayStyle.None;
             m_OnNewProject?.Invoke();
         }
     }

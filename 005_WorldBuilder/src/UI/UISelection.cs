@@ -94,6 +94,8 @@ namespace WorldBuilder.UI
 
         private void SetSelected(int index, bool notify)
         {
+            if (index < 0 || index >= m_Entries.Count)
+                return;
             Entry selected = m_Entries[index];
             if (!m_IsMultiSelection)
             {

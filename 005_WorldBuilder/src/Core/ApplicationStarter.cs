@@ -1,0 +1,27 @@
+using System.Collections;
+using UnityEngine;
+using WorldBuilder.Plugins;
+using WorldBuilder.UI;
+
+namespace WorldBuilder.Core
+{
+    /// <summary>
+    /// The builder's start: loads the project list, builds the side bar and the projects hub, and
+    /// then finds the project templates. The hub's setup waits a frame, in which the other objects
+    /// start, so the plugins are set up when the templates are looked for.
+    /// </summary>
+    public class ApplicationStarter : MonoBehaviour
+    {
+        [SerializeField] private PluginProvider m_PluginProvider;
+        [SerializeField] private UISideBarController m_SideBarController;
+        [SerializeField] private UIProjectsScreenController m_ProjectsScreenController;
+
+        private IEnumerator Start()
+        {
+            ProjectManager.FindProjects();
+            m_SideBarController.Setup();
+            yield return m_ProjectsScreenController.Setup();
+            ProjectTemplateManager.FindTemplates(m_PluginProvider);
+        }
+    }
+}
