@@ -15,8 +15,22 @@ namespace WorldBuilder.Player
         /// <summary>The scene's game objects, each with its components; a UIDocument gets its view.</summary>
         static readonly (string Name, Type[] Components)[] s_Objects =
         {
-            ("StartMenu", new[] { typeof(UIDocument), typeof(UIStartMenuController) }),
+            ("ApplicationStarter", new[] { typeof(WorldBuilder.Core.ApplicationStarter) }),
+            ("StartUI", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProjectsScreenController), typeof(UIStartMenuController) }),
+            ("CreateProjectScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UICreateProjectScreenController) }),
+            ("HUD", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UISideBarController), typeof(WorldBuilder.UI.MenuController) }),
+            ("SettingsMenu", new[] { typeof(WorldBuilder.UI.UISettingsMenuController), typeof(WorldBuilder.UI.UISettingsThemesPageController), typeof(WorldBuilder.UI.UISettingsToolsPageController) }),
+            ("LocationManager", new[] { typeof(WorldBuilder.UI.UILocationManagerController) }),
+            ("AssetManager", new[] { typeof(WorldBuilder.UI.UIAssetManagerController) }),
+            ("LocationView", new[] { typeof(WorldBuilder.UI.UILocationViewController) }),
+            ("LoadingScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UILoadingScreenController) }),
+            ("ProgressScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProgressScreenController) }),
             ("ReferenceProvider", new[] { typeof(WorldBuilder.Plugins.ReferenceProvider) }),
+            ("PluginProvider", new[] { typeof(WorldBuilder.Plugins.PluginProvider) }),
+            ("ProcessManager", new[] { typeof(Daltavio.Processes.ProcessManager) }),
+            ("CommandSystem", new[] { typeof(WorldBuilder.Core.Commands.CommandSystem) }),
+            ("TestModeManager", new[] { typeof(WorldBuilder.Core.TestModeManager), typeof(WorldBuilder.Core.Utils.ExternalProcessManager) }),
+            ("ParameterSystem", new[] { typeof(WorldBuilder.Parameter.ParameterSystem) }),
             ("UIElementFactory", new[] { typeof(WorldBuilder.UI.UIElementFactory) }),
             ("LocalizationSystem", new[] { typeof(WorldBuilder.Core.Localization.LocalizationSystem) }),
             ("IconProvider", new[] { typeof(WorldBuilder.UI.IconProvider) }),
@@ -30,21 +44,29 @@ namespace WorldBuilder.Player
             ("LogicSimulation", new[] { typeof(UI.UILogicSimulationController) }),
             ("SearchDialogPrefab", new[] { typeof(UIDocument), typeof(Nodes.SearchDialog) }),
             ("Cursor", new[] { typeof(CursorController) }),
-            ("PluginProvider", new[] { typeof(WorldBuilder.Plugins.PluginProvider) }),
-            ("ProgressScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProgressScreenController) }),
             ("AssetDataProvider", new[] { typeof(WorldBuilder.UI.UIAssetDataProvider) }),
-            ("AssetManager", new[] { typeof(WorldBuilder.UI.UIAssetManagerController) }),
             ("Main Camera", new[] { typeof(Camera) }),
             ("MouseHandler", new[] { typeof(WorldBuilder.Editor.MouseHandler) }),
             ("WorldEditor", new[] { typeof(WorldBuilder.Editor.WorldEditor) }),
             ("AssetsManager", new[] { typeof(WorldBuilder.AssetManagment.SpecialAssetsProvider), typeof(WorldBuilder.AssetManagment.PlacingManager), typeof(WorldBuilder.AssetManagment.AssetsManager) }),
             ("PlacingToolbar", new[] { typeof(WorldBuilder.UI.UIPlacingToolbarController) }),
-            ("ProcessManager", new[] { typeof(Daltavio.Processes.ProcessManager) }),
             ("WorldMenu", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIWorldMenuController), typeof(WorldBuilder.UI.UIMultiuserPageController), typeof(WorldBuilder.UI.UIExportPageController), typeof(WorldBuilder.UI.UIPublishingTargetsPageController), typeof(WorldBuilder.UI.UIPublishingPageController) }),
             ("DeveloperDashboard", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIDeveloperDashboardController) }),
             ("SignalsManagerController", new[] { typeof(Signals.UISignalsManagerController) }),
             ("SignalSelectionPanel", new[] { typeof(UIDocument), typeof(UI.UISignalSelectionPanel) }),
             ("StyleColorProvider", new[] { typeof(UI.UIStyleColorProvider) }),
+        };
+
+        /// <summary>
+        /// Fields the scene sets by hand: a reference to the component on the named object, a text,
+        /// or an event's call of a method of the scene's component of that type.
+        /// </summary>
+        static readonly (Type Component, string Field, object Value)[] s_Values =
+        {
+            (typeof(WorldBuilder.Plugins.ReferenceProvider), "m_StartUIDocument", "StartUI"),
+            (typeof(WorldBuilder.Plugins.ReferenceProvider), "m_HUDDocument", "HUD"),
+            (typeof(WorldBuilder.UI.UIProjectsScreenController), "m_Homepage", "https://example.org/"),
+            (typeof(WorldBuilder.UI.UIProjectsScreenController), "m_OnNewProject", (typeof(WorldBuilder.UI.UICreateProjectScreenController), "Show")),
         };
 
         /// <summary>Loads the builder's scene.</summary>
@@ -67,6 +89,11 @@ namespace WorldBuilder.Player
             var components = objects.SelectMany(o => o.GetComponentsInChildren<Component>(true)).ToList();
             foreach (Component component in components)
                 SetSerializedFields(component, components);
+            foreach (var (type, fieldName, value) in s_Values)
+            {
+                foreach (Component component in components.Where(type.IsInstanceOfType))
+                    SetValue(component, type.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public), value, components);
+            }
             foreach (GameObject gameObject in objects.Where(o => !o.isPrefabAsset))
                 gameObject.SetActive(true);
             return objects;
@@ -76,8 +103,8 @@ namespace WorldBuilder.Player
         /// A reference goes to a component of the field's type, on the same object first, a GameObject
         /// reference to the object named after the field, a style sheet to the USS file named after the
         /// class that declares it, a template field to the view named after its class and the field
-        /// (see TemplateName); a UIDocument's view is the UXML named after the other component on its
-        /// object, where there is one.
+        /// (see TemplateName) or else to UI/X.uxml for a field m_X; a UIDocument's view is the UXML
+        /// named after the other component on its object, where there is one.
         /// </summary>
         static void SetSerializedFields(Component component, List<Component> components)
         {
@@ -127,6 +154,8 @@ namespace WorldBuilder.Player
                         field.SetValue(owner, value);
                         SetFields(value, component, components);
                     }
+                    else if (field.FieldType == typeof(VisualTreeAsset) && File.Exists(ViewPath(field.Name.Substring(2))))
+                        field.SetValue(owner, VisualTreeAsset.Load(ViewPath(field.Name.Substring(2))));
                 }
             }
         }
@@ -146,5 +175,20 @@ namespace WorldBuilder.Player
         }
 
         static string ViewPath(string viewName, string extension = ".uxml") => Path.Combine(AppContext.BaseDirectory, "UI", viewName + extension);
+
+        /// <summary>Sets a field from the table of fields the scene sets by hand; a missing object leaves a reference null.</summary>
+        static void SetValue(Component component, FieldInfo field, object value, List<Component> components)
+        {
+            if (value is ValueTuple<Type, string> call)
+            {
+                Component target = components.FirstOrDefault(call.Item1.IsInstanceOfType);
+                if (target != null)
+                    ((UnityEngine.Events.UnityEvent)field.GetValue(component)).AddListener(() => call.Item1.GetMethod(call.Item2).Invoke(target, null));
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType))
+                field.SetValue(component, components.FirstOrDefault(c => c.gameObject.name == (string)value && field.FieldType.IsInstanceOfType(c)));
+            else
+                field.SetValue(component, value);
+        }
     }
 }

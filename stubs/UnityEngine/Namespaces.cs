@@ -5,11 +5,6 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object { }
 }
 
-namespace UnityEngine.Events
-{
-    public class UnityEvent { }
-}
-
 namespace UnityEngine.Playables
 {
     public class PlayableDirector : Behaviour { }
