@@ -19,16 +19,27 @@ static class Program
         var url = args[at + 1].Trim('"');
 
         Console.WriteLine("Hopper: GET " + url);
-        try
+        // The server is started just before the viewer, so a refused connection is tried again for
+        // a few seconds while the server comes up.
+        using var client = new HttpClient();
+        for (int attempt = 1; ; attempt++)
         {
-            using var client = new HttpClient();
-            using var response = client.GetAsync(url).GetAwaiter().GetResult();
-            Console.WriteLine($"Hopper: {(int)response.StatusCode} {response.ReasonPhrase}");
-            Console.WriteLine(response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
-        }
-        catch (Exception e) when (e is HttpRequestException || e is UriFormatException || e is InvalidOperationException)
-        {
-            Console.WriteLine("Hopper: " + e.Message);
+            try
+            {
+                using var response = client.GetAsync(url).GetAwaiter().GetResult();
+                Console.WriteLine($"Hopper: {(int)response.StatusCode} {response.ReasonPhrase}");
+                Console.WriteLine(response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+                break;
+            }
+            catch (HttpRequestException) when (attempt < 50)
+            {
+                Thread.Sleep(200);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is UriFormatException || e is InvalidOperationException)
+            {
+                Console.WriteLine("Hopper: " + e.Message);
+                break;
+            }
         }
 
         Thread.Sleep(Timeout.Infinite);
