@@ -30,6 +30,9 @@ namespace UnityEngine
 
     public static class Physics
     {
+        /// <summary>Every layer but Ignore Raycast (2).</summary>
+        public const int DefaultRaycastLayers = ~4;
+
         /// <summary>Every hit within the distance, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity)
         {
@@ -41,6 +44,10 @@ namespace UnityEngine
                 .Select(h => new RaycastHit { collider = h.Collider, distance = h.Distance, point = ray.GetPoint(h.Distance) })
                 .ToArray();
         }
+
+        /// <summary>As above, when the mask holds the Default layer that every object is on; otherwise nothing.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) =>
+            (layerMask & 1) != 0 ? RaycastAll(ray, maxDistance) : new RaycastHit[0];
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
         {
