@@ -2,7 +2,8 @@
 //   show                      prints the visible UI as an indented tree
 //   click <name or text>      clicks the visible element with that name, else with that text
 //   type <name> <text>        sets the value of the visible field with that name
-//   key <key>                 presses a keyboard key (for example F12)
+//   key <key>                 presses a keyboard key (for example F12, Escape): for the input actions and on the focused element
+//   mouse <x> <y> [click|down|up]   moves the mouse over the world (pixels, origin bottom left), then clicks, presses or releases its left button
 //   wait <seconds>            runs the frame loop for that long on its own clock
 //   quit                      ends the program (so does the end of the input)
 using System;
@@ -46,6 +47,11 @@ namespace WorldBuilder.Player
                         break;
                     case "key":
                         UnityEngine.InputSystem.InputAction.PressKey(argument);
+                        if (Enum.TryParse(argument, out KeyCode keyCode))
+                            (VisualElement.focusedElement?.panel != null ? VisualElement.focusedElement : UIDocument.PanelRoot).SendEvent(new KeyDownEvent { keyCode = keyCode });
+                        break;
+                    case "mouse":
+                        Mouse(argument.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                         break;
                     case "wait":
                         FrameLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
@@ -105,6 +111,19 @@ namespace WorldBuilder.Player
                 Console.WriteLine("? nothing to click: " + nameOrText);
             else
                 element.SendEvent(new ClickEvent());
+        }
+
+        /// <summary>The mouse over the world: a click is the button going down one frame and up the next.</summary>
+        static void Mouse(string[] words)
+        {
+            Input.SetMousePosition(new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0f));
+            string action = words.Length > 2 ? words[2] : "";
+            if (action == "click" || action == "down")
+                Input.SetMouseButton(0, true);
+            if (action == "click")
+                FrameLoop.Step();
+            if (action == "click" || action == "up")
+                Input.SetMouseButton(0, false);
         }
 
         static void Type(string name, string text)

@@ -23,10 +23,23 @@ namespace WorldBuilder.Player
             ("PopupSystem", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.PopupSystem) }),
             ("ColorPicker", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIColorPickerController) }),
             ("UICustomThemeLoader", new[] { typeof(WorldBuilder.UI.UICustomThemeLoader) }),
+            ("ObjectManager", new[] { typeof(Core.Components.ObjectManager) }),
+            ("PluginProvider", new[] { typeof(Plugins.PluginProvider) }),
+            ("LogicSimulation", new[] { typeof(UI.UILogicSimulationController) }),
+            ("Camera", new[] { typeof(Camera), typeof(Editor.CameraController), typeof(MouseHandler) }),
+            ("WorldEditor", new[] { typeof(Editor.WorldEditor) }),
+            ("LocationView", new[] { typeof(UIDocument), typeof(UI.UILocationViewController), typeof(UI.UITopToolBar), typeof(UI.UILocationViewObjectHierarchyController), typeof(UI.UIInspectorController), typeof(UI.UISignalSelectionPanel), typeof(UI.UIPlacingToolbarController), typeof(UI.UIObjectManipulatorTools), typeof(UI.UISkyboxSelector), typeof(UISunDataEditor) }),
+            ("Sun", new[] { typeof(Core.SunComponent) }),
+            ("StartPoint", new[] { typeof(Core.StartPointComponent), typeof(BoxCollider) }),
         };
 
-        /// <summary>Loads the builder's scene.</summary>
-        public static List<GameObject> Load() => Load(s_Objects);
+        /// <summary>Loads the builder's scene; the camera stands as the scene file places it, 1.6 m up and 10 m back.</summary>
+        public static List<GameObject> Load()
+        {
+            List<GameObject> objects = Load(s_Objects);
+            objects.Single(o => o.name == "Camera").transform.position = new Vector3(0f, 1.6f, -10f);
+            return objects;
+        }
 
         /// <summary>Creates every object inactive, sets the serialized fields, then activates them all.</summary>
         public static List<GameObject> Load(params (string Name, Type[] Components)[] scene)

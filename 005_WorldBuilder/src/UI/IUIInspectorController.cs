@@ -1,6 +1,9 @@
+using WorldBuilder.Core.Components.Inspectors;
+
 namespace WorldBuilder.UI
 {
     public interface IUIInspectorController
     {
+        void RegisterInspectorView(DataComponentInspectorViewBase inspectorView);
     }
 }

@@ -172,6 +172,8 @@ namespace WorldBuilder.UI
                     Hide();
                 }
             });
+            // Keys go to the focused element, so the layer takes the focus when the pop-up opens.
+            m_BlockingLayer.focusable = true;
             m_BlockingLayer.RegisterCallback<KeyDownEvent>(evt =>
             {
                 if (evt.keyCode == KeyCode.Escape)
@@ -212,6 +214,7 @@ namespace WorldBuilder.UI
             m_Document.rootVisualElement.Add(m_BlockingLayer);
             m_Document.rootVisualElement.Add(m_Window);
             m_Window.style.display = DisplayStyle.Flex;
+            m_BlockingLayer.Focus();
 
             // We need to properly position our popup. Using a custom popup i.e. a privat VisualElement instead of the UI provided popup,
             // so we can prevent UI interactions while it is open

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UIElements;
 using WorldBuilder;
 using WorldBuilder.Core.Components;
-using WorldBuilder.Data.Paths;
 
 namespace CyvaZo.InspectorViews.Helper
 {

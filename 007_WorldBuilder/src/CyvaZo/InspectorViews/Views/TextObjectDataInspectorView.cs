@@ -249,7 +249,7 @@ namespace CyvaZo.InspectorViews.Views
                 {
 
                     Texture2D alignLeft = referenceProvider.IconProvider.GetIconByName("AlignLeft");
-                    selectHorizontal.Add("#ALIGN_TOP", alignLeft,
+                    selectHorizontal.Add("#ALIGN_LEFT", alignLeft,
                         () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Left));
 
                     Texture2D alignCenter = referenceProvider.IconProvider.GetIconByName("AlignCenter");
@@ -257,7 +257,7 @@ namespace CyvaZo.InspectorViews.Views
                         () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Center));
 
                     Texture2D alignRight = referenceProvider.IconProvider.GetIconByName("AlignRight");
-                    selectHorizontal.Add("#ALIGN_BOTTOM", alignRight,
+                    selectHorizontal.Add("#ALIGN_RIGHT", alignRight,
                         () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Right));
 
                     Texture2D alignJustify = referenceProvider.IconProvider.GetIconByName("AlignJustify");

@@ -32,6 +32,7 @@ namespace WorldBuilder.Core.Components
 
         #region Properties
         public string AssetGuid => m_AssetGuid;
+        public string VideoUrl => m_VideoUrl;
         public bool PlayOnStart => m_PlayOnStart;
         public bool IsLooping => m_IsLooping;
         public bool IsPlaying => VideoPlayer.isPlaying;

@@ -24,7 +24,7 @@ namespace WorldBuilder.Core.Components.Inspectors
             base.CreateInspectorEntries(window, referenceProvider, elementFactory, instance);
             VideoScreenData videoScreenDataInstance = (VideoScreenData)instance;
 
-            elementFactory.CreateInspectorTextField(window, "Video URL", "", (x, y) => { videoScreenDataInstance.ChangeVideoUrl(y); });
+            elementFactory.CreateInspectorTextField(window, "Video URL", videoScreenDataInstance.VideoUrl, (x, y) => { videoScreenDataInstance.ChangeVideoUrl(y); });
             elementFactory.CreateLabel(window, "Play On Start");
             var displayIntervalSelection = elementFactory.CreateInspectorTabSelection(window, false);
             displayIntervalSelection.Add("On", () => { 
