@@ -201,9 +201,19 @@ public class LocationViewTests : IDisposable
             w => After<TextField>(w, "Video URL").value = "http://example.org/b.mp4", c => ((VideoScreenData)c).VideoUrl, "http://example.org/b.mp4"),
         ["TextObject"] = (typeof(TextObjectData), c => ((TextObjectData)c).ChangeText("Hi"), w => After<TextField>(w, "Text Input").value,
             w => After<TextField>(w, "Text Input").value = "Hello", c => ((TextObjectData)c).Text, "Hello"),
+        // With no stored asset the first text asset is shown, and taken.
+        ["TextObject/Asset"] = (typeof(TextObjectData), c => { ((TextObjectData)c).SetUseAsset(true); LoadFirstTextAsset(); }, w => Descendants(w).OfType<DropdownField>().First(d => d.label == "Text Asset").value,
+            w => { }, c => AssetDatabase.Instance.Search(Guid.TryParse(((TextObjectData)c).TextAssetGuid, out Guid id) ? id : Guid.Empty)?.MetaData.Name, "Welcome"),
         ["ObjectIdentifier"] = (typeof(ObjectIdentifierData), null, w => After<TextField>(w, "Name").value,
             w => After<TextField>(w, "Name").value = "Renamed", c => c.gameObject.name, "Renamed"),
     };
+
+    static void LoadFirstTextAsset()
+    {
+        Asset text = AssetDatabase.Instance.Search(new List<AssetTypes> { AssetTypes.TextFiles })[0];
+        text.Load();
+        TestScene.RunUntil(() => text.IsLoaded);
+    }
 
     public static TheoryData<string> Views => new TheoryData<string>(s_Views.Keys);
 
@@ -217,7 +227,7 @@ public class LocationViewTests : IDisposable
         preset?.Invoke(component);
         m_Editor.SelectObjects(new[] { thing });
 
-        Click(InspectorButtons.Single(b => b.Q(className: "inspector-button-icon").style.backgroundImage.value.texture.name == view));
+        Click(InspectorButtons.Single(b => b.Q(className: "inspector-button-icon").style.backgroundImage.value.texture.name == view.Split('/')[0]));
         VisualElement window = m_Page.Q("InspectorWindow");
         Assert.Equal(read(component), shown(window));
         change(window);

@@ -172,6 +172,9 @@ namespace CyvaZo.InspectorViews.Views
                         m_TextObjectDataInstance.SetAsset(selectedAssetId);
                     }
                     
+                    // Cleared first, so that SetValue changes the value and the selection callback runs
+                    // even when the start index is the one the dropdown already shows.
+                    m_SelectionDropdownField.DropdownField.SetValueWithoutNotify(null);
                     m_SelectionDropdownField.SetValue(startIndex);
                 }
                 
