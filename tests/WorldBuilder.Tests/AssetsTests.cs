@@ -44,7 +44,8 @@ public class AssetsTests
         List<Asset> images = AssetDatabase.Instance.Search(new List<AssetTypes> { AssetTypes.Images });
         Assert.All(images, image => Assert.Equal(AssetTypes.Images, image.MetaData.AssetType));
         Assert.Equal(new[] { "White", "Grid" }, images.Where(image => image.Url.StartsWith("BuiltInAssets/")).Select(image => image.MetaData.Name).TakeLast(2));
-        Asset welcome = references.AssetDatabase.Search(new Guid("a759ff8d-4e87-4203-adfe-51e269181b00"));
+        // The one this provider added: other tests' providers add (and may load) it too.
+        Asset welcome = AssetDatabase.Instance.Search(AllTypes).Last(asset => asset.MetaData.Id == new Guid("a759ff8d-4e87-4203-adfe-51e269181b00"));
         Assert.Equal(("Welcome", AssetTypes.TextFiles, false), (welcome.MetaData.Name, welcome.MetaData.AssetType, welcome.IsLoaded));
 
         // Loading reads the shipped file.
