@@ -123,6 +123,8 @@ public class LocationViewTests : IDisposable
     static T After<T>(VisualElement under, string label, string text = null) where T : VisualElement =>
         Descendants(under).SkipWhile(e => !(e is Label l && l.text == label)).OfType<T>().First(e => text == null || (e as TextElement)?.text == text);
 
+    static DropdownField Dropdown(VisualElement under, string label) => Descendants(under).OfType<DropdownField>().First(d => d.label == label);
+
     static Button IconButton(VisualElement under, string icon) =>
         Descendants(under).OfType<Button>().First(b => b.Children().Any(i => i.style.backgroundImage.value.texture?.name == icon));
 
@@ -191,6 +193,9 @@ public class LocationViewTests : IDisposable
             w => After<Vector3Field>(w, "Size").value = new Vector3(3, 4, 5), c => new Vector3(((TriggerZoneData)c).Width, ((TriggerZoneData)c).Height, ((TriggerZoneData)c).Depth), new Vector3(3, 4, 5)),
         ["SnapField"] = (typeof(SnapFieldData), null, w => Descendants(w).OfType<Button>().First(IsSelected).text,
             w => Click(ButtonNamed(w, "Object")), c => ((SnapFieldData)c).SnapFieldType.ToString(), "Object"),
+        // The "None" entry (null) clears the object.
+        ["SnapField/Object"] = (typeof(SnapFieldData), c => SnapTo((SnapFieldData)c, Place("Statue", typeof(VisualObjectData))), w => Dropdown(w, "Object").value,
+            w => Dropdown(w, "Object").value = "None", c => ObjectManager.Instance.GetObjectIdentifierData(Guid.Parse(((SnapFieldData)c).ObjectGuid))?.Name ?? "None", "None"),
         ["Screen"] = (typeof(ScreenData), null, w => IsSelected(After<Button>(w, "Has Shadow", "on")),
             w => Click(After<Button>(w, "Has Shadow", "on")), c => ((ScreenData)c).HasShadow, true),
         ["ImageScreen"] = (typeof(ImageScreenData), null, w => After<FloatField>(w, "Width").value,
@@ -202,11 +207,17 @@ public class LocationViewTests : IDisposable
         ["TextObject"] = (typeof(TextObjectData), c => ((TextObjectData)c).ChangeText("Hi"), w => After<TextField>(w, "Text Input").value,
             w => After<TextField>(w, "Text Input").value = "Hello", c => ((TextObjectData)c).Text, "Hello"),
         // With no stored asset the first text asset is shown, and taken.
-        ["TextObject/Asset"] = (typeof(TextObjectData), c => { ((TextObjectData)c).SetUseAsset(true); LoadFirstTextAsset(); }, w => Descendants(w).OfType<DropdownField>().First(d => d.label == "Text Asset").value,
+        ["TextObject/Asset"] = (typeof(TextObjectData), c => { ((TextObjectData)c).SetUseAsset(true); LoadFirstTextAsset(); }, w => Dropdown(w, "Text Asset").value,
             w => { }, c => AssetDatabase.Instance.Search(Guid.TryParse(((TextObjectData)c).TextAssetGuid, out Guid id) ? id : Guid.Empty)?.MetaData.Name, "Welcome"),
         ["ObjectIdentifier"] = (typeof(ObjectIdentifierData), null, w => After<TextField>(w, "Name").value,
             w => After<TextField>(w, "Name").value = "Renamed", c => c.gameObject.name, "Renamed"),
     };
+
+    static void SnapTo(SnapFieldData snapField, GameObject target)
+    {
+        snapField.ChangeSnapFieldType(SnapFieldData.SnapFieldTypes.Object);
+        snapField.ChangeObjectGuid(target.GetComponent<ObjectIdentifierData>().Guid);
+    }
 
     static void LoadFirstTextAsset()
     {

@@ -73,7 +73,7 @@ namespace WorldBuilder.Core.Components.Inspectors
                     // throwing.
                     if(!Guid.TryParse(instance.ObjectGuid, out tmpObjectGuid))
                         tmpObjectGuid = Guid.Empty;
-                    IUIObjectSelectionDropdownField assetField = elementFactory.CreateObjectSelectionDropdownField(window, "Object", tmpObjectGuid, typeof(VisualObjectData), (ObjectIdentifierData obj) => instance.ChangeObjectGuid(obj.Guid), true, "None");
+                    IUIObjectSelectionDropdownField assetField = elementFactory.CreateObjectSelectionDropdownField(window, "Object", tmpObjectGuid, typeof(VisualObjectData), (ObjectIdentifierData obj) => instance.ChangeObjectGuid(obj?.Guid ?? Guid.Empty), true, "None");
                 }
 
                 // The GameObject must also carry a TransformData. The center offset edited below
