@@ -2,6 +2,7 @@
 //   show                      prints the visible UI as an indented tree
 //   click <name or text>      clicks the visible element with that name, else with that text
 //   type <name> <text>        sets the value of the visible field with that name (or label text)
+//   mouse <x> <y> [click|down|up]   moves the mouse over the world (pixels, origin bottom left), then clicks, presses or releases its left button
 //   wait <seconds>            runs the frame loop for that long on its own clock
 //   press <x> <y> [right] [ctrl]   presses a mouse button at a point of the panel
 //   move <x> <y>              moves the pointer there
@@ -60,6 +61,9 @@ namespace WorldBuilder.Player
                         case "key":
                         case "where":
                             Pointer(parts[0], argument.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                            break;
+                        case "mouse":
+                            Mouse(argument.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                             break;
                         case "wait":
                             FrameLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture));
@@ -159,6 +163,19 @@ namespace WorldBuilder.Player
                     Console.WriteLine(element == null ? "? nothing named: " + string.Join(' ', words) : element.worldBound.ToString());
                     break;
             }
+        }
+
+        /// <summary>The mouse over the world: a click is the button going down one frame and up the next.</summary>
+        static void Mouse(string[] words)
+        {
+            Input.SetMousePosition(new Vector3(float.Parse(words[0], CultureInfo.InvariantCulture), float.Parse(words[1], CultureInfo.InvariantCulture), 0f));
+            string action = words.Length > 2 ? words[2] : "";
+            if (action == "click" || action == "down")
+                Input.SetMouseButton(0, true);
+            if (action == "click")
+                FrameLoop.Step();
+            if (action == "click" || action == "up")
+                Input.SetMouseButton(0, false);
         }
 
         static void Type(string name, string text)

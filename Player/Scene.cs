@@ -22,7 +22,6 @@ namespace WorldBuilder.Player
             ("SettingsMenu", new[] { typeof(WorldBuilder.UI.UISettingsMenuController), typeof(WorldBuilder.UI.UISettingsThemesPageController), typeof(WorldBuilder.UI.UISettingsToolsPageController) }),
             ("LocationManager", new[] { typeof(WorldBuilder.UI.UILocationManagerController) }),
             ("AssetManager", new[] { typeof(WorldBuilder.UI.UIAssetManagerController) }),
-            ("LocationView", new[] { typeof(WorldBuilder.UI.UILocationViewController) }),
             ("LoadingScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UILoadingScreenController) }),
             ("ProgressScreen", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIProgressScreenController) }),
             ("ReferenceProvider", new[] { typeof(WorldBuilder.Plugins.ReferenceProvider) }),
@@ -45,16 +44,17 @@ namespace WorldBuilder.Player
             ("SearchDialogPrefab", new[] { typeof(UIDocument), typeof(Nodes.SearchDialog) }),
             ("Cursor", new[] { typeof(CursorController) }),
             ("AssetDataProvider", new[] { typeof(WorldBuilder.UI.UIAssetDataProvider) }),
-            ("Main Camera", new[] { typeof(Camera) }),
-            ("MouseHandler", new[] { typeof(WorldBuilder.Editor.MouseHandler) }),
-            ("WorldEditor", new[] { typeof(WorldBuilder.Editor.WorldEditor) }),
             ("AssetsManager", new[] { typeof(WorldBuilder.AssetManagment.SpecialAssetsProvider), typeof(WorldBuilder.AssetManagment.PlacingManager), typeof(WorldBuilder.AssetManagment.AssetsManager) }),
-            ("PlacingToolbar", new[] { typeof(WorldBuilder.UI.UIPlacingToolbarController) }),
             ("WorldMenu", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIWorldMenuController), typeof(WorldBuilder.UI.UIMultiuserPageController), typeof(WorldBuilder.UI.UIExportPageController), typeof(WorldBuilder.UI.UIPublishingTargetsPageController), typeof(WorldBuilder.UI.UIPublishingPageController) }),
             ("DeveloperDashboard", new[] { typeof(UIDocument), typeof(WorldBuilder.UI.UIDeveloperDashboardController) }),
             ("SignalsManagerController", new[] { typeof(Signals.UISignalsManagerController) }),
             ("SignalSelectionPanel", new[] { typeof(UIDocument), typeof(UI.UISignalSelectionPanel) }),
             ("StyleColorProvider", new[] { typeof(UI.UIStyleColorProvider) }),
+            ("Camera", new[] { typeof(Camera), typeof(Editor.CameraController), typeof(MouseHandler) }),
+            ("WorldEditor", new[] { typeof(Editor.WorldEditor) }),
+            ("LocationView", new[] { typeof(UI.UILocationViewController), typeof(UI.UITopToolBar), typeof(UI.UILocationViewObjectHierarchyController), typeof(UI.UIInspectorController), typeof(UI.UIPlacingToolbarController), typeof(UI.UIObjectManipulatorTools), typeof(UI.UISkyboxSelector), typeof(UISunDataEditor) }),
+            ("Sun", new[] { typeof(Core.SunComponent) }),
+            ("StartPoint", new[] { typeof(Core.StartPointComponent), typeof(BoxCollider) }),
         };
 
         /// <summary>
@@ -65,12 +65,22 @@ namespace WorldBuilder.Player
         {
             (typeof(WorldBuilder.Plugins.ReferenceProvider), "m_StartUIDocument", "StartUI"),
             (typeof(WorldBuilder.Plugins.ReferenceProvider), "m_HUDDocument", "HUD"),
+            (typeof(WorldBuilder.UI.UITopToolBar), "m_Document", "HUD"),
+            (typeof(WorldBuilder.UI.UILocationViewObjectHierarchyController), "m_Document", "HUD"),
+            (typeof(WorldBuilder.UI.UIInspectorController), "m_Document", "HUD"),
+            (typeof(WorldBuilder.UI.UISkyboxSelector), "m_Document", "HUD"),
+            (typeof(UISunDataEditor), "m_Document", "HUD"),
             (typeof(WorldBuilder.UI.UIProjectsScreenController), "m_Homepage", "https://example.org/"),
             (typeof(WorldBuilder.UI.UIProjectsScreenController), "m_OnNewProject", (typeof(WorldBuilder.UI.UICreateProjectScreenController), "Show")),
         };
 
-        /// <summary>Loads the builder's scene.</summary>
-        public static List<GameObject> Load() => Load(s_Objects);
+        /// <summary>Loads the builder's scene; the camera stands as the scene file places it, 1.6 m up and 10 m back.</summary>
+        public static List<GameObject> Load()
+        {
+            List<GameObject> objects = Load(s_Objects);
+            objects.Single(o => o.name == "Camera").transform.position = new Vector3(0f, 1.6f, -10f);
+            return objects;
+        }
 
         /// <summary>
         /// Creates every object inactive, sets the serialized fields, then activates them all but the
@@ -176,7 +186,7 @@ namespace WorldBuilder.Player
 
         static string ViewPath(string viewName, string extension = ".uxml") => Path.Combine(AppContext.BaseDirectory, "UI", viewName + extension);
 
-        /// <summary>Sets a field from the table of fields the scene sets by hand; a missing object leaves a reference null.</summary>
+        /// <summary>Sets a field from the table of fields the scene sets by hand; a missing object leaves the reference as the loader set it.</summary>
         static void SetValue(Component component, FieldInfo field, object value, List<Component> components)
         {
             if (value is ValueTuple<Type, string> call)
@@ -186,7 +196,11 @@ namespace WorldBuilder.Player
                     ((UnityEngine.Events.UnityEvent)field.GetValue(component)).AddListener(() => call.Item1.GetMethod(call.Item2).Invoke(target, null));
             }
             else if (typeof(Component).IsAssignableFrom(field.FieldType))
-                field.SetValue(component, components.FirstOrDefault(c => c.gameObject.name == (string)value && field.FieldType.IsInstanceOfType(c)));
+            {
+                Component target = components.FirstOrDefault(c => c.gameObject.name == (string)value && field.FieldType.IsInstanceOfType(c));
+                if (target != null)
+                    field.SetValue(component, target);
+            }
             else
                 field.SetValue(component, value);
         }

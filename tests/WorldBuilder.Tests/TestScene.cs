@@ -39,9 +39,10 @@ sealed class TestScene : IDisposable
         return root.Children().Select(child => FindByText<T>(child, text)).FirstOrDefault(found => found != null);
     }
 
+    /// <summary>Unloads the scene: its objects and every object the program made while it ran.</summary>
     public void Dispose()
     {
-        foreach (GameObject gameObject in m_Objects)
+        foreach (GameObject gameObject in m_Objects.Concat(UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject)))
             UnityEngine.Object.Destroy(gameObject);
         FrameLoop.Step();
     }

@@ -30,6 +30,9 @@ namespace UnityEngine
 
     public static class Physics
     {
+        /// <summary>Every layer but Ignore Raycast (2).</summary>
+        public const int DefaultRaycastLayers = ~4;
+
         /// <summary>Every hit within the distance, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity)
         {

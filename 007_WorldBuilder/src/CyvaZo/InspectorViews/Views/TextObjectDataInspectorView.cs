@@ -172,6 +172,9 @@ namespace CyvaZo.InspectorViews.Views
                         m_TextObjectDataInstance.SetAsset(selectedAssetId);
                     }
                     
+                    // Cleared first, so that SetValue changes the value and the selection callback runs
+                    // even when the start index is the one the dropdown already shows.
+                    m_SelectionDropdownField.DropdownField.SetValueWithoutNotify(null);
                     m_SelectionDropdownField.SetValue(startIndex);
                 }
                 
@@ -249,7 +252,7 @@ namespace CyvaZo.InspectorViews.Views
                 {
 
                     Texture2D alignLeft = referenceProvider.IconProvider.GetIconByName("AlignLeft");
-                    selectHorizontal.Add("#ALIGN_TOP", alignLeft,
+                    selectHorizontal.Add("#ALIGN_LEFT", alignLeft,
                         () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Left));
 
                     Texture2D alignCenter = referenceProvider.IconProvider.GetIconByName("AlignCenter");
@@ -257,7 +260,7 @@ namespace CyvaZo.InspectorViews.Views
                         () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Center));
 
                     Texture2D alignRight = referenceProvider.IconProvider.GetIconByName("AlignRight");
-                    selectHorizontal.Add("#ALIGN_BOTTOM", alignRight,
+                    selectHorizontal.Add("#ALIGN_RIGHT", alignRight,
                         () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Right));
 
                     Texture2D alignJustify = referenceProvider.IconProvider.GetIconByName("AlignJustify");
