@@ -37,5 +37,23 @@ namespace UnityEngine
         }
     }
 
-    public class Material : Object { }
+    /// <summary>A shader by name; nothing is compiled or drawn.</summary>
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    /// <summary>A material's shader, colour and float properties, kept as values.</summary>
+    public class Material : Object
+    {
+        readonly System.Collections.Generic.Dictionary<string, float> m_Floats = new System.Collections.Generic.Dictionary<string, float>();
+
+        public Material(Shader shader) { this.shader = shader; }
+
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+
+        public float GetFloat(string name) => m_Floats.TryGetValue(name, out float value) ? value : 0f;
+        public void SetFloat(string name, float value) => m_Floats[name] = value;
+    }
 }

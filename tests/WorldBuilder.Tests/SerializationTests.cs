@@ -33,3 +33,21 @@ public class SerializationTests
         Assert.Equal((0f, 0f, 0f), (value.x, value.y, value.z));
     }
 }
+
+public class MaterialSerializationTests
+{
+    [Fact]
+    public void AWBMaterialWritesAndReadsBackItsMaterialAndTextureGuidAndATranslucentColourMakesItTransparent()
+    {
+        var settings = new JsonSerializerSettings { Converters = { new ColorConverter(), new MaterialConverter(), new WBMaterialConverter() } };
+        var material = new Material(Shader.Find("Lit")) { color = new Color(1, 0, 0, 0.5f) };
+        material.SetFloat("_Metallic", 0.25f);
+        var texture = System.Guid.NewGuid();
+
+        var read = JsonConvert.DeserializeObject<WBMaterial>(JsonConvert.SerializeObject(new WBMaterial(material, texture), settings), settings);
+
+        Assert.Equal(("Lit", 0.5f, 0.25f), (read.Material.shader.name, read.Material.color.a, read.Material.GetFloat("_Metallic")));
+        Assert.Equal(texture.ToString(), read.TextureAssetGuidAsString);
+        Assert.Equal((float)WorldBuilder.AssetManagment.MaterialSurfaceType.SurfaceType.Transparent, read.Material.GetFloat("_Surface"));
+    }
+}
