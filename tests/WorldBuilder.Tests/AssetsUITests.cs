@@ -105,7 +105,7 @@ public class AssetsUITests
 
         Assert.Superset(new HashSet<(string, string)> { ("Photo", "Project"), ("Clip", "Project"), ("Tri", "Project") }, Listed(page).ToHashSet());
         string[] folders = Directory.GetDirectories(Path.Combine(project, "Assets"));
-        Assert.Equal(new[] { "clip.mp4", "photo.png", "tri.obj" }, folders.SelectMany(Directory.GetFiles).Select(Path.GetFileName).OrderBy(f => f));
+        Assert.Equal(new[] { "clip.mp4", "photo.png", "tri.obj" }, folders.SelectMany(Directory.GetFiles).Select(Path.GetFileName).Where(f => f != "AssetMetaData.json").OrderBy(f => f));
         VisualElement photoRow = All(page).First(e => e.ClassListContains("table-row") && All(e).OfType<Label>().First().text == "Photo");
         Assert.Equal(40, photoRow.Q(className: "asset-thumbnail").style.backgroundImage.value.texture.width);
 
@@ -114,6 +114,19 @@ public class AssetsUITests
         Import("Image", "Nothing", "");
         Assert.Equal(listed, Listed(page).Count);
         Assert.Equal(3, Directory.GetDirectories(Path.Combine(project, "Assets")).Length);
+
+        // After a restart the database holds no project asset; opening the project (twice) brings each back once.
+        var assets = (List<Asset>)typeof(AssetDatabase).GetField("m_Assets", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AssetDatabase.Instance);
+        Guid[] ids = assets.Where(a => a.FilePaths?[0].StartsWith(project) == true).OrderBy(a => a.MetaData.Name).Select(a => a.MetaData.Id).ToArray();
+        assets.RemoveAll(a => a.FilePaths != null);
+        for (int i = 0; i < 2; i++)
+            ProjectManager.SetCurrentProject(new Project(project, new SettingsSystem(), new BuilderProjectSettings()));
+        TestScene.RunUntil(() => ids.All(id => AssetDatabase.Instance.Search(id) != null));
+        Asset photo = AssetDatabase.Instance.Search(ids[1]);
+        Assert.Equal(("Photo", AssetTypes.Images, 40), (photo.MetaData.Name, photo.MetaData.AssetType, ((Texture2D)photo.GetObject()).width));
+        Assert.NotNull(AssetDatabase.Instance.Search(ids[2]).GetObject());
+        scene.Get<UIAssetManagerController>().Refresh();
+        Assert.Equal(new[] { ("Clip", "Project"), ("Photo", "Project"), ("Tri", "Project") }, Listed(page).Where(row => row.Source == "Project").OrderBy(row => row.Name));
     }
 
     static string ImageOf(GameObject screen) =>

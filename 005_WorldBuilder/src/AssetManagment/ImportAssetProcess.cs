@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using CyvaZo.AssetManagment;
 using Daltavio.Processes;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using UnityEngine;
 using WorldBuilder.Core.Processes;
 using WorldBuilderModelImport.AssimpNetImplementation;
@@ -15,10 +17,17 @@ namespace WorldBuilder.AssetManagment
     /// Imports the chosen files as one new asset: copies them into a folder named after the
     /// asset's id in the Assets folder, makes its thumbnails and adds it to the asset database.
     /// With no file chosen, or a file whose ending the asset type does not take, it fails before
-    /// anything is copied or added.
+    /// anything is copied or added. The asset's metadata is written beside its files, from where
+    /// the process registers the asset again when its project is opened.
     /// </summary>
     public class ImportAssetProcess : Process
     {
+        #region Public Fields
+
+        public const string META_DATA_FILE_NAME = "AssetMetaData.json";
+
+        #endregion Public Fields
+
         #region Public Properties
 
         /// <summary>
@@ -36,12 +45,33 @@ namespace WorldBuilder.AssetManagment
             m_AssetsFolderPath = assetsFolderPath;
         }
 
+        /// <summary>
+        /// Registers again the asset an import left in the given folder, loaded as the import loads
+        /// it, unless the database holds it already.
+        /// </summary>
+        public ImportAssetProcess(string assetFolderPath, string name = "Load Project Asset") : base(name)
+        {
+            m_AssetFolderPath = assetFolderPath;
+        }
+
         #endregion Public Constructors
 
         #region Protected Methods
 
         protected override IEnumerator ProcessFunc()
         {
+            if (m_AssetFolderPath != null)
+            {
+                // The file the origin names comes first, as it did in the import.
+                var savedMetaData = JsonConvert.DeserializeObject<AssetMetaData>(File.ReadAllText(Path.Combine(m_AssetFolderPath, META_DATA_FILE_NAME)));
+                List<string> savedFilePaths = Directory.GetFiles(m_AssetFolderPath).Where(path => Path.GetFileName(path) != META_DATA_FILE_NAME)
+                    .OrderBy(path => Path.GetFileName(path) != Path.GetFileName(savedMetaData.Origin.WbbUrl)).ToList();
+                object savedModel = savedMetaData.AssetType == AssetTypes.Prefabs ? new AssimpNetImporter().LoadMesh3D(savedFilePaths[0]) : null;
+                for (IEnumerator creating = CreateAsset(savedMetaData, savedFilePaths, new List<string>(), savedModel); creating.MoveNext();)
+                    yield return creating.Current;
+                yield break;
+            }
+
             AssetTypes assetType = m_ImportData.AssetType;
             List<string> sourcePaths = (m_ImportData.AssetPaths ?? new List<string>()).Where(path => !string.IsNullOrEmpty(path)).ToList();
             if (sourcePaths.Count == 0)
@@ -87,12 +117,35 @@ namespace WorldBuilder.AssetManagment
             }
             ChangeProgress(0.5f);
 
+            var metaData = new AssetMetaData
+            {
+                Id = id,
+                Name = m_ImportData.Name,
+                AssetType = assetType,
+                Origin = new AssetOrigin { WbbUrl = filePaths[0] }
+            };
+            File.WriteAllText(Path.Combine(assetFolderPath, META_DATA_FILE_NAME), JsonConvert.SerializeObject(metaData, Formatting.Indented, new StringEnumConverter()));
+            for (IEnumerator creating = CreateAsset(metaData, filePaths, m_ImportData.ThumbnailPaths ?? new List<string>(), loadedObject); creating.MoveNext();)
+                yield return creating.Current;
+        }
+
+        #endregion Protected Methods
+
+        #region Private Methods
+
+        /// <summary>
+        /// Makes the thumbnails and adds the asset to the database; the manual loops over it keep its
+        /// exceptions within the process, which fails on them.
+        /// </summary>
+        private IEnumerator CreateAsset(AssetMetaData metaData, List<string> filePaths, List<string> thumbnailPaths, object loadedObject)
+        {
+            AssetTypes assetType = metaData.AssetType;
             // An image is its own thumbnail, a video file gives a video thumbnail; of the chosen
             // thumbnail files the images are used.
             var imagePaths = new List<string>();
             if (assetType == AssetTypes.Images)
                 imagePaths.AddRange(filePaths);
-            imagePaths.AddRange((m_ImportData.ThumbnailPaths ?? new List<string>())
+            imagePaths.AddRange(thumbnailPaths
                 .Where(path => AssetTypeSettings.GetAssetTypeByFileEnding(Path.GetExtension(path)) == AssetTypes.Images));
 
             var imageLoadProcesses = imagePaths.Select(path => new DownloadImageWebRequestProcess("Load thumbnail image", path)).ToList();
@@ -107,23 +160,18 @@ namespace WorldBuilder.AssetManagment
             createThumbnailsProcess.Start();
             yield return new WaitUntil(createThumbnailsProcess.IsFinished);
 
-            var metaData = new AssetMetaData
-            {
-                Id = id,
-                Name = m_ImportData.Name,
-                AssetType = assetType,
-                Origin = new AssetOrigin { WbbUrl = filePaths[0] }
-            };
             m_ImportedAsset = new Asset(null, metaData, filePaths[0], filePaths, createThumbnailsProcess.CreatedThumbnails ?? new List<Thumbnail>(), loadedObject, null);
-            AssetDatabase.Instance.AddAsset(m_ImportedAsset);
+            if (AssetDatabase.Instance.Search(metaData.Id) == null)
+                AssetDatabase.Instance.AddAsset(m_ImportedAsset);
         }
 
-        #endregion Protected Methods
+        #endregion Private Methods
 
         #region Private Fields
 
         private ImportData m_ImportData;
         private string m_AssetsFolderPath;
+        private string m_AssetFolderPath;
         private Asset m_ImportedAsset;
 
         #endregion Private Fields
