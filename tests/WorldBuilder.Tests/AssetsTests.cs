@@ -24,12 +24,7 @@ public class AssetsTests : IDisposable
         return new GameObject("References").AddComponent<ReferenceProvider>();
     }
 
-    static void RunUntil(Func<bool> done)
-    {
-        for (int frame = 0; frame < 600 && !done(); frame++)
-            FrameLoop.Step();
-        Assert.True(done());
-    }
+    static void RunUntil(Func<bool> done) => TestScene.RunUntil(done, 10);
 
     [Fact]
     public void BuiltInListLoadsIntoTheDatabase()
