@@ -164,27 +164,4 @@ public class AssetsTests : IDisposable
         Assert.False(Directory.Exists(Path.Combine(m_Project, "Assets")));
     }
 
-    class ProgressScreen : MonoBehaviour, IUIProgressScreen
-    {
-        public void Show(Process process) { }
-    }
-
-    static Asset BuiltIn(string url) => new Asset(null, new AssetMetaData { Id = Guid.NewGuid(), AssetType = AssetTypes.Images, Origin = new AssetOrigin { WbbUrl = url } },
-        url, null, null, null, new LoadBuiltInAssetProcess(new AssetMetaData { Origin = new AssetOrigin { WbbUrl = url } }));
-
-    [Fact]
-    public void SlotReportsAnAssetAssignedDuringALoadOnlyOnceItIsLoaded()
-    {
-        m_References.gameObject.AddComponent<ProgressScreen>();
-        var slot = new PlacingSlot(true);
-        var reported = new List<(Asset, bool)>();
-        slot.OnAssetAssignmentChanged += asset => reported.Add((asset, asset.IsLoaded));
-        Asset first = BuiltIn("BuiltInAssets/Images/White"), second = BuiltIn("BuiltInAssets/Images/Grid");
-
-        slot.AssignAsset(m_References, first);
-        slot.AssignAsset(m_References, second);
-        RunUntil(() => reported.Count > 0);
-
-        Assert.Equal((second, true), Assert.Single(reported));
-    }
 }

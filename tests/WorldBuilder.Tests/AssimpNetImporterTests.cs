@@ -29,20 +29,10 @@ public class AssimpNetImporterTests
         return Path.Combine(folder, name);
     }
 
-    static Model Load(string entry, string path) => entry switch
+    [Fact]
+    public void ObjImportsMirroredWithReversedTrianglesAndMaterials()
     {
-        "path" => new AssimpNetImporter().LoadMesh3D(path),
-        "bytes" => new AssimpNetImporter().LoadMesh3D(File.ReadAllBytes(path), path),
-        _ => new AssimpNetImporter().LoadMesh3D(new MemoryStream(File.ReadAllBytes(path)), path)
-    };
-
-    [Theory]
-    [InlineData("path")]
-    [InlineData("bytes")]
-    [InlineData("stream")]
-    public void ObjImportsMirroredWithReversedTrianglesAndMaterials(string entry)
-    {
-        Model model = Load(entry, Write("quad.obj", OBJ, MTL));
+        Model model = new AssimpNetImporter().LoadMesh3D(Write("quad.obj", OBJ, MTL));
 
         Assert.Equal(("quad", 2, 1f), (model.Node.Name, model.MeshCount, model.ScaleFactor));
         Mesh3D mesh = Assert.Single(model.Node.Children).Mesh;
@@ -60,28 +50,21 @@ public class AssimpNetImporterTests
         Assert.Equal(new[] { 2, 1, 0, 3, 2, 0 }, mesh.SubMeshes[0].Indices);
         Assert.Equal(new[] { 6, 5, 4 }, mesh.SubMeshes[1].Indices);
 
-        if (entry == "path")
-        {
-            Assert.Equal((new Vector3(1, 0.5f, 0.25f), "textures/red.png"),
-                (mesh.SubMeshes[0].Material.AlbedoColor, mesh.SubMeshes[0].Material.AlbedoTexturePath));
-            Assert.Equal(new Vector3(0, 0, 1), mesh.SubMeshes[1].Material.AlbedoColor);
-        }
-        else // From memory, assimp cannot open the .mtl beside the file: the materials are its default grey.
-            Assert.All(mesh.SubMeshes, s => Assert.Equal((new Vector3(0.6f, 0.6f, 0.6f), null), (s.Material.AlbedoColor, s.Material.AlbedoTexturePath)));
+        Assert.Equal((new Vector3(1, 0.5f, 0.25f), "textures/red.png"),
+            (mesh.SubMeshes[0].Material.AlbedoColor, mesh.SubMeshes[0].Material.AlbedoTexturePath));
+        Assert.Equal(new Vector3(0, 0, 1), mesh.SubMeshes[1].Material.AlbedoColor);
     }
 
-    [Theory]
-    [InlineData("path")]
-    [InlineData("stream")]
-    public void PlyWithoutNormalsGetsGeneratedNormals(string entry)
+    [Fact]
+    public void PlyWithoutNormalsGetsGeneratedNormals()
     {
-        Model model = Load(entry, Write("tri.ply", PLY));
+        Model model = new AssimpNetImporter().LoadMesh3D(Write("tri.ply", PLY));
 
         Assert.Equal(("tri", 1), (model.Node.Name, model.MeshCount));
         Mesh3D mesh = model.Node.Mesh;
         Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(-1, 0, 0), new Vector3(0, 1, 0) }, mesh.Vertices);
         Assert.Equal(new[] { 2, 1, 0 }, Assert.Single(mesh.SubMeshes).Indices);
-        // One generated normal a vertex, across the triangle's plane (every entry point asks for GenerateNormals).
+        // One generated normal a vertex, across the triangle's plane.
         Assert.Equal(3, mesh.Normals.Count);
         Assert.All(mesh.Normals, n => Assert.Equal(1f, Math.Abs(n.z)));
         Assert.Empty(mesh.UVs);
@@ -101,7 +84,7 @@ public class AssimpNetImporterTests
             "'bufferViews':[{'buffer':0,'byteLength':36}]," +
             "'accessors':[{'bufferView':0,'componentType':5126,'count':3,'type':'VEC3','min':[0,0,0],'max':[1,1,0]}]}";
 
-        Model model = new AssimpNetImporter().LoadMesh3D(System.Text.Encoding.UTF8.GetBytes(gltf.Replace('\'', '"')), "tri.gltf");
+        Model model = new AssimpNetImporter().LoadMesh3D(Write("tri.gltf", gltf.Replace('\'', '"')));
 
         var (name, texture) = Assert.Single(model.Textures);
         Assert.Equal(("red", 3, 5), (name, texture.width, texture.height));

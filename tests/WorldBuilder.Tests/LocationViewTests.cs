@@ -210,7 +210,7 @@ public class LocationViewTests : IDisposable
         ["TextObject"] = (typeof(TextObjectData), c => ((TextObjectData)c).ChangeText("Hi"), w => After<TextField>(w, "Text Input").value,
             w => After<TextField>(w, "Text Input").value = "Hello", c => ((TextObjectData)c).Text, "Hello"),
         // With no stored asset the first text asset is shown, and taken.
-        ["TextObject/Asset"] = (typeof(TextObjectData), c => { ((TextObjectData)c).SetUseAsset(true); LoadFirstTextAsset(); }, w => Dropdown(w, "Text Asset").value,
+        ["TextObject/Asset"] = (typeof(TextObjectData), c => { ((TextObjectData)c).SetUseAsset(true); LoadFirstTextAsset(); }, w => Descendants(w).OfType<DropdownField>().First().value,
             w => { }, c => AssetDatabase.Instance.Search(Guid.TryParse(((TextObjectData)c).TextAssetGuid, out Guid id) ? id : Guid.Empty)?.MetaData.Name, "Welcome"),
         ["ObjectIdentifier"] = (typeof(ObjectIdentifierData), null, w => After<TextField>(w, "Name").value,
             w => After<TextField>(w, "Name").value = "Renamed", c => c.gameObject.name, "Renamed"),

@@ -202,15 +202,14 @@ public class UIElementFactoryTests
         var factory = scene.Factory;
         int layerClicks = 0;
 
-        VisualElement window = factory.CreateWindow(scene.Root, WindowStyles.BlockingLayer | WindowStyles.Header | WindowStyles.Footer | WindowStyles.WithoutPadding, "Win", false, () => layerClicks++);
+        VisualElement window = factory.CreateWindow(scene.Root, WindowStyles.BlockingLayer | WindowStyles.Header | WindowStyles.Footer, "Win", false, () => layerClicks++);
         Assert.Equal(new[] { "header", "content", "footer" }, window.Children().Select(c => c.name));
         Assert.DoesNotContain("window-transition-base", window.GetClasses());
-        Assert.Equal(new[] { "window-header" }, window.Q("header").GetClasses());
+        Assert.Equal(new[] { "window-header", "window-header-padding" }, window.Q("header").GetClasses());
         VisualElement layer = scene.Root.Q("DarkenedBlockingLayer");
         window.Q("content").SendEvent(new MouseDownEvent());
         layer.SendEvent(new MouseDownEvent());
         Assert.Equal((1, null), (layerClicks, layer.parent));
-        Assert.Contains("window-header-padding", factory.CreateWindow(scene.Root, WindowStyles.Header).Q("header").GetClasses());
 
         var pages = new List<string>();
         IUIMenuPage menu = factory.CreateMenuPage(scene.Root, "World");

@@ -65,23 +65,22 @@ namespace WorldBuilder.AssetManagment
             }
 
             // While a load is running, a later assignment changes m_Asset without starting a new
-            // load; when the pending load finishes, the asset current then is assigned again, so
-            // it is loaded in turn before it is reported.
+            // load; the pending callback reports whichever asset is current when it finishes.
             if (m_LoadAssetProcess == null)
             {
                 m_LoadAssetProcess = new LoadAssetProcess(m_Asset);
                 m_LoadAssetProcess.onFinished += (status) =>
                 {
-                    m_LoadAssetProcess = null;
                     if (status == Process.ProcessStatus.SUCCESS)
                     {
-                        AssignAsset(referenceProvider, m_Asset);
+                        OnAssetAssignmentChanged?.Invoke(m_Asset);
                     }
                     else
                     {
                         // On a failed load the slot is cleared.
                         AssignAsset(referenceProvider, null);
                     }
+                    m_LoadAssetProcess = null;
                 };
 
                 referenceProvider.ProgressScreen.Show(m_LoadAssetProcess);

@@ -4,6 +4,7 @@ using WorldBuilder.Plugins;
 using WorldBuilder.UI;
 using Daltavio.Processes;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using WorldBuilder.Publishing;
 using WorldBuilder.Core.Localization;
 using WorldBuilder.Core.Utils;

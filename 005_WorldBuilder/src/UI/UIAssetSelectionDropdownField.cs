@@ -86,6 +86,7 @@ namespace WorldBuilder.UI
 
             // The index is not range-checked; it must be below the choice count.
             m_DropdownField.value = m_DropdownField.choices[index];
+            m_DropdownField.label = m_DropdownField.value;
         }
 
         public void SetValueWithoutNotify(System.Guid selectedAssetId)

@@ -68,7 +68,7 @@ namespace WorldBuilder.UI
                 VisualElement headerElement = new();
                 headerElement.name = "header";
                 headerElement.AddToClassList(HEADER_STYLE_NAME);
-                if (!IsStyle(WindowStyles.WithoutPadding, styles))
+                if (IsStyle(WindowStyles.Header, styles))
                 {
                     headerElement.AddToClassList(HEADER_PADDING_STYLE_NAME);
                 }
@@ -103,7 +103,7 @@ namespace WorldBuilder.UI
                 VisualElement footerElement = new();
                 footerElement.name = "footer";
                 footerElement.AddToClassList(FOOTER_STYLE_NAME);
-                if (!IsStyle(WindowStyles.WithoutPadding, styles))
+                if (IsStyle(WindowStyles.Footer, styles))
                 {
                     footerElement.AddToClassList(FOOTER_PADDING_STYLE_NAME);
                 }
