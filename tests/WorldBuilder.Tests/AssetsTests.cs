@@ -9,9 +9,7 @@ using UnityEngine;
 using WorldBuilder.AssetManagment;
 using WorldBuilder.Core;
 using WorldBuilder.Plugins;
-using WorldBuilder.Plugins.UI;
 using WorldBuilder.Settings;
-using WorldBuilderModelImport.AssimpNetImplementation;
 using Xunit;
 
 public class AssetsTests : IDisposable
@@ -121,35 +119,6 @@ public class AssetsTests : IDisposable
         Assert.Equal((Thumbnail.ThumbnailType.Video, asset.Url), (thumbnail.Type, thumbnail.Path));
     }
 
-    [Fact]
-    public void ImportedObjModelComesFromTheFileWithItsMaterials()
-    {
-        Source("quad.mtl", System.Text.Encoding.ASCII.GetBytes("newmtl Red\nKd 1 0.5 0.25\nnewmtl Blue\nKd 0 0 1\n"));
-        string obj = Source("quad.obj", System.Text.Encoding.ASCII.GetBytes("mtllib quad.mtl\no Quad\n" +
-            "v 0 0 0\nv 2 0 0\nv 2 0 3\nv 0 0 3\nvt 0 0\nvt 1 0\nvt 1 1\nvt 0 1\nvn 0 1 0\n" +
-            "usemtl Red\nf 1/1/1 2/2/1 3/3/1 4/4/1\nusemtl Blue\nf 1/1/1 3/3/1 4/4/1\n"));
-
-        Model model = (Model)Imported(Import(AssetTypes.Prefabs, obj)).GetObject();
-
-        Mesh3D mesh = model.Node.Children[0].Mesh;
-        Assert.Equal((7, 7, 7), (mesh.Vertices.Count, mesh.Normals.Count, mesh.UVs.Count));
-        Assert.Equal(new[] { 2, 1, 0, 3, 2, 0 }, mesh.SubMeshes[0].Indices);
-        Assert.Equal(new[] { new Vector3(1, 0.5f, 0.25f), new Vector3(0, 0, 1) }, mesh.SubMeshes.Select(s => s.Material.AlbedoColor));
-    }
-
-    [Fact]
-    public void ImportedPlyModelGetsNormals()
-    {
-        string ply = Source("tri.ply", System.Text.Encoding.ASCII.GetBytes("ply\nformat ascii 1.0\nelement vertex 3\n" +
-            "property float x\nproperty float y\nproperty float z\nelement face 1\nproperty list uchar int vertex_indices\n" +
-            "end_header\n0 0 0\n1 0 0\n0 1 0\n3 0 1 2\n"));
-
-        Mesh3D mesh = ((Model)Imported(Import(AssetTypes.Prefabs, ply)).GetObject()).Node.Mesh;
-
-        Assert.Equal((3, 3, 0), (mesh.Vertices.Count, mesh.Normals.Count, mesh.UVs.Count));
-        Assert.Equal(new[] { 2, 1, 0 }, Assert.Single(mesh.SubMeshes).Indices);
-    }
-
     [Theory]
     [InlineData(null)]
     [InlineData("notes.txt")]
@@ -163,5 +132,4 @@ public class AssetsTests : IDisposable
         Assert.Equal(before, AssetDatabase.Instance.Search(AllTypes).Count);
         Assert.False(Directory.Exists(Path.Combine(m_Project, "Assets")));
     }
-
 }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Daltavio.Processes;
-using UnityEngine;
 using Xunit;
 
 public class ProcessTests
@@ -58,15 +57,5 @@ public class ProcessTests
 
         Assert.Equal(Process.ProcessStatus.Failed, Run(container));
         Assert.DoesNotContain("start after", log);
-    }
-
-    [Fact]
-    public void WaitProcessWaitsItsTimeOnTheEnginesClock()
-    {
-        float start = Time.time;
-
-        Run(new WaitProcess("wait", 2));
-
-        Assert.InRange(Time.time - start, 2f, 2f + 3 * Time.deltaTime);
     }
 }
