@@ -115,6 +115,11 @@ namespace WorldBuilder.Player
             Texture2D image = element.style.backgroundImage.value.texture;
             if (image != null)
                 text.Append(" [image ").Append(image.width).Append('x').Append(image.height).Append(']');
+            // The colours an element has of its own: a background, a text colour other than its parent's.
+            if (element.resolvedStyle.backgroundColor.a > 0f)
+                text.Append(" [background ").Append(element.resolvedStyle.backgroundColor).Append(']');
+            if (!element.resolvedStyle.color.Equals(element.parent?.resolvedStyle.color ?? Color.black))
+                text.Append(" [color ").Append(element.resolvedStyle.color).Append(']');
             text.AppendLine();
             foreach (VisualElement child in element.Children())
                 text.Append(Show(child, depth + 1));

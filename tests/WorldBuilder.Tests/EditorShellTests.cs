@@ -41,17 +41,22 @@ public class EditorShellTests
     }
 
     [Fact]
-    public void AThemeIsChangedOnlyAfterYes()
+    public void AThemeIsAppliedOnlyAfterYesAndKeptAcrossARestartUntilSwitchedOff()
     {
         string data = PlayerRun.Data();
+        const string Dark = " [background RGBA(0.125, 0.125, 0.125, 1.000)] [color RGBA(0.878, 0.878, 0.878, 1.000)]\n";
+        const string Light = " [background RGBA(0.941, 0.941, 0.941, 1.000)] [color RGBA(0.125, 0.125, 0.125, 1.000)]\n";
 
-        string[] shown = PlayerRun.Run(data, "click SettingsMenuButton\nclick Use a custom theme\nclick Dark\nclick Light\nshow\nclick No\nshow\nclick Dark\nclick Light\nclick Yes\nquit\n");
+        string[] shown = PlayerRun.Run(data, "click SettingsMenuButton\nclick Use a custom theme\nclick Dark\nclick Light\nshow\nclick No\nshow\nclick Dark\nclick Light\nclick Yes\nshow\nquit\n");
+        string[] restarted = PlayerRun.Run(data, "show\nclick SettingsMenuButton\nclick Use a custom theme\nshow\nquit\n");
 
         Assert.Contains("Label #PopupMessage \"Change the theme from \"Dark\" to \"Light\"?\"", shown[1]);
+        Assert.StartsWith(Dark, shown[1]);
         Assert.Contains("DropdownField = Dark", shown[2]);
-        string settings = File.ReadAllText(Path.Combine(data, "Persistent", "builderSettings.json"));
-        Assert.Contains("\"useCustomTheme\": \"True\"", settings);
-        Assert.Contains("\"customThemeName\": \"Light\"", settings);
+        Assert.StartsWith(Dark, shown[2]);
+        Assert.StartsWith(Light, shown[3]);
+        Assert.StartsWith(Light, restarted[1]);
+        Assert.StartsWith("\n", restarted[2]);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UIElements;
 using WorldBuilder.Plugins;
 using WorldBuilder.Plugins.Themes;
 
@@ -9,8 +10,8 @@ namespace WorldBuilder.UI
 {
     /// <summary>
     /// Lists the custom themes shipped with the builder (the theme files in
-    /// StreamingAssets/Themes, named by their file names) and keeps whether a custom theme is used
-    /// and which one, in the builder settings.
+    /// StreamingAssets/Themes, named by their file names), keeps whether a custom theme is used
+    /// and which one, in the builder settings, and gives the builder's panels that theme.
     /// </summary>
     public class UICustomThemeLoader : MonoBehaviour, IUIThemeLoader
     {
@@ -23,6 +24,8 @@ namespace WorldBuilder.UI
 
         #region Serialized Fields
         [SerializeField] private ReferenceProvider m_ReferenceProvider;
+        /// <summary>The panels' own theme, given back when no custom theme is used.</summary>
+        [SerializeField] private ThemeStyleSheet m_DefaultTheme;
         #endregion
 
         #region Properties
@@ -52,6 +55,7 @@ namespace WorldBuilder.UI
         public void SetUseSelectedTheme(bool useSelectedTheme)
         {
             m_ReferenceProvider.BuilderSettings.WriteBool(USE_CUSTOM_THEME_KEY, useSelectedTheme, true);
+            ApplyTheme();
         }
 
         public bool DoesThemeExists(string themeName)
@@ -77,11 +81,34 @@ namespace WorldBuilder.UI
         }
 
         /// <summary>
-        /// Makes the theme the current one; with save it is written to the settings file at once.
+        /// Makes the theme the current one and applies it; with save it is written to the settings
+        /// file at once.
         /// </summary>
         public void ChangeTheme(string themeName, bool save)
         {
             m_ReferenceProvider.BuilderSettings.WriteString(CUSTOM_THEME_NAME_KEY, themeName, save);
+            ApplyTheme();
+        }
+        #endregion
+
+        #region Methods - Private
+        private void Start()
+        {
+            if (UseSelectedTheme)
+                ApplyTheme();
+        }
+
+        /// <summary>
+        /// Gives the panels of the builder's documents the current theme, read from its file, while a
+        /// custom theme is used, otherwise their own theme.
+        /// </summary>
+        private void ApplyTheme()
+        {
+            ThemeStyleSheet theme = UseSelectedTheme
+                ? ThemeStyleSheet.Load(Path.Combine(Application.streamingAssetsPath, THEMES_FOLDER_NAME, GetCurrentThemeName() + THEME_FILE_EXTENSION))
+                : m_DefaultTheme;
+            foreach (UIDocument document in FindObjectsOfType<UIDocument>())
+                document.panelSettings.themeStyleSheet = theme;
         }
         #endregion
     }

@@ -35,13 +35,20 @@ namespace UnityEngine.UIElements
                 string text = null;
                 for (VisualElement element = m_Element; element != null && text == null; element = element.parent)
                     text = element.OwnCustomValue(property.name);
-                if (text == null || !text.StartsWith("#") || !uint.TryParse(text.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint rgba))
-                    return false;
-                if (text.Length == 7)
-                    rgba = (rgba << 8) | 0xff;
-                value = new Color((rgba >> 24) / 255f, ((rgba >> 16) & 0xff) / 255f, ((rgba >> 8) & 0xff) / 255f, (rgba & 0xff) / 255f);
-                return true;
+                return TryParseColor(text, out value);
             }
+        }
+
+        /// <summary>A colour written #rrggbb or #rrggbbaa.</summary>
+        internal static bool TryParseColor(string text, out Color value)
+        {
+            value = default;
+            if (text == null || !text.StartsWith("#") || !uint.TryParse(text.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint rgba))
+                return false;
+            if (text.Length == 7)
+                rgba = (rgba << 8) | 0xff;
+            value = new Color((rgba >> 24) / 255f, ((rgba >> 16) & 0xff) / 255f, ((rgba >> 8) & 0xff) / 255f, (rgba & 0xff) / 255f);
+            return true;
         }
 
         string OwnCustomValue(string property)

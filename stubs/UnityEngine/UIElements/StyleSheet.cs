@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's UI Toolkit style sheets (host program, not rebuilt): class and
-// :root rules read from a USS file; the layout uses their position and size properties.
+// Stand-in for the Unity engine's UI Toolkit style sheets and theme style sheets (host program, not
+// rebuilt): class and :root rules read from a USS or TSS file; the layout uses their position and size
+// properties, the resolved style their colours.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,17 @@ namespace UnityEngine.UIElements
                 sheet.m_Rules.Add((classes, properties));
             }
             return sheet;
+        }
+    }
+
+    /// <summary>A panel's theme: the rules of a TSS file, read before the views' own style sheets.</summary>
+    public class ThemeStyleSheet : StyleSheet
+    {
+        public static new ThemeStyleSheet Load(string path)
+        {
+            var theme = new ThemeStyleSheet();
+            theme.m_Rules.AddRange(StyleSheet.Load(path).m_Rules);
+            return theme;
         }
     }
 }

@@ -12,6 +12,9 @@ namespace UnityEngine.UIElements
     {
         /// <summary>The size the views are designed for; the host's screen has it.</summary>
         public Vector2Int referenceResolution { get; set; } = new Vector2Int(1920, 1080);
+
+        /// <summary>The theme of the panel; none gives the default look.</summary>
+        public ThemeStyleSheet themeStyleSheet { get; set; }
     }
 
     public class VisualTreeAsset : Object
@@ -77,8 +80,11 @@ namespace UnityEngine.UIElements
         /// <summary>The root of every document's elements, the one panel the host shows.</summary>
         public static readonly VisualElement PanelRoot = new VisualElement { name = "Panel" };
 
+        /// <summary>The settings of that panel, which every document shares.</summary>
+        internal static readonly PanelSettings PanelRootSettings = new PanelSettings();
+
         [SerializeField] VisualTreeAsset m_VisualTreeAsset;
-        [SerializeField] PanelSettings m_PanelSettings = new PanelSettings();
+        [SerializeField] PanelSettings m_PanelSettings = PanelRootSettings;
         VisualElement m_Root;
 
         public VisualTreeAsset visualTreeAsset

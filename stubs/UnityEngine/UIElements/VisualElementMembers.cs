@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UI Toolkit (host program, not rebuilt): the element members the
 // builder's controls use beyond the tree itself: tooltip, class toggling, enabled state, the panel
-// it shows in, its transform, and its resolved size (always zero).
+// it shows in, its transform, and its resolved size (always zero) and colours.
 using System;
 using System.Linq;
 
@@ -15,7 +15,7 @@ namespace UnityEngine.UIElements
         public bool enabledSelf { get; private set; } = true;
         public bool enabledInHierarchy => enabledSelf && (parent == null || parent.enabledInHierarchy);
         public ITransform transform => m_Transform;
-        public IResolvedStyle resolvedStyle => ResolvedStyle.Empty;
+        public IResolvedStyle resolvedStyle => new ResolvedStyle(this);
 
         /// <summary>The element children go to; a plain element holds them itself.</summary>
         public virtual VisualElement contentContainer => this;
@@ -76,9 +76,19 @@ namespace UnityEngine.UIElements
 
         sealed class ResolvedStyle : IResolvedStyle
         {
-            public static readonly ResolvedStyle Empty = new ResolvedStyle();
+            readonly VisualElement m_Element;
+
+            public ResolvedStyle(VisualElement element) { m_Element = element; }
+
             public float width => 0f;
             public float height => 0f;
+
+            /// <summary>The inline colour, else the style sheets'; clear when neither has one.</summary>
+            public Color backgroundColor => m_Element.style.backgroundColor.keyword != StyleKeyword.Null ? m_Element.style.backgroundColor.value
+                : TryParseColor(m_Element.SheetValue("background-color"), out Color color) ? color : default;
+
+            /// <summary>The text colour from the style sheets, else the parent's, as it inherits; black at the top.</summary>
+            public Color color => TryParseColor(m_Element.SheetValue("color"), out Color color) ? color : m_Element.parent?.resolvedStyle.color ?? Color.black;
         }
     }
 
@@ -95,5 +105,7 @@ namespace UnityEngine.UIElements
     {
         float width { get; }
         float height { get; }
+        Color backgroundColor { get; }
+        Color color { get; }
     }
 }

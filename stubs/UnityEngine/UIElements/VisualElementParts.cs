@@ -78,11 +78,13 @@ namespace UnityEngine.UIElements
             var chain = new List<VisualElement>();
             for (VisualElement element = this; element != null; element = element.parent)
                 chain.Insert(0, element);
-            foreach (StyleSheet sheet in chain.SelectMany(element => element.m_StyleSheets).Where(sheet => sheet != null))
+            // The panel's theme comes first, so the views' own sheets win; its :root is the panel's root.
+            StyleSheet theme = panel != null ? UIDocument.PanelRootSettings.themeStyleSheet : null;
+            foreach (StyleSheet sheet in chain.SelectMany(element => element.m_StyleSheets).Prepend(theme).Where(sheet => sheet != null))
             {
                 foreach (var (classes, properties) in sheet.m_Rules)
                 {
-                    if (classes.Any(ClassListContains) && properties.TryGetValue(property, out string found))
+                    if ((classes.Any(ClassListContains) || (parent == null && classes.Contains(":root"))) && properties.TryGetValue(property, out string found))
                         value = found;
                 }
             }
