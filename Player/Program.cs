@@ -1,7 +1,8 @@
 // The host's part for the builder: loads the scene, runs the frame loop and reads typed input lines:
-//   show                      prints the visible UI as an indented tree
-//   click <name or text>      clicks the visible element with that name, else with that text
-//   type <name> <text>        sets the value of the visible field with that name (or label text)
+//   show                      prints the visible UI as an indented tree (with the name of an element's icon)
+//   click <name or text>      clicks the visible element with that name, else that text, icon, field value or type
+//   type <name> <text>        sets the value of the visible field with that name (or label text, value
+//                             or type): the longest one that begins the line's argument
 //   mouse <x> <y> [click|down|up]   moves the mouse over the world (pixels, origin bottom left), then clicks, presses or releases its left button
 //   wait <seconds>            runs the frame loop for that long on its own clock
 //   press <x> <y> [right] [ctrl]   presses a mouse button at a point of the panel
@@ -9,7 +10,8 @@
 //   release <x> <y> [right]   releases the mouse button there
 //   wheel <x> <y> <delta>     turns the wheel there (a positive delta scrolls down)
 //   key <KeyCode>             presses a key: on the focused element and for the input actions (F12)
-//   where <name or text>      prints the panel rectangle of the visible element
+//   where <name or text>      prints the panel rectangle of the visible element that click finds
+//   ... @<n>                  (click, type, where) takes the n-th matching element in show's order
 //   quit                      ends the program (so do the end of the input and Application.Quit)
 using System;
 using System.Globalization;
@@ -38,6 +40,9 @@ namespace WorldBuilder.Player
                     continue;
                 string[] parts = line.Split(' ', 2);
                 string argument = parts.Length > 1 ? parts[1] : "";
+                int at = argument.LastIndexOf(" @"), pick = 0;
+                if (at >= 0 && int.TryParse(argument.Substring(at + 2), out pick))
+                    argument = argument.Substring(0, at);
                 try
                 {
                     switch (parts[0])
@@ -48,11 +53,10 @@ namespace WorldBuilder.Player
                             Console.Write(Show(UIDocument.PanelRoot, 0));
                             break;
                         case "click":
-                            Click(argument);
+                            Click(argument, pick);
                             break;
                         case "type":
-                            string[] field = argument.Split(' ', 2);
-                            Type(field[0], field.Length > 1 ? field[1] : "");
+                            Type(argument, pick);
                             break;
                         case "press":
                         case "move":
@@ -60,7 +64,7 @@ namespace WorldBuilder.Player
                         case "wheel":
                         case "key":
                         case "where":
-                            Pointer(parts[0], argument.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                            Pointer(parts[0], argument.Split(' ', StringSplitOptions.RemoveEmptyEntries), pick);
                             break;
                         case "mouse":
                             Mouse(argument.Split(' ', StringSplitOptions.RemoveEmptyEntries));
@@ -107,27 +111,42 @@ namespace WorldBuilder.Player
                 text.Append(" #").Append(element.name);
             foreach (string className in element.GetClasses())
                 text.Append(" .").Append(className);
-            object value = element.GetType().GetProperty("value")?.GetValue(element);
+            object value = Value(element);
             if (element is TextElement textElement && !string.IsNullOrEmpty(textElement.text))
                 text.Append(" \"").Append(textElement.text).Append('"');
             if (value != null)
                 text.Append(" = ").Append(value);
-            Texture2D image = element.style.backgroundImage.value.texture;
+            Texture2D image = Image(element);
             if (image != null)
-                text.Append(" [image ").Append(image.width).Append('x').Append(image.height).Append(']');
+                text.Append(" [image ").Append(string.IsNullOrEmpty(image.name) ? "" : image.name + " ").Append(image.width).Append('x').Append(image.height).Append(']');
             text.AppendLine();
             foreach (VisualElement child in element.Children())
                 text.Append(Show(child, depth + 1));
             return text.ToString();
         }
 
-        static VisualElement Find(string nameOrText) =>
-            Visible(UIDocument.PanelRoot).LastOrDefault(e => e.name == nameOrText)
-            ?? Visible(UIDocument.PanelRoot).LastOrDefault(e => e is TextElement t && t.text == nameOrText);
+        static object Value(VisualElement element) => element.GetType().GetProperty("value")?.GetValue(element);
 
-        static void Click(string nameOrText)
+        /// <summary>The element's background: an icon is a texture (or a sprite's) named after the icon.</summary>
+        static Texture2D Image(VisualElement element) =>
+            element.style.backgroundImage.value.texture ?? element.style.backgroundImage.value.sprite?.texture;
+
+        /// <summary>
+        /// The last shown element with the name, else the text, else the icon, else the field value, else
+        /// the type; with pick > 0 the pick-th element that has any of them, in show's order.
+        /// </summary>
+        static VisualElement Find(string key, int pick = 0)
         {
-            VisualElement element = Find(nameOrText);
+            Func<VisualElement, bool>[] matches = { e => e.name == key, e => e is TextElement t && t.text == key,
+                e => Image(e)?.name == key, e => Convert.ToString(Value(e), CultureInfo.InvariantCulture) == key, e => e.GetType().Name == key };
+            if (pick > 0)
+                return Visible(UIDocument.PanelRoot).Where(e => matches.Any(m => m(e))).ElementAtOrDefault(pick - 1);
+            return matches.Select(m => Visible(UIDocument.PanelRoot).LastOrDefault(m)).FirstOrDefault(e => e != null);
+        }
+
+        static void Click(string nameOrText, int pick)
+        {
+            VisualElement element = Find(nameOrText, pick);
             if (element == null)
                 Console.WriteLine("? nothing to click: " + nameOrText);
             else
@@ -135,7 +154,7 @@ namespace WorldBuilder.Player
         }
 
         /// <summary>The pointer, wheel and key lines, sent through the panel as the host's input.</summary>
-        static void Pointer(string verb, string[] words)
+        static void Pointer(string verb, string[] words, int pick)
         {
             float Number(int index) => float.Parse(words[index], CultureInfo.InvariantCulture);
             MouseButton button = words.Contains("right") ? MouseButton.RightMouse : MouseButton.LeftMouse;
@@ -159,7 +178,7 @@ namespace WorldBuilder.Player
                     Panel.KeyDown(Enum.Parse<KeyCode>(words[0]));
                     break;
                 case "where":
-                    VisualElement element = Find(string.Join(' ', words));
+                    VisualElement element = Find(string.Join(' ', words), pick);
                     Console.WriteLine(element == null ? "? nothing named: " + string.Join(' ', words) : element.worldBound.ToString());
                     break;
             }
@@ -178,9 +197,14 @@ namespace WorldBuilder.Player
                 Input.SetMouseButton(0, false);
         }
 
-        static void Type(string name, string text)
+        static void Type(string argument, int pick)
         {
-            VisualElement element = Find(name);
+            // The field's key is the longest name, text, field value or type shown that begins the argument.
+            string name = Visible(UIDocument.PanelRoot).SelectMany(e => new[] { e.name, (e as TextElement)?.text, Convert.ToString(Value(e), CultureInfo.InvariantCulture), e.GetType().Name })
+                .Where(k => !string.IsNullOrEmpty(k) && (argument == k || argument.StartsWith(k + " "))).OrderBy(k => k.Length).LastOrDefault()
+                ?? argument.Split(' ')[0];
+            string text = argument.Length > name.Length ? argument.Substring(name.Length + 1) : "";
+            VisualElement element = Find(name, pick);
             // A field is also found by its label's text.
             while (element != null && element.GetType().GetProperty("value") == null)
                 element = element.parent;
