@@ -56,7 +56,7 @@ namespace WorldBuilder.Core.Processes
             settingsSystem.Load(projectSettingFilePath);
             yield return null;
 
-            m_ScreenController.ChangeLoadingLabel($"Try to load builder project settings file at path:\n{projectSettingFilePath}");
+            m_ScreenController.ChangeLoadingLabel($"Try to load builder project settings file at path:\n{Path.Combine(m_Data.path, "builderProjectSettings.json")}");
             yield return new WaitForSeconds(STEP_DURATION);
 
             var projectBuilderSettingsFilePath = Path.Combine(m_Data.path, "builderProjectSettings.json");
