@@ -73,6 +73,16 @@ public class EditorShellTests
     }
 
     [Fact]
+    public void ACreatedLocationIsMarkedLoadedOnceItsLoadHasFinished()
+    {
+        string[] shown = PlayerRun.Run(PlayerRun.Data("World"), OpenProject + "click LocationManagerMenuButton\n"
+            + "type NewLocationNameTextField Forest\nclick CreateLocationButton\nwait 1\ntype NewLocationNameTextField Lake\nclick CreateLocationButton\nwait 1\nshow\nquit\n");
+
+        Assert.Contains("VisualElement #LakeEntry .location-manager-entry--loaded", shown[1]);
+        Assert.Contains("VisualElement #ForestEntry\n", shown[1]);
+    }
+
+    [Fact]
     public void ExitingTheProjectReturnsToTheHubWhereCommandsAreDropped()
     {
         string[] shown = PlayerRun.Run(PlayerRun.Data("World"), OpenProject

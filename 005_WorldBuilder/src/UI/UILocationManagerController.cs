@@ -73,8 +73,13 @@ namespace WorldBuilder.UI
             var newNameField = m_ElementFactory.CreateTextField(createRow, "New location", TextFieldStyles.Standard, "NewLocationNameTextField");
             m_ElementFactory.CreateButton(createRow, "Create", ButtonStyles.None, "CreateLocationButton").clicked += () =>
             {
+                // Creating loads the new location: the page is built again once that load has finished.
+                System.Action<Location> onLoaded = null;
+                onLoaded = loaded => { LocationManager.OnLocationChanged -= onLoaded; BuildPage(true, pageRoot); };
+                LocationManager.OnLocationChanged += onLoaded;
                 if (!project.TryCreateLocation(newNameField.value))
                 {
+                    LocationManager.OnLocationChanged -= onLoaded;
                     m_PopupSystem.ShowErrorPopup($"A location with the name \"{newNameField.value}\" exists already.");
                 }
                 BuildPage(true, pageRoot);
