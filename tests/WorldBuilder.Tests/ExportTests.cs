@@ -64,4 +64,18 @@ public class ExportTests
 
         Assert.Empty(project.Exports);
     }
+
+    [Fact]
+    public void AnExportWhoseFirstStepFailsEndsAndItsProgressScreenGoes()
+    {
+        var (scene, project) = LoadProject();
+        using var _ = scene;
+        string folder = Directory.CreateDirectory(Path.Combine(project.ExportsPath, "Again")).FullName;
+        File.WriteAllText(Path.Combine(folder, "world-builder-loader"), "taken");
+
+        new ExportCommand("Again", project.Locations.ToList()).Do(scene.Get<ReferenceProvider>());
+        TestScene.RunUntil(() => !Directory.Exists(folder));
+
+        Assert.Equal(DisplayStyle.None, scene.Get<UIDocument>().rootVisualElement.style.display.value);
+    }
 }

@@ -6,7 +6,7 @@ namespace Daltavio.Processes
 {
     /// <summary>
     /// Runs its children together; a child added with a dependency starts only once that one
-    /// has finished, and does not start at all when it failed. SUCCESS only when all succeed.
+    /// has finished, and is dropped when that one fails or is dropped. SUCCESS only when all succeed.
     /// </summary>
     public class ContainerProcess : Process
     {
@@ -36,6 +36,7 @@ namespace Daltavio.Processes
         protected override IEnumerator ProcessFunc()
         {
             var waiting = new List<(Process Process, Process DependsOn)>(m_Children);
+            var dropped = new List<Process>();
             while (true)
             {
                 foreach (var child in waiting.ToList())
@@ -45,9 +46,10 @@ namespace Daltavio.Processes
                         waiting.Remove(child);
                         child.Process.Start();
                     }
-                    else if (child.DependsOn.Status == ProcessStatus.Failed)
+                    else if (child.DependsOn.Status == ProcessStatus.Failed || dropped.Contains(child.DependsOn))
                     {
                         waiting.Remove(child);
+                        dropped.Add(child.Process);
                     }
                 }
                 ChangeProgress((float)m_Children.Count(c => c.Process.IsFinished()) / m_Children.Count);
