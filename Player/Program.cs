@@ -43,6 +43,7 @@ namespace WorldBuilder.Player
                     switch (parts[0])
                     {
                         case "quit":
+                            Application.Quit();
                             return 0;
                         case "show":
                             Console.Write(Show(UIDocument.PanelRoot, 0));
@@ -80,6 +81,9 @@ namespace WorldBuilder.Player
                 }
                 FrameLoop.Step();
             }
+            // The end of the input quits as the quit line does.
+            if (!quit)
+                Application.Quit();
             return 0;
         }
 

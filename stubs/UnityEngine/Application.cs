@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        /// <summary>Raised by Quit; the host ends its loop on it.</summary>
+        /// <summary>Raised by Quit, as the behaviours get OnApplicationQuit; the host ends its loop on it.</summary>
         public static event Action quitting;
 
         static string DataRoot
@@ -59,7 +59,11 @@ namespace UnityEngine
         /// <summary>The host has no browser: it prints the address it was asked to open.</summary>
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
 
-        public static void Quit() => quitting?.Invoke();
+        public static void Quit()
+        {
+            quitting?.Invoke();
+            FrameLoop.Quit();
+        }
 
         static string Create(string path)
         {

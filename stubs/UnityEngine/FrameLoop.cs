@@ -104,6 +104,13 @@ namespace UnityEngine
             while (Time.time < end);
         }
 
+        /// <summary>Sends OnApplicationQuit to the behaviours, as the engine does when the application quits.</summary>
+        internal static void Quit()
+        {
+            foreach (var behaviour in s_Behaviours.ToList())
+                behaviour.SendMessage("OnApplicationQuit");
+        }
+
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var coroutine = new Coroutine(owner, routine);

@@ -111,4 +111,12 @@ public class TestModeTests
         Assert.Contains("#ProjectsHUBScreen", output.Split("VisualElement #Panel")[1]);
         Assert.Empty(Running("Hopper.dll").Concat(Running("HttpServer.dll")));
     }
+
+    [Fact]
+    public void QuittingDuringTestModeEndsTheServerAndTheViewer()
+    {
+        Drive(Data(true), (null, OpenAndEnter + "click Yes\nwait 3\n"), ("Hopper: 200 OK", "quit\n"));
+
+        Assert.Empty(Running("Hopper.dll").Concat(Running("HttpServer.dll")));
+    }
 }

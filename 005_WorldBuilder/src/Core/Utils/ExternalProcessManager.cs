@@ -31,5 +31,16 @@ namespace WorldBuilder.Core.Utils
                 process.WaitForExit();
             }
         }
+
+        /// <summary>
+        /// Ends the programs it started when the application quits.
+        /// </summary>
+        private void OnApplicationQuit()
+        {
+            foreach (var name in new List<string>(m_Processes.Keys))
+            {
+                EndExternalProcess(name);
+            }
+        }
     }
 }
