@@ -48,6 +48,7 @@ namespace WorldBuilder.Player
                     switch (parts[0])
                     {
                         case "quit":
+                            Application.Quit();
                             return 0;
                         case "show":
                             Console.Write(Show(UIDocument.PanelRoot, 0));
@@ -84,6 +85,9 @@ namespace WorldBuilder.Player
                 }
                 FrameLoop.Step();
             }
+            // The end of the input quits as the quit line does.
+            if (!quit)
+                Application.Quit();
             return 0;
         }
 
