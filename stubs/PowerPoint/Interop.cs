@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 
 namespace Microsoft.Office.Core
 {
-    public enum MsoTriState { msoTrue = -1, msoFalse = 0 }
+    public enum MsoTriState { msoFalse = 0 }
 }
 
 namespace Microsoft.Office.Interop.PowerPoint

@@ -355,13 +355,9 @@ namespace UnityEngine
             return null;
         }
 
-        internal bool HasMessage(string message) => FindMessage(GetType(), message) != null;
-
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => FrameLoop.StartCoroutine(this, routine);
 
         public void StopCoroutine(Coroutine routine) => FrameLoop.StopCoroutine(routine);
-
-        public void StopAllCoroutines() => FrameLoop.StopCoroutines(this);
     }
 
     public enum Space

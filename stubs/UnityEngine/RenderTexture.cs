@@ -4,13 +4,10 @@ namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
-        public int depth { get; }
-
         public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
     }
 }

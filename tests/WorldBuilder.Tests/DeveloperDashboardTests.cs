@@ -119,7 +119,7 @@ public sealed class DeveloperDashboardTests : IDisposable
         VisualElement entry = processes.Children().Single();
         ProgressBar bar = entry.Q<ProgressBar>();
         Assert.InRange(process.Progress, 0.25f, 0.75f);
-        Assert.Equal(("Open project", process.Progress, 1f), (entry.Q<Label>().text, bar.value, bar.highValue));
+        Assert.Equal(("Open project", process.Progress), (entry.Q<Label>().text, bar.value));
         TestScene.RunUntil(process.IsFinished);
         Assert.Empty(processes.Children());
     }

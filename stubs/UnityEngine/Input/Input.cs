@@ -9,23 +9,22 @@ namespace UnityEngine
 
         static readonly bool[] s_Held = new bool[3];
         static readonly int[] s_DownFrame = new int[3];
-        static readonly int[] s_UpFrame = new int[3];
 
         /// <summary>Host side: where the mouse now is.</summary>
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
 
-        /// <summary>Host side: presses or releases a mouse button (0 left, 1 right, 2 middle); the next frame sees it go down or up.</summary>
+        /// <summary>Host side: presses or releases a mouse button (0 left, 1 right, 2 middle), the next frame sees it go down.</summary>
         public static void SetMouseButton(int button, bool pressed)
         {
             if (s_Held[button] == pressed)
                 return;
             s_Held[button] = pressed;
-            (pressed ? s_DownFrame : s_UpFrame)[button] = Time.frameCount + 1;
+            if (pressed)
+                s_DownFrame[button] = Time.frameCount + 1;
         }
 
         public static bool GetMouseButton(int button) => s_Held[button];
         public static bool GetMouseButtonDown(int button) => s_DownFrame[button] == Time.frameCount;
-        public static bool GetMouseButtonUp(int button) => s_UpFrame[button] == Time.frameCount;
     }
 
     public static class Screen

@@ -18,7 +18,6 @@ namespace UnityEngine.InputSystem
 
         public struct CallbackContext
         {
-            public InputAction action { get; internal set; }
         }
 
         public event Action<CallbackContext> performed;
@@ -44,7 +43,7 @@ namespace UnityEngine.InputSystem
             foreach (InputAction action in s_Enabled.ToArray())
             {
                 if (string.Equals(action.m_Binding, "<Keyboard>/" + key, StringComparison.OrdinalIgnoreCase))
-                    action.performed?.Invoke(new CallbackContext { action = action });
+                    action.performed?.Invoke(new CallbackContext());
             }
         }
     }

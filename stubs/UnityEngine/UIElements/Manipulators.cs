@@ -70,11 +70,5 @@ namespace UnityEngine.UIElements
             if (manipulator != null)
                 manipulator.target = element;
         }
-
-        public static void RemoveManipulator(this VisualElement element, IManipulator manipulator)
-        {
-            if (manipulator != null && manipulator.target == element)
-                manipulator.target = null;
-        }
     }
 }

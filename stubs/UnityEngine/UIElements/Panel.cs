@@ -16,7 +16,6 @@ namespace UnityEngine.UIElements
         static int s_ClickCount;
 
         public static VisualElement Root => UIDocument.PanelRoot;
-        public static Vector2 pointerPosition => s_PointerPosition;
 
         /// <summary>The topmost shown element whose box holds the point, children before parents and later before earlier.</summary>
         public static VisualElement Pick(Vector2 point) => Pick(Root, point);

@@ -13,6 +13,5 @@ namespace UnityEngine.UIElements
 
         public ScrollViewMode mode { get; set; }
         public ScrollerVisibility horizontalScrollerVisibility { get; set; }
-        public ScrollerVisibility verticalScrollerVisibility { get; set; }
     }
 }

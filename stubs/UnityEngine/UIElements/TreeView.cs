@@ -25,8 +25,6 @@ namespace UnityEngine.UIElements
         public float fixedItemHeight { get; set; }
         public bool reorderable { get; set; }
 
-        public IEnumerable<int> selectedIndices => m_Selection;
-
         /// <summary>Sent with the selected indices whenever the selection changes.</summary>
         public event Action<IEnumerable<int>> selectedIndicesChanged;
 
@@ -64,8 +62,6 @@ namespace UnityEngine.UIElements
 
         public int GetIdForIndex(int index) => m_Items[index].Id;
 
-        public T GetItemDataForIndex<T>(int index) => (T)m_Items[index].Data;
-
         public void SetSelection(IEnumerable<int> indices)
         {
             SetSelectionWithoutNotify(indices);
@@ -79,8 +75,6 @@ namespace UnityEngine.UIElements
                 m_Selection.AddRange(indices.Where(i => i >= 0 && i < m_Items.Count).Distinct().Take(selectionType == SelectionType.Single ? 1 : int.MaxValue));
             ShowSelection();
         }
-
-        public void ClearSelection() => SetSelection(Enumerable.Empty<int>());
 
         void ShowSelection()
         {

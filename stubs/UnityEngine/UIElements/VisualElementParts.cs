@@ -181,14 +181,6 @@ namespace UnityEngine.UIElements
             previous?.SendEvent(new FocusOutEvent());
         }
 
-        public void Blur()
-        {
-            if (focusedElement != this)
-                return;
-            focusedElement = null;
-            SendEvent(new FocusOutEvent());
-        }
-
         public void CapturePointer(int pointerId) => s_PointerCaptures[pointerId] = this;
 
         public bool HasPointerCapture(int pointerId) => s_PointerCaptures.TryGetValue(pointerId, out var element) && element == this;
