@@ -8,6 +8,9 @@ using SkiaSharp;
 using UnityEngine;
 using WorldBuilder.AssetManagment;
 using WorldBuilder.Core;
+using WorldBuilder.Core.Components;
+using WorldBuilder.Nodes;
+using WorldBuilder.Nodes.IO;
 using WorldBuilder.Plugins;
 using WorldBuilder.Plugins.UI;
 using WorldBuilder.Settings;
@@ -162,6 +165,38 @@ public class AssetsTests : IDisposable
         Assert.Equal(Process.ProcessStatus.Failed, import.Status);
         Assert.Equal(before, AssetDatabase.Instance.Search(AllTypes).Count);
         Assert.False(Directory.Exists(Path.Combine(m_Project, "Assets")));
+    }
+
+    [Fact]
+    public void AppliedJsonTextFileGivesTheTextObjectItsKeysAndAPlainOneNone()
+    {
+        Asset keys = Imported(Import(AssetTypes.TextFiles, Source("texts.json", System.Text.Encoding.UTF8.GetBytes("{\"a\": \"Alpha\", \"b\": \"Beta\"}"))));
+        Asset plain = Imported(Import(AssetTypes.TextFiles, Source("notes.txt", System.Text.Encoding.UTF8.GetBytes("Just text"))));
+        var text = new GameObject("Text").AddComponent<TextObjectData>();
+
+        AssetApplier.ApplyAsset(keys, text.gameObject);
+        Assert.Equal(("a b", "a"), (string.Join(" ", text.TextData.TextLibrary.Keys), text.TextKey));
+        AssetApplier.ApplyAsset(plain, text.gameObject);
+        Assert.Equal(0, text.TextData.EntriesCount);
+    }
+
+    [Fact]
+    public void VideoPlayerNodePlaysTheImportedVideoOfItsScreen()
+    {
+        Asset clip = Imported(Import(AssetTypes.Videos, Source("clip.mp4", new byte[] { 0, 0, 0, 32 })));
+        using var scene = new LogicTests.LogicScene();
+        var g = new LogicTests.Graph();
+        g.Last = g.Node(UpdateNode.NODE_GUID, "", ">f");
+        var video = g.Then(g.Node(VideoPlayerNode.NODE_GUID, ">>>fo", ">b", clip.MetaData.Id.ToString(), NodeBase.VarMode.getter));
+        Guid screenOutput = video.Inputs[4].ConnectionGuid = Guid.NewGuid();
+        scene.Open("Cinema", g);
+        ObjectIdentifierData screen = scene.PlaceObject("Screen");
+        screen.gameObject.AddComponent<VideoScreenData>();
+        new LogicTests.Source(scene.Tree, o => new GameObjectOutput(scene.Tree, o, screenOutput, () => screen.Guid));
+
+        scene.Simulate(1);
+
+        Assert.True(scene.Output<BoolOutput>(video, 1).BoolValue);
     }
 
     class ProgressScreen : MonoBehaviour, IUIProgressScreen

@@ -155,6 +155,9 @@ namespace WorldBuilder.AssetManagment
 
             if (assetType == AssetTypes.Images)
                 loadedObject = imageLoadProcesses[0].ResultTexture;
+            // A text file's content is its text.
+            if (assetType == AssetTypes.TextFiles)
+                loadedObject = File.ReadAllText(filePaths[0]);
 
             var createThumbnailsProcess = new CreateThumbnailsProcess(filePaths, imageLoadProcesses);
             createThumbnailsProcess.Start();

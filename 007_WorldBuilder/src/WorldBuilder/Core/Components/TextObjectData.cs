@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
+using WorldBuilder.AssetManagment;
 using WorldBuilder.Data;
 
 namespace WorldBuilder.Core.Components
@@ -104,9 +107,22 @@ namespace WorldBuilder.Core.Components
             m_UseTextAsset = useTextAsset;
         }
 
+        /// <summary>
+        /// Chooses the text asset and reads its loaded text: a .json file gives its texts under
+        /// their keys, a plain text file none. Without a loaded text there is no TextData.
+        /// </summary>
         public void SetAsset(Guid textAssetId)
         {
             m_TextAssetGuid = textAssetId.ToString();
+            Asset asset = AssetDatabase.Instance.Search(textAssetId);
+            object loadedText = asset?.GetObject();
+            string text = loadedText is TextAsset textAsset ? textAsset.text : loadedText as string;
+            m_TextData = text == null ? null : new TextData();
+            if (text != null && Path.GetExtension(asset.Url).ToLowerInvariant() == ".json")
+            {
+                foreach (var entry in JsonConvert.DeserializeObject<Dictionary<string, string>>(text))
+                    m_TextData.TextLibrary.Add(entry.Key, entry.Value);
+            }
         }
 
         /// <summary>

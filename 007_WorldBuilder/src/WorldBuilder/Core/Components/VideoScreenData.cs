@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Video;
+using WorldBuilder.AssetManagment;
 using WorldBuilder.Signals;
 
 namespace WorldBuilder.Core.Components
@@ -41,9 +42,15 @@ namespace WorldBuilder.Core.Components
         #endregion
 
         #region Methods - Public
+        /// <summary>
+        /// Chooses the video asset and points the VideoPlayer at its file.
+        /// </summary>
         public void SetAsset(Guid videoAssetId)
         {
             m_AssetGuid = videoAssetId.ToString();
+            Asset asset = AssetDatabase.Instance.Search(videoAssetId);
+            if (asset != null)
+                VideoPlayer.url = asset.Url;
         }
 
         public void ChangeVideoUrl(string url)
