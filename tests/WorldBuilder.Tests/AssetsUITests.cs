@@ -129,6 +129,58 @@ public class AssetsUITests
         Assert.Equal(new[] { ("Clip", "Project"), ("Photo", "Project"), ("Tri", "Project") }, Listed(page).Where(row => row.Source == "Project").OrderBy(row => row.Name));
     }
 
+    static void Open(TestScene scene, string name) =>
+        ProjectManager.SetCurrentProject(new Project(Directory.CreateDirectory(Path.Combine(scene.DataFolder, name)).FullName, new SettingsSystem(), new BuilderProjectSettings()));
+
+    /// <summary>Imports the file as an image asset named after the project, with the chosen thumbnails.</summary>
+    static Guid Import(TestScene scene, string file, params string[] thumbnails)
+    {
+        var import = (ImportAssetProcess)scene.Get<ReferenceProvider>().AssetImporter.CreateImportProcess(
+            new ImportData(AssetTypes.Images, ProjectManager.CurrentProject.Name, "", "", thumbnails, "", "", "", "", new[] { file }));
+        import.Start();
+        TestScene.RunUntil(import.IsFinished);
+        return import.ImportedAsset.MetaData.Id;
+    }
+
+    /// <summary>Exits the open project and opens the named one, as the projects hub does, until the asset is back or gone.</summary>
+    static void Reopen(TestScene scene, string name, Guid id, bool back)
+    {
+        ProjectManager.SetCurrentProject(null);
+        Open(scene, name);
+        TestScene.RunUntil(() => (AssetDatabase.Instance.Search(id) != null) == back);
+    }
+
+    [Fact]
+    public void AProjectsAssetsAreNotListedInTheNextProjectAndComeBackOnceWithIt()
+    {
+        using TestScene scene = LoadScene();
+        Open(scene, "Alpha");
+        Guid id = Import(scene, PngFile(scene.DataFolder));
+        var page = new VisualElement();
+
+        Reopen(scene, "Beta", id, false);
+        scene.Get<UIAssetManagerController>().BuildPage(true, page);
+        Assert.DoesNotContain(("Alpha", "Project"), Listed(page));
+        Reopen(scene, "Alpha", id, true);
+        scene.Get<UIAssetManagerController>().Refresh();
+        Assert.Single(Listed(page), row => row == ("Alpha", "Project"));
+    }
+
+    [Fact]
+    public void AChosenThumbnailComesBackWhenTheProjectIsOpenedAgain()
+    {
+        using TestScene scene = LoadScene();
+        Open(scene, "Gallery");
+        string thumbnail = Path.Combine(Directory.CreateDirectory(Path.Combine(scene.DataFolder, "look")).FullName, "photo.png");
+        File.Move(PngFile(scene.DataFolder), thumbnail);
+        Guid id = Import(scene, PngFile(scene.DataFolder), thumbnail);
+        File.Delete(thumbnail);
+
+        Reopen(scene, "Gallery", id, true);
+
+        Assert.Equal(2, AssetDatabase.Instance.Search(id).Thumbnails.Count);
+    }
+
     static string ImageOf(GameObject screen) =>
         (string)typeof(ImageScreenData).GetField("m_ImageGuid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen.GetComponent<ImageScreenData>());
 

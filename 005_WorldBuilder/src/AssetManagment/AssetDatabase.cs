@@ -30,6 +30,14 @@ namespace WorldBuilder.AssetManagment
             m_Assets.Add(asset);
         }
 
+        /// <summary>
+        /// Removes every asset that matches.
+        /// </summary>
+        public void RemoveAssets(Predicate<Asset> match)
+        {
+            m_Assets.RemoveAll(match);
+        }
+
         public Asset Search(Guid id)
         {
             return m_Assets.Find(asset => asset.MetaData.Id == id);

@@ -15,8 +15,9 @@ namespace WorldBuilder.AssetManagment
 {
     /// <summary>
     /// Imports the chosen files as one new asset: copies them into a folder named after the
-    /// asset's id in the Assets folder, makes its thumbnails and adds it to the asset database.
-    /// With no file chosen, or a file whose ending the asset type does not take, it fails before
+    /// asset's id in the Assets folder, the chosen thumbnail files into its Thumbnails folder,
+    /// makes its thumbnails and adds it to the asset database. With no file chosen, a chosen file
+    /// that does not exist, or a file whose ending the asset type does not take, it fails before
     /// anything is copied or added. The asset's metadata is written beside its files, from where
     /// the process registers the asset again when its project is opened.
     /// </summary>
@@ -25,6 +26,7 @@ namespace WorldBuilder.AssetManagment
         #region Public Fields
 
         public const string META_DATA_FILE_NAME = "AssetMetaData.json";
+        public const string THUMBNAILS_FOLDER_NAME = "Thumbnails";
 
         #endregion Public Fields
 
@@ -67,7 +69,9 @@ namespace WorldBuilder.AssetManagment
                 List<string> savedFilePaths = Directory.GetFiles(m_AssetFolderPath).Where(path => Path.GetFileName(path) != META_DATA_FILE_NAME)
                     .OrderBy(path => Path.GetFileName(path) != Path.GetFileName(savedMetaData.Origin.WbbUrl)).ToList();
                 object savedModel = savedMetaData.AssetType == AssetTypes.Prefabs ? new AssimpNetImporter().LoadMesh3D(savedFilePaths[0]) : null;
-                for (IEnumerator creating = CreateAsset(savedMetaData, savedFilePaths, new List<string>(), savedModel); creating.MoveNext();)
+                string savedThumbnailsFolderPath = Path.Combine(m_AssetFolderPath, THUMBNAILS_FOLDER_NAME);
+                List<string> savedThumbnailPaths = Directory.Exists(savedThumbnailsFolderPath) ? Directory.GetFiles(savedThumbnailsFolderPath).ToList() : new List<string>();
+                for (IEnumerator creating = CreateAsset(savedMetaData, savedFilePaths, savedThumbnailPaths, savedModel); creating.MoveNext();)
                     yield return creating.Current;
                 yield break;
             }
@@ -77,6 +81,15 @@ namespace WorldBuilder.AssetManagment
             if (sourcePaths.Count == 0)
             {
                 Debug.LogError("Import failed: no file chosen.");
+                m_Status = ProcessStatus.Failed;
+                yield break;
+            }
+
+            List<string> thumbnailSourcePaths = m_ImportData.ThumbnailPaths ?? new List<string>();
+            string missingPath = sourcePaths.Concat(thumbnailSourcePaths).FirstOrDefault(path => !File.Exists(path));
+            if (missingPath != null)
+            {
+                Debug.LogError("Import failed: " + missingPath + " does not exist.");
                 m_Status = ProcessStatus.Failed;
                 yield break;
             }
@@ -115,6 +128,13 @@ namespace WorldBuilder.AssetManagment
                 File.Copy(sourcePath, filePath);
                 filePaths.Add(filePath);
             }
+            var thumbnailPaths = new List<string>();
+            foreach (string sourcePath in thumbnailSourcePaths)
+            {
+                string thumbnailPath = Path.Combine(Directory.CreateDirectory(Path.Combine(assetFolderPath, THUMBNAILS_FOLDER_NAME)).FullName, Path.GetFileName(sourcePath));
+                File.Copy(sourcePath, thumbnailPath);
+                thumbnailPaths.Add(thumbnailPath);
+            }
             ChangeProgress(0.5f);
 
             var metaData = new AssetMetaData
@@ -125,7 +145,7 @@ namespace WorldBuilder.AssetManagment
                 Origin = new AssetOrigin { WbbUrl = filePaths[0] }
             };
             File.WriteAllText(Path.Combine(assetFolderPath, META_DATA_FILE_NAME), JsonConvert.SerializeObject(metaData, Formatting.Indented, new StringEnumConverter()));
-            for (IEnumerator creating = CreateAsset(metaData, filePaths, m_ImportData.ThumbnailPaths ?? new List<string>(), loadedObject); creating.MoveNext();)
+            for (IEnumerator creating = CreateAsset(metaData, filePaths, thumbnailPaths, loadedObject); creating.MoveNext();)
                 yield return creating.Current;
         }
 

@@ -6,7 +6,7 @@ namespace WorldBuilder.AssetManagment
 {
     /// <summary>
     /// Registers the assets imported into a project with the asset database whenever the project
-    /// is opened.
+    /// is opened, and takes them out of it again when the project is closed.
     /// </summary>
     public class ProjectAssetsProvider : PluginBase, IAssetsProvider
     {
@@ -21,7 +21,7 @@ namespace WorldBuilder.AssetManagment
         public override void CreateSetupProcess()
         {
             base.CreateSetupProcess();
-            ProjectManager.OnProjectLoaded += project => Refresh();
+            ProjectManager.OnProjectLoaded += OnProjectLoaded;
         }
 
         /// <summary>
@@ -41,5 +41,27 @@ namespace WorldBuilder.AssetManagment
         }
 
         #endregion Public Methods
+
+        #region Private Methods
+
+        /// <summary>
+        /// Takes the assets in the previous project's Assets folder out of the database, then
+        /// registers those of the project now open.
+        /// </summary>
+        private void OnProjectLoaded(Project project)
+        {
+            if (m_AssetPath != null)
+                AssetDatabase.Instance.RemoveAssets(asset => asset.Url != null && asset.Url.StartsWith(m_AssetPath));
+            m_AssetPath = project?.AssetPath;
+            Refresh();
+        }
+
+        #endregion Private Methods
+
+        #region Private Fields
+
+        private string m_AssetPath;
+
+        #endregion Private Fields
     }
 }
