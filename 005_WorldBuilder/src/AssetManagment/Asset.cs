@@ -76,12 +76,12 @@ namespace WorldBuilder.AssetManagment
 
         public bool CanBePlaced()
         {
-            return s_PlaceableTypes.Contains(m_MetaData.AssetType);
+            return m_PlaceableTypes.Contains(m_MetaData.AssetType);
         }
 
         public bool CanBeApplied()
         {
-            return s_ApplicableTypes.Contains(m_MetaData.AssetType);
+            return m_ApplicableTypes.Contains(m_MetaData.AssetType);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace WorldBuilder.AssetManagment
         /// </summary>
         public bool CanBeInADynamicSlot()
         {
-            return (CanBePlaced() || CanBeApplied()) && !s_SpecialTypes.Contains(m_MetaData.AssetType);
+            return (CanBePlaced() || CanBeApplied()) && !m_SpecialTypes.Contains(m_MetaData.AssetType);
         }
 
         #endregion Public Methods
@@ -114,7 +114,7 @@ namespace WorldBuilder.AssetManagment
         #region Private Fields
 
         // The types the placing manager gives data components to.
-        private static readonly HashSet<AssetTypes> s_PlaceableTypes = new HashSet<AssetTypes>
+        private static readonly HashSet<AssetTypes> m_PlaceableTypes = new HashSet<AssetTypes>
         {
             AssetTypes.Empty, AssetTypes.Prefabs, AssetTypes.Lights, AssetTypes.TextAnnotation, AssetTypes.TriggerZone,
             AssetTypes.SnapField, AssetTypes.Button, AssetTypes.TextFiles, AssetTypes.Images, AssetTypes.ImageCollection,
@@ -122,14 +122,14 @@ namespace WorldBuilder.AssetManagment
         };
 
         // The types the asset applier writes into an object's data components.
-        private static readonly HashSet<AssetTypes> s_ApplicableTypes = new HashSet<AssetTypes>
+        private static readonly HashSet<AssetTypes> m_ApplicableTypes = new HashSet<AssetTypes>
         {
             AssetTypes.Materials, AssetTypes.Images, AssetTypes.ImageCollection, AssetTypes.TextFiles, AssetTypes.TextAnnotation,
             AssetTypes.Audio, AssetTypes.Script, AssetTypes.Videos
         };
 
         // The types of the six special assets of the fixed placing slots.
-        private static readonly HashSet<AssetTypes> s_SpecialTypes = new HashSet<AssetTypes>
+        private static readonly HashSet<AssetTypes> m_SpecialTypes = new HashSet<AssetTypes>
         {
             AssetTypes.Empty, AssetTypes.Lights, AssetTypes.TextAnnotation, AssetTypes.TriggerZone, AssetTypes.SnapField, AssetTypes.Button
         };

@@ -11,7 +11,7 @@ namespace WorldBuilder.AssetManagment
     {
         #region Public Properties
 
-        public static AssetDatabase Instance => s_Instance;
+        public static AssetDatabase Instance => m_Instance;
 
         #endregion Public Properties
 
@@ -52,7 +52,7 @@ namespace WorldBuilder.AssetManagment
 
         #region Private Fields
 
-        private static readonly AssetDatabase s_Instance = new AssetDatabase();
+        private static readonly AssetDatabase m_Instance = new AssetDatabase();
 
         private readonly List<Asset> m_Assets = new List<Asset>();
 

@@ -19,7 +19,7 @@ namespace WorldBuilder.AssetManagment
         /// </summary>
         public static string[] GetFileEndingsByAssetType(AssetTypes assetType)
         {
-            if (s_FileEndingsByAssetType.TryGetValue(assetType, out string[] fileEndings))
+            if (m_FileEndingsByAssetType.TryGetValue(assetType, out string[] fileEndings))
                 return fileEndings;
 
             return new string[0];
@@ -33,7 +33,7 @@ namespace WorldBuilder.AssetManagment
         {
             string ending = (fileEnding ?? string.Empty).TrimStart('.').ToLowerInvariant();
 
-            foreach (var fileEndings in s_FileEndingsByAssetType)
+            foreach (var fileEndings in m_FileEndingsByAssetType)
             {
                 if (fileEndings.Value.Contains(ending))
                     return fileEndings.Key;
@@ -48,7 +48,7 @@ namespace WorldBuilder.AssetManagment
         /// </summary>
         public static Type GetApplyComponentType(AssetTypes assetType)
         {
-            if (s_ApplyComponentTypeByAssetType.TryGetValue(assetType, out Type componentType))
+            if (m_ApplyComponentTypeByAssetType.TryGetValue(assetType, out Type componentType))
                 return componentType;
 
             return null;
@@ -67,7 +67,7 @@ namespace WorldBuilder.AssetManagment
 
         #region Private Fields
 
-        private static readonly Dictionary<AssetTypes, string[]> s_FileEndingsByAssetType = new Dictionary<AssetTypes, string[]>
+        private static readonly Dictionary<AssetTypes, string[]> m_FileEndingsByAssetType = new Dictionary<AssetTypes, string[]>
         {
             { AssetTypes.Prefabs, new[] { "fbx", "obj", "gltf", "glb", "dae", "ply", "stl", "3ds" } },
             { AssetTypes.TextFiles, new[] { "txt", "json" } },
@@ -77,7 +77,7 @@ namespace WorldBuilder.AssetManagment
             { AssetTypes.Mov, new[] { "mov" } },
         };
 
-        private static readonly Dictionary<AssetTypes, Type> s_ApplyComponentTypeByAssetType = new Dictionary<AssetTypes, Type>
+        private static readonly Dictionary<AssetTypes, Type> m_ApplyComponentTypeByAssetType = new Dictionary<AssetTypes, Type>
         {
             { AssetTypes.Materials, typeof(VisualObjectData) },
             { AssetTypes.Images, typeof(ImageScreenData) },

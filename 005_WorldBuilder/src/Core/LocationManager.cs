@@ -8,7 +8,7 @@ namespace WorldBuilder.Core
     public static class LocationManager
     {
         #region Static Fields
-        private static Location s_CurrentLocation;
+        private static Location m_CurrentLocation;
         #endregion
 
         #region Static Events
@@ -16,13 +16,13 @@ namespace WorldBuilder.Core
         #endregion
 
         #region Static Properties
-        public static Location CurrentLocation => s_CurrentLocation;
+        public static Location CurrentLocation => m_CurrentLocation;
         #endregion
 
         #region Static Methods
         public static void ChangeCurrentLocation(Location location)
         {
-            s_CurrentLocation = location;
+            m_CurrentLocation = location;
             OnLocationChanged?.Invoke(location);
         }
         #endregion

@@ -9,7 +9,7 @@ namespace WorldBuilder.Misc
     public static class Validator
     {
         private const int MIN_PASSWORD_LENGTH = 8;
-        private static readonly Regex s_EmailRegex = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        private static readonly Regex m_EmailRegex = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+$");
 
         public static bool IsNotNullAndEmpty(string text)
         {
@@ -21,7 +21,7 @@ namespace WorldBuilder.Misc
         /// </summary>
         public static bool IsValidEmail(string text)
         {
-            return text != null && s_EmailRegex.IsMatch(text);
+            return text != null && m_EmailRegex.IsMatch(text);
         }
 
         /// <summary>

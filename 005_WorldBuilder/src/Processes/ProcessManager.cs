@@ -10,7 +10,7 @@ namespace Daltavio.Processes
     public class ProcessManager : MonoBehaviour
     {
         #region Static Fields
-        private static ProcessManager s_Instance;
+        private static ProcessManager m_Instance;
         #endregion
 
         #region Events
@@ -27,11 +27,11 @@ namespace Daltavio.Processes
         {
             get
             {
-                if (s_Instance == null)
+                if (m_Instance == null)
                 {
-                    s_Instance = FindAnyObjectByType<ProcessManager>() ?? new GameObject("ProcessManager").AddComponent<ProcessManager>();
+                    m_Instance = FindAnyObjectByType<ProcessManager>() ?? new GameObject("ProcessManager").AddComponent<ProcessManager>();
                 }
-                return s_Instance;
+                return m_Instance;
             }
         }
         #endregion
@@ -42,7 +42,7 @@ namespace Daltavio.Processes
         /// </summary>
         private void Awake()
         {
-            s_Instance = this;
+            m_Instance = this;
         }
         #endregion
 

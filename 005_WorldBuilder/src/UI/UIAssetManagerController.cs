@@ -26,7 +26,7 @@ namespace WorldBuilder.UI
         /// The types local files can be imported as, which are also the type filter's tabs, in
         /// tab order.
         /// </summary>
-        static readonly AssetTypes[] s_ImportAssetTypes = Enum.GetValues(typeof(AssetTypes)).Cast<AssetTypes>()
+        static readonly AssetTypes[] m_ImportAssetTypes = Enum.GetValues(typeof(AssetTypes)).Cast<AssetTypes>()
             .Where(assetType => AssetTypeSettings.GetFileEndingsByAssetType(assetType).Length > 0).ToArray();
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace WorldBuilder.UI
             SetupSearchField(filterContainer);
 
             Button importButton = m_ElementFactory.CreateButtonLocalized(filterContainer, "IMPORT", ButtonStyles.None, IMPORT_BUTTON_NAME);
-            importButton.clicked += () => m_ImportTypeSelectionWindow.CreateWindow(m_ReferenceProvider, s_ImportAssetTypes);
+            importButton.clicked += () => m_ImportTypeSelectionWindow.CreateWindow(m_ReferenceProvider, m_ImportAssetTypes);
 
             SetupTable(pageRoot);
             Search();
@@ -77,7 +77,7 @@ namespace WorldBuilder.UI
         void SetupAssetTypeSelector(VisualElement parent)
         {
             IUISelection multiSelection = m_ElementFactory.CreateTabSelection(parent, true);
-            foreach (AssetTypes assetType in s_ImportAssetTypes)
+            foreach (AssetTypes assetType in m_ImportAssetTypes)
             {
                 multiSelection.Add(GetAssetTypeName(assetType), Search, Search);
             }
@@ -104,10 +104,10 @@ namespace WorldBuilder.UI
         void Search()
         {
             List<AssetTypes> selectedTypes = new List<AssetTypes>();
-            for (int i = 0; i < s_ImportAssetTypes.Length; i++)
+            for (int i = 0; i < m_ImportAssetTypes.Length; i++)
             {
                 if (m_AssetTypeSelection.IsSelectedByIndex(i))
-                    selectedTypes.Add(s_ImportAssetTypes[i]);
+                    selectedTypes.Add(m_ImportAssetTypes[i]);
             }
 
             if (selectedTypes.Count == 0)

@@ -32,7 +32,7 @@ namespace WorldBuilder.UI
         const string ACTIVE_SLOT_STYLE_NAME = "placing-toolbar-slot--active";
         const string EMPTY_SLOT_LABEL = "+";
 
-        static readonly List<AssetTypes> s_AllAssetTypes = Enum.GetValues(typeof(AssetTypes)).Cast<AssetTypes>().ToList();
+        static readonly List<AssetTypes> m_AllAssetTypes = Enum.GetValues(typeof(AssetTypes)).Cast<AssetTypes>().ToList();
 
         PlacingSlot m_ActiveSlot;
         Button m_ActiveSlotButton;
@@ -81,7 +81,7 @@ namespace WorldBuilder.UI
             chooserButton.clicked += () =>
             {
                 assetItems.Clear();
-                foreach (Asset asset in m_ReferenceProvider.AssetDatabase.Search(s_AllAssetTypes).Where(asset => asset.CanBeInADynamicSlot()))
+                foreach (Asset asset in m_ReferenceProvider.AssetDatabase.Search(m_AllAssetTypes).Where(asset => asset.CanBeInADynamicSlot()))
                 {
                     assetItems.Add(new DropdownItem(asset.MetaData.Name, item => slot.AssignAsset(m_ReferenceProvider, asset)));
                 }
