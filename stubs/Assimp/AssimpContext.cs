@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Assimp
 {
-    public class AssimpContext : IDisposable
+    public class AssimpContext
     {
         public unsafe Scene ImportFile(string file, PostProcessSteps postProcessFlags)
         {
@@ -38,8 +38,6 @@ namespace Assimp
                 Native.aiReleaseImport(native);
             }
         }
-
-        public void Dispose() { }
     }
 
     public class AssimpException : Exception

@@ -1,4 +1,4 @@
-// Stand-in for AssimpNet's Metadata: assimp's aiMetadata as a dictionary of typed entries (empty when the
+// Stand-in for AssimpNet's Metadata: assimp's aiMetadata as a dictionary of entries with typed values (empty when the
 // format sets none, e.g. OBJ; FBX sets "UnitScaleFactor" as a float).
 using System.Collections.Generic;
 
@@ -19,12 +19,10 @@ namespace Assimp
     {
         public struct Entry
         {
-            public MetaDataType DataType { get; }
             public object Data { get; }
 
-            public Entry(MetaDataType dataType, object data)
+            public Entry(object data)
             {
-                DataType = dataType;
                 Data = data;
             }
         }
@@ -48,7 +46,7 @@ namespace Assimp
                     MetaDataType.Vector3D => *(Vector3D*)entry.Data,
                     _ => null
                 };
-                metadata[native->Keys[i].ToString()] = new Entry(entry.Type, data);
+                metadata[native->Keys[i].ToString()] = new Entry(data);
             }
             return metadata;
         }

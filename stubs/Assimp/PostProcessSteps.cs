@@ -6,7 +6,6 @@ namespace Assimp
     [Flags]
     public enum PostProcessSteps
     {
-        None = 0x0,
         MakeLeftHanded = 0x4,
         Triangulate = 0x8,
         GenerateNormals = 0x20

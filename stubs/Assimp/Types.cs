@@ -8,13 +8,6 @@ namespace Assimp
     public struct Vector3D
     {
         public float X, Y, Z;
-
-        public Vector3D(float x, float y, float z)
-        {
-            X = x;
-            Y = y;
-            Z = z;
-        }
     }
 
     [StructLayout(LayoutKind.Sequential)]

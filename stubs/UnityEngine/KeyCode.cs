@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Return = 13,
         Escape = 27,
         Delete = 127,

@@ -23,7 +23,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object other) => other is Object o ? this == o : other is null && this == null;
         public override int GetHashCode() => base.GetHashCode();
 
@@ -90,7 +89,6 @@ namespace UnityEngine
         public bool isPrefabAsset { get; set; }
 
         public Transform transform => (Transform)m_Components[0];
-        public GameObject gameObject => this;
         /// <summary>The layer the object is on; 0 is the Default layer.</summary>
         public int layer { get; set; }
         public bool activeSelf => m_ActiveSelf;
@@ -113,9 +111,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (required != null && !m_Components.Any(required.IsInstanceOfType))
-                        AddComponent(required);
+                if (require.m_Type0 != null && !m_Components.Any(require.m_Type0.IsInstanceOfType))
+                    AddComponent(require.m_Type0);
             var component = (Component)Activator.CreateInstance(type, true);
             component.m_GameObject = this;
             m_Components.Add(component);
@@ -252,11 +249,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
-            Quaternion turn = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-                localRotation = localRotation * turn;
-            else
-                rotation = turn * rotation;
+            localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
         }
 
         /// <summary>Turns the transform's position and rotation by angle degrees about the line through point.</summary>
@@ -362,7 +355,6 @@ namespace UnityEngine
 
     public enum Space
     {
-        World,
         Self
     }
 

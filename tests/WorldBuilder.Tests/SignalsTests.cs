@@ -29,7 +29,7 @@ public class SignalsTests
 
     static VisualElement Panel => UIDocument.PanelRoot;
     static void Click(VisualElement element) => element.SendEvent(new ClickEvent());
-    static Button ButtonNamed(VisualElement under, string text) => under.Query<Button>().ToList().Single(b => b.text == text);
+    static Button ButtonNamed(VisualElement under, string text) => under.Query().ToList().OfType<Button>().Single(b => b.text == text);
 
     /// <summary>The messages of the open popups; each is closed with its first button (OK or Yes).</summary>
     static List<string> AnswerPopups()
@@ -60,7 +60,7 @@ public class SignalsTests
             Click(ButtonNamed(create, "Create"));
             name.value = "Open";
             Click(type);
-            Assert.Equal(new[] { "True or False", "1 2 3", "3.141", "Text", "Object" }, Panel.Q("DropdownFieldList").Query<Button>().ToList().Select(b => b.text));
+            Assert.Equal(new[] { "True or False", "1 2 3", "3.141", "Text", "Object" }, Panel.Q("DropdownFieldList").Query().ToList().OfType<Button>().Select(b => b.text));
             Click(type);
             Click(defaults.Q<Button>());
             Click(ButtonNamed(Panel.Q("DropdownFieldList"), "False"));
@@ -99,7 +99,7 @@ public class SignalsTests
             rows[0].Q<DropdownField>().value = "True";
             rows[1].Q<FloatField>().value = 4.4f;
             rows[2].Q<FloatField>().value = 2.5f;
-            rows[3].Query<TextField>().ToList().Last().value = "yo";
+            rows[3].Query().ToList().OfType<TextField>().Last().value = "yo";
             rows[4].Q<DropdownField>().value = "Lamp";
             Assert.Equal((true, true, 4, 2.5f, "yo", lamp), (signals[1].AlwaysInvoke, ((BoolSignal)signals[0]).DefaultValue, ((IntSignal)signals[1]).DefaultValue,
                 ((FloatSignal)signals[2]).DefaultValue, ((StringSignal)signals[3]).DefaultValue, ((ObjectSignal)signals[4]).DefaultValue));
@@ -116,7 +116,7 @@ public class SignalsTests
             Click(ButtonNamed(filter, "3.141"));
             Assert.Equal(5, Names().Length);
 
-            Click(Rows()[2].Query<Button>().ToList().Single(b => b.tooltip == "#REMOVE_ASSET"));
+            Click(Rows()[2].Query().ToList().OfType<Button>().Single(b => b.tooltip == "#REMOVE_ASSET"));
             Assert.Equal(new[] { "Do you want to remove \"Level\"?" }, AnswerPopups());
             Assert.Equal(new[] { "Opened", "Count", "Title", "Target" }, Names());
             Assert.Equal(Names(), signals.Select(s => s.Name));
@@ -150,7 +150,7 @@ public class SignalsTests
             factory.CreateInspectorSlider(window, 0, 200, true, "%", light.IntensitySignalConnector);
             factory.CreateInspectorTabSelection(window, false, null, visibility.IsVisibleSignalConnector);
             factory.CreateInspectorSignalConnector(window, zone.ObjectSignalConnector, "Object Signal");
-            var buttons = window.Query<Button>(UISignalConnector.INCOMING_BUTTON_NAME).ToList().Concat(window.Query<Button>(UISignalConnector.OUTGOING_BUTTON_NAME).ToList()).ToList();
+            var buttons = window.Query(UISignalConnector.INCOMING_BUTTON_NAME).ToList().OfType<Button>().Concat(window.Query(UISignalConnector.OUTGOING_BUTTON_NAME).ToList().OfType<Button>()).ToList();
             string Link(Button button, params string[] choose)
             {
                 Click(button);

@@ -221,9 +221,9 @@ public class UIElementFactoryTests
         Assert.Equal(DisplayStyle.None, scene.Root.Q("ExportPage").style.display.value);
         Assert.Equal("Export locations", ButtonNamed(scene.Root, "Export").tooltip);
 
-        ScrollView scrollView = factory.CreateScrollView(scene.Root, ScrollViewMode.Horizontal, ScrollViewStyles.DontDrawBorder);
+        ScrollView scrollView = factory.CreateScrollView(scene.Root, ScrollViewMode.Vertical, ScrollViewStyles.DontDrawBorder);
         VisualElement row = factory.CreateContainer(scrollView, ContainerStyles.HorizontalDirection | ContainerStyles.Translucent, "Row", "tip");
-        Assert.Equal((ScrollViewMode.Horizontal, FlexDirection.Row, "container-translucent"), (scrollView.mode, row.style.flexDirection.value, row.GetClasses().Single()));
+        Assert.Equal((FlexDirection.Row, "container-translucent"), (row.style.flexDirection.value, row.GetClasses().Single()));
     }
 
     [Fact]

@@ -1,13 +1,9 @@
-// Stand-in for the engine's AudioSource component (host program, not rebuilt): it keeps whether it
-// plays; no sound is made.
+// Stand-in for the engine's AudioSource component (host program, not rebuilt): it tells whether it
+// plays, which it never does: no sound is made.
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-
-        public void Stop() => isPlaying = false;
+        public bool isPlaying { get; }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
     public enum LightShadows
     {
         None,
-        Hard,
         Soft
     }
 

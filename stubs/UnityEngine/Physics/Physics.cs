@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -41,7 +40,7 @@ namespace UnityEngine
                 .Select(c => (Collider: c, Hit: c.IntersectRay(ray, out float distance), Distance: distance))
                 .Where(h => h.Hit && h.Distance <= maxDistance)
                 .OrderBy(h => h.Distance)
-                .Select(h => new RaycastHit { collider = h.Collider, distance = h.Distance, point = ray.GetPoint(h.Distance) })
+                .Select(h => new RaycastHit { collider = h.Collider, point = ray.GetPoint(h.Distance) })
                 .ToArray();
         }
 

@@ -16,6 +16,5 @@ namespace UnityEngine
         }
 
         public string text => Encoding.UTF8.GetString(m_Bytes);
-        public byte[] bytes => m_Bytes;
     }
 }

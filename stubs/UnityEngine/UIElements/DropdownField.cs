@@ -10,17 +10,9 @@ namespace UnityEngine.UIElements
         readonly TextElement m_Shown = new TextElement();
         VisualElement m_Menu;
 
-        public DropdownField() : this(null) { }
-
         public DropdownField(string label) : base(label, new VisualElement())
         {
             visualInput.Add(m_Shown);
-        }
-
-        public DropdownField(string label, List<string> choices, int defaultIndex) : this(label)
-        {
-            this.choices = choices;
-            index = defaultIndex;
         }
 
         public List<string> choices { get; set; } = new List<string>();

@@ -8,17 +8,13 @@ namespace UnityEngine.UIElements
     public enum EventModifiers
     {
         None = 0,
-        Shift = 1,
-        Control = 2,
-        Alt = 4,
-        Command = 8
+        Control = 2
     }
 
     public enum MouseButton
     {
         LeftMouse = 0,
-        RightMouse = 1,
-        MiddleMouse = 2
+        RightMouse = 1
     }
 
     public abstract partial class EventBase
@@ -41,12 +37,8 @@ namespace UnityEngine.UIElements
 
     public interface IPointerEvent
     {
-        int pointerId { get; }
         int button { get; }
         EventModifiers modifiers { get; }
-        Vector3 position { get; }
-        Vector3 localPosition { get; }
-        Vector3 deltaPosition { get; }
         int clickCount { get; }
     }
 
@@ -79,7 +71,6 @@ namespace UnityEngine.UIElements
     public class KeyDownEvent : EventBase
     {
         public KeyCode keyCode { get; set; }
-        public EventModifiers modifiers { get; set; }
     }
 
     public class FocusOutEvent : EventBase { }

@@ -4,8 +4,6 @@ namespace UnityEngine.UIElements
     public enum FlexDirection
     {
         Column,
-        ColumnReverse,
-        Row,
-        RowReverse
+        Row
     }
 }

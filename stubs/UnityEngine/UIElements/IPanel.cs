@@ -4,13 +4,11 @@ namespace UnityEngine.UIElements
 {
     public interface IPanel
     {
-        VisualElement visualTree { get; }
     }
 
     sealed class RuntimePanel : IPanel
     {
         public static readonly RuntimePanel Instance = new RuntimePanel();
-        public VisualElement visualTree => UIDocument.PanelRoot;
     }
 
     public static class RuntimePanelUtils

@@ -3,11 +3,7 @@ namespace UnityEngine.UIElements
 {
     public enum Justify
     {
-        FlexStart,
         Center,
-        FlexEnd,
-        SpaceBetween,
-        SpaceAround,
-        SpaceEvenly
+        SpaceBetween
     }
 }

@@ -2,9 +2,5 @@
 // over an element.
 namespace UnityEngine.UIElements
 {
-    public class MouseUpEvent : EventBase
-    {
-        public int button { get; set; }
-        public Vector2 mousePosition { get; set; }
-    }
+    public class MouseUpEvent : EventBase { }
 }

@@ -92,9 +92,9 @@ namespace UnityEngine.UIElements
         }
 
         /// <summary>Presses a key on the focused element.</summary>
-        public static void KeyDown(KeyCode keyCode, EventModifiers modifiers = EventModifiers.None)
+        public static void KeyDown(KeyCode keyCode)
         {
-            (VisualElement.focusedElement ?? Root).SendEvent(new KeyDownEvent { keyCode = keyCode, modifiers = modifiers, originalMousePosition = s_PointerPosition });
+            (VisualElement.focusedElement ?? Root).SendEvent(new KeyDownEvent { keyCode = keyCode, originalMousePosition = s_PointerPosition });
         }
 
         /// <summary>Paints each element of the panel that was marked for repaint.</summary>

@@ -3,11 +3,8 @@ namespace UnityEngine.UIElements
 {
     public enum PropagationPhase
     {
-        None,
         TrickleDown,
         AtTarget,
-        DefaultActionAtTarget,
-        BubbleUp,
-        DefaultAction
+        BubbleUp
     }
 }

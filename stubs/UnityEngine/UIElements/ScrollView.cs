@@ -6,12 +6,8 @@ namespace UnityEngine.UIElements
     {
         public ScrollView() : this(ScrollViewMode.Vertical) { }
 
-        public ScrollView(ScrollViewMode scrollViewMode)
-        {
-            mode = scrollViewMode;
-        }
+        public ScrollView(ScrollViewMode scrollViewMode) { }
 
-        public ScrollViewMode mode { get; set; }
         public ScrollerVisibility horizontalScrollerVisibility { get; set; }
     }
 }

@@ -3,8 +3,6 @@ namespace UnityEngine.UIElements
 {
     public enum ScrollViewMode
     {
-        Vertical,
-        Horizontal,
-        VerticalAndHorizontal
+        Vertical
     }
 }

@@ -3,8 +3,6 @@ namespace UnityEngine.UIElements
 {
     public enum ScrollerVisibility
     {
-        Auto,
-        AlwaysVisible,
         Hidden
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine.UIElements
     {
         TextField m_InputField;
 
-        public Slider() : this(null) { }
-
         public Slider(string label, float start = 0f, float end = 10f) : base(label, new VisualElement())
         {
             lowValue = start;

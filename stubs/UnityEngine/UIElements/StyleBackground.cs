@@ -5,13 +5,11 @@ namespace UnityEngine.UIElements
     public struct StyleBackground
     {
         public Background value;
-        public StyleKeyword keyword;
 
-        public StyleBackground(Background v) { value = v; keyword = StyleKeyword.Undefined; }
+        public StyleBackground(Background v) { value = v; }
         public StyleBackground(Texture2D v) : this(new Background { texture = v }) { }
         public StyleBackground(Sprite v) : this(new Background { sprite = v }) { }
 
-        public static implicit operator StyleBackground(Background v) => new StyleBackground(v);
         public static implicit operator StyleBackground(Texture2D v) => new StyleBackground(v);
     }
 }

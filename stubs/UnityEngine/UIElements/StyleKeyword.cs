@@ -5,8 +5,6 @@ namespace UnityEngine.UIElements
     {
         Undefined,
         Null,
-        Auto,
-        None,
-        Initial
+        Auto
     }
 }

@@ -11,9 +11,6 @@ namespace UnityEngine.UIElements
         public StyleLength(StyleKeyword k) { value = default; keyword = k; }
 
         public static implicit operator StyleLength(float v) => new StyleLength(v);
-        public static implicit operator StyleLength(Length v) => new StyleLength(v);
         public static implicit operator StyleLength(StyleKeyword k) => new StyleLength(k);
-
-        public override string ToString() => keyword == StyleKeyword.Undefined ? value.value.ToString(System.Globalization.CultureInfo.InvariantCulture) : keyword.ToString();
     }
 }

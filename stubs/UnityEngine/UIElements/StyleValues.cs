@@ -1,69 +1,48 @@
 // Stand-in for the Unity engine's UI Toolkit style values (host program, not rebuilt): the
-// background repeat, size and position styles, kept as values; nothing is drawn.
+// background repeat, size and position styles, taken and not kept: nothing is drawn.
 using System;
 
 namespace UnityEngine.UIElements
 {
     public enum Repeat
     {
-        NoRepeat,
-        Space,
-        Round,
         Repeat
     }
 
     public struct BackgroundRepeat
     {
-        public Repeat x;
-        public Repeat y;
-
-        public BackgroundRepeat(Repeat x, Repeat y) { this.x = x; this.y = y; }
+        public BackgroundRepeat(Repeat x, Repeat y) { }
     }
 
     public struct StyleBackgroundRepeat
     {
-        public BackgroundRepeat value;
-
-        public static implicit operator StyleBackgroundRepeat(BackgroundRepeat value) => new StyleBackgroundRepeat { value = value };
+        public static implicit operator StyleBackgroundRepeat(BackgroundRepeat value) => new StyleBackgroundRepeat();
     }
 
     public struct BackgroundSize
     {
-        public Length x;
-        public Length y;
-
-        public BackgroundSize(Length x, Length y) { this.x = x; this.y = y; }
+        public BackgroundSize(Length x, Length y) { }
     }
 
     public struct StyleBackgroundSize
     {
-        public BackgroundSize value;
-
-        public static implicit operator StyleBackgroundSize(BackgroundSize value) => new StyleBackgroundSize { value = value };
+        public static implicit operator StyleBackgroundSize(BackgroundSize value) => new StyleBackgroundSize();
     }
 
     public enum BackgroundPositionKeyword
     {
-        Center,
         Top,
-        Bottom,
-        Left,
-        Right
+        Left
     }
 
     public struct BackgroundPosition
     {
-        public BackgroundPositionKeyword keyword;
-        public Length offset;
-
-        public BackgroundPosition(BackgroundPositionKeyword keyword, Length offset) { this.keyword = keyword; this.offset = offset; }
+        public BackgroundPosition(BackgroundPositionKeyword keyword, Length offset) { }
     }
 
     public struct StyleBackgroundPosition
     {
-        public BackgroundPosition value;
-
-        public static implicit operator StyleBackgroundPosition(BackgroundPosition value) => new StyleBackgroundPosition { value = value };
+        public static implicit operator StyleBackgroundPosition(BackgroundPosition value) => new StyleBackgroundPosition();
     }
 
     /// <summary>The inline style properties that hold positions, sizes and looks.</summary>

@@ -20,7 +20,6 @@ namespace UnityEngine.UIElements
         internal VisualElementStyleSheetSet(List<StyleSheet> sheets) { m_Sheets = sheets; }
 
         public void Add(StyleSheet styleSheet) => m_Sheets.Add(styleSheet);
-        public int count => m_Sheets.Count;
     }
 
     public partial class VisualElement
@@ -229,15 +228,11 @@ namespace UnityEngine.UIElements
         internal UQueryBuilder(IEnumerable<T> matches) { m_Matches = matches; }
 
         public List<T> ToList() => m_Matches.ToList();
-        public T First() => m_Matches.FirstOrDefault();
     }
 
     public static class UQueryExtensionsParts
     {
         public static UQueryBuilder<VisualElement> Query(this VisualElement e, string name = null, string className = null) =>
             new UQueryBuilder<VisualElement>(e.Descendants().Where(x => (name == null || x.name == name) && (className == null || x.ClassListContains(className))).ToList());
-
-        public static UQueryBuilder<T> Query<T>(this VisualElement e, string name = null, string className = null) where T : VisualElement =>
-            new UQueryBuilder<T>(e.Descendants().OfType<T>().Where(x => (name == null || x.name == name) && (className == null || x.ClassListContains(className))).ToList());
     }
 }

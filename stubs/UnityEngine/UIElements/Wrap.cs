@@ -3,8 +3,6 @@ namespace UnityEngine.UIElements
 {
     public enum Wrap
     {
-        NoWrap,
-        Wrap,
-        WrapReverse
+        Wrap
     }
 }
