@@ -286,9 +286,11 @@ public class VideoPlayerNode : NodeBase
 					asset.Load();
 				}
 			}, false);
-		// With no stored or a zero asset id, the picker is set to index 0.
+		// With no stored or a zero asset id, the picker is set to index 0. It is cleared first, so
+		// that the selection callback runs although index 0 is already shown.
 		if (string.IsNullOrEmpty(m_AssetGuidString))
 		{
+			dropdown.DropdownField.SetValueWithoutNotify(null);
 			dropdown.SetValue(0);
 		}
 		else
@@ -296,6 +298,7 @@ public class VideoPlayerNode : NodeBase
 			Guid current = Guid.Parse(m_AssetGuidString);
 			if (current == Guid.Empty || current == default)
 			{
+				dropdown.DropdownField.SetValueWithoutNotify(null);
 				dropdown.SetValue(0);
 			}
 		}

@@ -107,4 +107,19 @@ public class LogicEditorTests
             toolbar.RemoveFromHierarchy();
         }
     }
+
+    [Fact]
+    public void AVideoPlayerNodeAddedFromThePlayerTakesTheVideoItShows()
+    {
+        string data = PlayerRun.Data("World");
+        string clip = Path.Combine(data, "clip.mp4");
+        File.WriteAllBytes(clip, new byte[] { 0, 0, 0, 32 });
+
+        PlayerRun.Run(data, "click OpenProjectButton\nwait 6\nclick LocationManagerMenuButton\ntype NewLocationNameTextField Hall\nclick CreateLocationButton\nwait 1\n"
+            + $"click AssetManagerMenuButton\nclick ImportAssetButton\nclick Video\ntype Asset path {clip}\nclick PopupButton0\nwait 3\n"
+            + "click LogicMenuButton\nmove 300 200\nkey F8\ntype TextField Video\npress 310 575\nrelease 310 575\nclick LocationViewMenuButton\nquit\n");
+
+        string video = Path.GetFileName(Directory.GetDirectories(Path.Combine(data, "World", "Assets")).Single());
+        Assert.Contains(video, NodeFile.LoadFromJsonString(File.ReadAllText(Path.Combine(data, "World", "Hall.wbl"))).StringList.Values);
+    }
 }
