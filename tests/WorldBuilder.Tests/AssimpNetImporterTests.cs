@@ -71,6 +71,17 @@ public class AssimpNetImporterTests
     }
 
     [Fact]
+    public void PlyWithoutNormalsFromBytesOrAStreamGetsGeneratedNormals()
+    {
+        byte[] bytes = System.Text.Encoding.ASCII.GetBytes(PLY);
+        foreach (Model model in new[] { new AssimpNetImporter().LoadMesh3D(bytes, "tri.ply"), new AssimpNetImporter().LoadMesh3D(new MemoryStream(bytes), "tri.ply") })
+        {
+            Assert.Equal(("tri", 3), (model.Node.Name, model.Node.Mesh.Normals.Count));
+            Assert.All(model.Node.Mesh.Normals, n => Assert.Equal(1f, Math.Abs(n.z)));
+        }
+    }
+
+    [Fact]
     public void GltfEmbeddedImageIsDecodedIntoTheModelsTextures()
     {
         using var bitmap = new SKBitmap(3, 5);

@@ -50,7 +50,8 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             using (MemoryStream stream = new MemoryStream(file))
             {
                 m_Scene = importer.ImportFileFromStream(stream,
-                    PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate, Path.GetExtension(filePath));
+                    PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate | PostProcessSteps.GenerateNormals,
+                    Path.GetExtension(filePath));
             }
 
             if (m_Scene.HasTextures)
@@ -78,7 +79,8 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             var importer = new AssimpContext();
 
             m_Scene = importer.ImportFileFromStream(file,
-                PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate, Path.GetExtension(filePath));
+                PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate | PostProcessSteps.GenerateNormals,
+                Path.GetExtension(filePath));
 
             if (m_Scene.HasTextures)
             {
