@@ -32,6 +32,14 @@ public class SerializationTests
         float3 value = JsonConvert.DeserializeObject<float3>("{}", Settings);
         Assert.Equal((0f, 0f, 0f), (value.x, value.y, value.z));
     }
+
+    [Fact]
+    public void ANullDataComponentIsReadBackAsNull()
+    {
+        JsonSerializerSettings settings = WorldBuilder.Core.LocationCreator.CreateJsonSerializerSettings();
+        string json = JsonConvert.SerializeObject(new WorldBuilder.Core.Components.DataComponentBase[] { null }, settings);
+        Assert.Null(Assert.Single(JsonConvert.DeserializeObject<WorldBuilder.Core.Components.DataComponentBase[]>(json, settings)));
+    }
 }
 
 public class MaterialSerializationTests

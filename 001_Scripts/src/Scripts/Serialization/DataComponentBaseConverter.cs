@@ -40,6 +40,9 @@ namespace Scripts.Serialization
         public override DataComponentBase ReadJson(JsonReader reader, Type objectType, DataComponentBase existingValue, 
             bool hasExistingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
+
             JObject jsonObject = JObject.Load(reader);
             string typeName = (string)jsonObject["$type"];
             Type instanceType = string.IsNullOrEmpty(typeName) ? null : Type.GetType(typeName);
