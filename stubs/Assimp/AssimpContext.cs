@@ -5,8 +5,13 @@ using System.IO;
 
 namespace Assimp
 {
-    public class AssimpContext
+    public class AssimpContext : IDisposable
     {
+        /// <summary>Each import releases its native scene itself, so there is nothing left to free.</summary>
+        public void Dispose()
+        {
+        }
+
         public unsafe Scene ImportFile(string file, PostProcessSteps postProcessFlags)
         {
             Native.AiScene* native = Native.aiImportFile(file, (uint)postProcessFlags);

@@ -17,7 +17,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
         public Model LoadMesh3D(string path)
         {
             m_Model = new Model();
-            var importer = new AssimpContext();
+            using var importer = new AssimpContext();
             m_Scene = importer.ImportFile(path, PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate |
                                                 PostProcessSteps.GenerateNormals);
 
@@ -45,7 +45,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
         public Model LoadMesh3D(byte[] file, string filePath)
         {
             m_Model = new Model();
-            var importer = new AssimpContext();
+            using var importer = new AssimpContext();
 
             using (MemoryStream stream = new MemoryStream(file))
             {
@@ -76,7 +76,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
         public Model LoadMesh3D(Stream file, string filePath)
         {
             m_Model = new Model();
-            var importer = new AssimpContext();
+            using var importer = new AssimpContext();
 
             m_Scene = importer.ImportFileFromStream(file,
                 PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate | PostProcessSteps.GenerateNormals,
