@@ -148,6 +148,10 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
 
                     if (j < assimpMesh.TextureCoordinateChannels[0].Count)
                     {
+                        // Vertices of earlier submeshes without UVs get zeros, so each UV stays with its vertex.
+                        while (mesh.UVs.Count < mesh.Vertices.Count - 1)
+                            mesh.UVs.Add(Vector2.zero);
+
                         var uv = assimpMesh.TextureCoordinateChannels[0][j];
                         mesh.UVs.Add(new Vector2(uv.X, uv.Y));
                     }
