@@ -17,7 +17,7 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
         public Model LoadMesh3D(string path)
         {
             m_Model = new Model();
-            var importer = new AssimpContext();
+            using var importer = new AssimpContext();
             m_Scene = importer.ImportFile(path, PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate |
                                                 PostProcessSteps.GenerateNormals);
 
@@ -45,12 +45,13 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
         public Model LoadMesh3D(byte[] file, string filePath)
         {
             m_Model = new Model();
-            var importer = new AssimpContext();
+            using var importer = new AssimpContext();
 
             using (MemoryStream stream = new MemoryStream(file))
             {
                 m_Scene = importer.ImportFileFromStream(stream,
-                    PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate, Path.GetExtension(filePath));
+                    PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate | PostProcessSteps.GenerateNormals,
+                    Path.GetExtension(filePath));
             }
 
             if (m_Scene.HasTextures)
@@ -75,10 +76,11 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
         public Model LoadMesh3D(Stream file, string filePath)
         {
             m_Model = new Model();
-            var importer = new AssimpContext();
+            using var importer = new AssimpContext();
 
             m_Scene = importer.ImportFileFromStream(file,
-                PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate, Path.GetExtension(filePath));
+                PostProcessSteps.MakeLeftHanded | PostProcessSteps.Triangulate | PostProcessSteps.GenerateNormals,
+                Path.GetExtension(filePath));
 
             if (m_Scene.HasTextures)
             {
@@ -146,6 +148,10 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
 
                     if (j < assimpMesh.TextureCoordinateChannels[0].Count)
                     {
+                        // Vertices of earlier submeshes without UVs get zeros, so each UV stays with its vertex.
+                        while (mesh.UVs.Count < mesh.Vertices.Count - 1)
+                            mesh.UVs.Add(Vector2.zero);
+
                         var uv = assimpMesh.TextureCoordinateChannels[0][j];
                         mesh.UVs.Add(new Vector2(uv.X, uv.Y));
                     }
