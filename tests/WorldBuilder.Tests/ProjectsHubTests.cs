@@ -128,6 +128,22 @@ public class ProjectsHubTests
     }
 
     [Fact]
+    public void OpeningAProjectWhoseWorldFailsToLoadEndsOnItsMessage()
+    {
+        using var scene = new TestScene();
+        string folder = Directory.CreateDirectory(Path.Combine(scene.DataFolder, "Broken")).FullName;
+        File.WriteAllText(Path.Combine(folder, "Hall.zip"), "not a zip");
+        Console.SetIn(new StringReader(folder + "\n"));
+        Click("LoadButton");
+
+        Click("OpenProjectButton");
+        FrameLoop.Run(8);
+
+        Assert.Equal("Failed to load world:\n" + Path.Combine(folder, "Hall.zip"), ((Label)Named("LoadingLabel")).text);
+        Assert.Equal(DisplayStyle.Flex, Named("StartUI").style.display.value);
+    }
+
+    [Fact]
     public void TheProfileMenuOpensTheHomepageLogsOutAndBackInAndQuits()
     {
         string[] shown = PlayerRun.Run(PlayerRun.Data("Beta"), "click ProfileButton\nclick Daltavio Home\nclick ProfileButton\nclick Logout\nwait 2\nshow\nwait 7\nshow\nclick ProfileButton\nclick Quit\nshow\n");

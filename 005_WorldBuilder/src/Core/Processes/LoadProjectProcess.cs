@@ -93,6 +93,7 @@ namespace WorldBuilder.Core.Processes
                     m_ScreenController.ChangeLoadingLabel(errorMessage);
                     yield return new WaitForSeconds(ERROR_WAIT_DURATION);
                     m_ScreenController.LoadingFailed(errorMessage);
+                    yield break;
                 }
                 else if (serializeProcess.Status == ProcessStatus.SUCCESS)
                 {
