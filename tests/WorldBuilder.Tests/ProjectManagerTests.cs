@@ -2,6 +2,7 @@ using System.IO;
 using UnityEngine.UIElements;
 using WorldBuilder.Core;
 using WorldBuilder.Plugins;
+using WorldBuilder.Settings;
 using WorldBuilder.UI;
 using Xunit;
 
@@ -22,5 +23,19 @@ public class ProjectManagerTests
         ProjectManager.FindProjects();
 
         Assert.Equal(folder, Assert.Single(ProjectManager.Projects).path);
+    }
+
+    [Fact]
+    public void RenamingTheOpenProjectLeavesNoProjectOpenAtTheOldFolder()
+    {
+        using var scene = LoadScene();
+        ProjectManager.FindProjects();
+        string folder = Directory.CreateDirectory(Path.Combine(scene.DataFolder, "Open")).FullName;
+        ProjectManager.AddExitingProject(folder);
+        ProjectManager.SetCurrentProject(new Project(folder, new SettingsSystem(), new BuilderProjectSettings()));
+
+        ProjectManager.RenameProject(ProjectManager.Projects[0], "Moved");
+
+        Assert.True(ProjectManager.CurrentProject == null || Directory.Exists(ProjectManager.CurrentProject.Path));
     }
 }

@@ -191,6 +191,11 @@ namespace WorldBuilder.Core
                 }
             }
             Directory.Move(projectData.path, newProjectData.path);
+            // An open project would keep the old folder's path, so it is closed as on delete.
+            if (currentProject != null && currentProject.Path == projectData.path)
+            {
+                currentProject = null;
+            }
             // Matches by path rather than by reference, because ProjectData entries may have been
             // replaced since loading.
             for (int i = 0; i < m_Projects.projects.Count; i++)
