@@ -119,4 +119,17 @@ public class TestModeTests
 
         Assert.Empty(Running("Hopper.dll").Concat(Running("HttpServer.dll")));
     }
+
+    [Fact]
+    public void WhenTheViewerCannotStartTestModeCanStillBeLeft()
+    {
+        string data = Data(false), notAProgram = Path.Combine(data, "viewer.txt");
+        File.WriteAllText(notAProgram, "text");
+        File.WriteAllText(Path.Combine(data, "Persistent", "builderSettings.json"), "{\"hopperPath\":\"" + notAProgram + "\"}");
+
+        string[] shown = PlayerRun.Run(data, OpenAndEnter + "click Yes\nwait 3\nclick Enter Test Mode\nwait 1\nclick ExitProjectButton\nclick Yes\nwait 1\nshow\nquit\n");
+
+        Assert.Contains("#ProjectsHUBScreen", shown[1]);
+        Assert.Empty(Running("HttpServer.dll"));
+    }
 }

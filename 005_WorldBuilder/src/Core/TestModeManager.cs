@@ -81,6 +81,7 @@ namespace WorldBuilder.Core
 
 
 			ContainerProcess playProcess = new ContainerProcess("PlayProcess");
+			playProcess.onFinished += (status) => m_IsStartupCompleted = true;
 
 			var export = new Export(project, "test");
 			var exportProcess = new ExportProcess(m_ReferenceProvider, export, project, new System.Collections.Generic.List<Location>() { location });
@@ -122,9 +123,8 @@ namespace WorldBuilder.Core
 				{
 					m_ExternalProcessManager.AddExternalProcess(HOPPER_EXTERNAL_PROCESS_NAME, startHopperProcess.Process);
 					onStartHopperIsCompleted?.Invoke();
-					// Startup counts as complete only once the viewer is running. Until then,
-					// ExitTestModeCoroutine waits, so a failed step earlier in the chain leaves
-					// that wait pending.
+					// Startup counts as complete once the viewer is running, or once the chain
+					// ends on a failed step; until then, ExitTestModeCoroutine waits.
 					m_IsStartupCompleted = true;
 					StartCoroutine(ExitCheckCoroutine(startHopperProcess.Process));
 				}
