@@ -57,7 +57,7 @@ public class ExportTests
         var (scene, project) = LoadProject();
         using var _ = scene;
         string folder = Directory.CreateDirectory(Path.Combine(project.ExportsPath, "Again")).FullName;
-        File.WriteAllText(Path.Combine(folder, "Hall.zip"), "taken");
+        Directory.CreateDirectory(Path.Combine(folder, "Hall.zip"));
 
         new ExportCommand("Again", new List<Location> { project.GetLocationByName("Hall") }).Do(scene.Get<ReferenceProvider>());
         TestScene.RunUntil(() => !Directory.Exists(folder));
@@ -71,11 +71,28 @@ public class ExportTests
         var (scene, project) = LoadProject();
         using var _ = scene;
         string folder = Directory.CreateDirectory(Path.Combine(project.ExportsPath, "Again")).FullName;
-        File.WriteAllText(Path.Combine(folder, "world-builder-loader"), "taken");
+        Directory.CreateDirectory(Path.Combine(folder, "world-builder-loader"));
 
         new ExportCommand("Again", project.Locations.ToList()).Do(scene.Get<ReferenceProvider>());
         TestScene.RunUntil(() => !Directory.Exists(folder));
 
         Assert.Equal(DisplayStyle.None, scene.Get<UIDocument>().rootVisualElement.style.display.value);
+    }
+
+    [Fact]
+    public void ExportingAgainUnderTheSameNameReplacesTheExport()
+    {
+        var (scene, project) = LoadProject();
+        using var _ = scene;
+        string folder = Path.Combine(project.ExportsPath, "Release");
+        new ExportCommand("Release", project.Locations.ToList()).Do(scene.Get<ReferenceProvider>());
+        TestScene.RunUntil(() => project.Exports.Length == 1);
+        project.SetAreExportsDirty(false);
+
+        new ExportCommand("Release", project.Locations.ToList()).Do(scene.Get<ReferenceProvider>());
+        TestScene.RunUntil(() => project.AreExportsDirty || !Directory.Exists(folder));
+
+        Assert.True(File.Exists(Path.Combine(folder, "Hall.zip")) && File.Exists(Path.Combine(folder, "Yard.vrml")));
+        Assert.Equal("Release", Assert.Single(project.Exports).Name);
     }
 }

@@ -239,6 +239,8 @@ namespace WorldBuilder.Core
                 return;
             }
 
+            // An export made again under the same name replaces the one listed for its folder.
+            m_Exports.RemoveAll(x => x.ExportPath == export.ExportPath);
             m_Exports.Add(export);
             // The dirty flag tells observers to rebuild; they reset it through SetAreExportsDirty.
             m_AreExportsDirty = true;

@@ -32,7 +32,7 @@ namespace WorldBuilder.Core.Processes
         protected override IEnumerator ProcessFunc()
         {
             string locationExportPath = Path.Combine(m_Export.ExportPath, m_Location.LocationFileName);
-            File.Copy(m_Location.LocationPath, locationExportPath);
+            File.Copy(m_Location.LocationPath, locationExportPath, true);
 
             ChangeProgress(0.1f);
             yield return null;

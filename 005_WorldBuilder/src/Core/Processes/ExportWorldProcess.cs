@@ -32,7 +32,7 @@ namespace WorldBuilder.Core.Processes
             string loaderExportPath = Path.Combine(m_Export.ExportPath, WORLD_BUILDER_LOADER_ASSET_BUNDLE_NAME);
             if (File.Exists(loaderPath))
             {
-                File.Copy(loaderPath, loaderExportPath);
+                File.Copy(loaderPath, loaderExportPath, true);
             }
             else
             {
