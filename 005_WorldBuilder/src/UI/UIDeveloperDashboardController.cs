@@ -89,7 +89,7 @@ namespace WorldBuilder.UI
             // stays as it is.
             clearButton.clicked += m_LogScrollView.Clear;
 
-            // Subscribed for the whole lifetime of the component and never removed in OnDestroy.
+            // Subscribed for the whole lifetime of the component and removed in OnDestroy.
             Application.logMessageReceived += HandleLog;
 
             m_CommandTextField  = m_Root.Q<TextField>(COMMAND_TEXT_FIELD_NAME);
@@ -131,6 +131,7 @@ namespace WorldBuilder.UI
         {
             m_ToggleAction?.Disable();
             m_ToggleAction?.Dispose();
+            Application.logMessageReceived -= HandleLog;
         }
 
         public void Setup(PluginProvider pluginProvider)
@@ -227,10 +228,12 @@ namespace WorldBuilder.UI
             if (m_ScrollViewAddingDeactivated)
             {
                 // Entries arriving while the toggle coroutine runs are dropped from the view and
-                // re-logged as a warning. That warning calls this handler again in the same
-                // window, so it is dropped too; only the Unity console keeps it.
+                // re-logged as a warning. That warning is logged with this handler unsubscribed,
+                // so it does not come back here; only the Unity console keeps it.
+                Application.logMessageReceived -= HandleLog;
                 Debug.LogWarning($"The following logEntry arriving in the frame of displaying dashboard couldn't be added to log scroll view: \n " +
                                  $"condition = {condition} \n stackTrace = {stackTrace}\n logType = {type}");
+                Application.logMessageReceived += HandleLog;
                 return;
             }
 
