@@ -19,11 +19,7 @@ namespace WorldBuilder.Core
         #region Static Properties
         public static bool IsInitialized => m_Initialized;
         public static ProjectTemplate[] Templates => m_Templates.ToArray();
-        /// <summary>
-        /// A field initializer copies the value once at type load, so this does not track
-        /// m_IsSearchingForTemplates.
-        /// </summary>
-        public static bool IsSearchingForTemplates = m_IsSearchingForTemplates;
+        public static bool IsSearchingForTemplates => m_IsSearchingForTemplates;
         #endregion
 
         #region Static Events

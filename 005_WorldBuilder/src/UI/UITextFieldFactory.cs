@@ -104,7 +104,7 @@ namespace WorldBuilder.UI
             Label label = labelFactory.CreateLabel(parent, labelText);
             // A null label is passed, since the caption comes from the separate label created
             // above.
-            TextField textField = CreateTextField(parent, null, TextFieldStyles.Inspector);
+            TextField textField = CreateTextField(parent, null, TextFieldStyles.Inspector, name, tooltip);
             textField.AddToClassList(INSPECTOR_ENTRY_STYLE_NAME);
             textField.value = startValue;
             // With delayed updates, the value and its callback fire only when editing is
