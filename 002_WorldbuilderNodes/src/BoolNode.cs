@@ -30,9 +30,8 @@ namespace WorldBuilder.Nodes
         // This instance constructors is used when loading from .node file
         public BoolNode( NodeTree nodeTree, NodeFile nodeFile, NodeFileEntry nodeFileEntry ) : base(nodeTree, nodeFileEntry.Identity)
         {
-            // Nodes loaded from a file always start in literal mode, whatever mode they were saved
-            // with.
-            VariableMode = VarMode.literal;
+            // Nodes loaded from a file take the mode they were saved with.
+            VariableMode = nodeFileEntry.VarMode;
             MakeIO( nodeFileEntry.Identity,
                     IsGetter ? nodeFile.BoolList[nodeFileEntry.Outputs[0].Identity] : false,
                     IsSetter ? nodeFileEntry.Inputs[0].Identity : NodeTree.INVALID_GUID,

@@ -30,7 +30,7 @@ namespace WorldBuilder.Nodes
         // This instance constructors is used when loading from .node file
         public FloatNode( NodeTree nodeTree, NodeFile nodeFile, NodeFileEntry nodeFileEntry ) : base(nodeTree, nodeFileEntry.Identity)
         {
-            VariableMode = VarMode.literal;
+            VariableMode = nodeFileEntry.VarMode;
             MakeIO( nodeFileEntry.Identity,
                     IsGetter ? nodeFile.FloatList[nodeFileEntry.Outputs[0].Identity] : 0.0f,
                     IsSetter ? nodeFileEntry.Inputs[0].Identity : NodeTree.INVALID_GUID,

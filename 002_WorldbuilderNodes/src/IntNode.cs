@@ -38,9 +38,9 @@ namespace WorldBuilder.Nodes
 
 		public IntNode( NodeTree nodeTree, NodeFile nodeFile, NodeFileEntry nodeFileEntry ) : base( nodeTree, nodeFileEntry.Identity )
 		{
-			// A loaded node is always put in literal mode, whatever mode the file entry holds.
-			// IsGetter and IsSetter below depend on this being set first.
-			VariableMode = VarMode.literal;
+			// A loaded node takes the mode its file entry holds. IsGetter and IsSetter below depend
+			// on this being set first.
+			VariableMode = nodeFileEntry.VarMode;
 
 			// The stored value is keyed in the file's int table by the output port's identity, so
 			// it is read only when the node has an output.

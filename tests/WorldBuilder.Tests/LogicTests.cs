@@ -169,13 +169,15 @@ public class LogicTests
         g.Then(g.Node(MathFunction1Node.NODE_GUID, ">f", ">f", "deg asin"));
         Graph.Connect(compare, 1, g.Then(g.Node(BoolSignalNode.NODE_GUID, ">b", ">b", door.Id.ToString())), 1);
         var text = g.Value(StringNode.NODE_GUID, 's', "hello");
-        g.Value(IntNode.NODE_GUID, 'i', 7);
-        g.Value(BoolNode.NODE_GUID, 'b', true);
+        var seven = g.Value(IntNode.NODE_GUID, 'i', 7);
+        var yes = g.Value(BoolNode.NODE_GUID, 'b', true);
         g.Value(ColorNode.NODE_GUID, 'c', Color.yellow);
+        foreach (var (source, cls, type) in new[] { (seven, IntNode.NODE_GUID, "i"), (g.Float(3), FloatNode.NODE_GUID, "f"), (yes, BoolNode.NODE_GUID, "b"), (text, StringNode.NODE_GUID, "s") })
+            Graph.Connect(source, 0, g.Node(cls, type, "", null, NodeBase.VarMode.setter), 0);
         scene.Open("Park", g, door);
 
         Assert.Equal(Path.Combine(scene.Scene.DataFolder, "Park.wbl"), scene.Runner.LocationNodeFilePath);
-        Assert.Equal(11, scene.Tree.NodeList.Count);
+        Assert.Equal(16, scene.Tree.NodeList.Count);
         NodeFile saved = scene.Save();
         var written = new IDictionary[] { g.File.FloatList, g.File.IntList, g.File.BoolList, g.File.Vector4List }.SelectMany(d => d.Keys.Cast<Guid>())
             .Append(text.Outputs[0].Identity).ToHashSet();
