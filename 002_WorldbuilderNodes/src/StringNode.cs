@@ -34,7 +34,7 @@ namespace WorldBuilder.Nodes
 
 		public StringNode( NodeTree nodeTree, NodeFile nodeFile, NodeFileEntry nodeFileEntry ) : base( nodeTree, nodeFileEntry.Identity )
 		{
-			// Unlike the int node, the mode here is taken from the file entry. IsGetter and
+			// As in the int node, the mode here is taken from the file entry. IsGetter and
 			// IsSetter below depend on it.
 			VariableMode = nodeFileEntry.VarMode;
 
@@ -69,8 +69,9 @@ namespace WorldBuilder.Nodes
 		{
 			base.InsertVisual( visualizer, root, position );
 
-			// The text field comes from the output, so this assumes the node has an output.
-			m_StringOutput.TextField.multiline = true;
+			// The text field comes from the output, which has one only when the node is editable.
+			if ( IsEditable )
+				m_StringOutput.TextField.multiline = true;
 
 			CanEditTitle = true;
 		}
