@@ -188,8 +188,8 @@ namespace WorldBuilder.Nodes
                 var emptyOutput = output.InputReference == NodeTree.INVALID_GUID;
                 if(output.InputReference != NodeTree.INVALID_GUID)
                 {
-                    // This lookup has no KeyNotFoundException guard, unlike the input case above.
-                    var oldInput = this.NodeTree.Inputs[output.InputReference];
+                    // A stale reference to an input that is no longer in the dictionary gives null.
+                    var oldInput = this.NodeTree.FindInput(output.InputReference);
                     if(oldInput != null)
                         oldInput.OutputReference = NodeTree.INVALID_GUID;
                 }
@@ -266,9 +266,13 @@ namespace WorldBuilder.Nodes
                     if(output.InputReference == NodeTree.INVALID_GUID)
                         continue;
                     
-                    // Unlike the input pass, there is no null check here; an output that refers to
-                    // a missing input will throw.
+                    // As in the input pass, an output that refers to a missing input is reset.
                     var input = m_NodeTree.FindInput(output.InputReference);
+                    if(input == null)
+                    {
+                        output.InputReference = NodeTree.INVALID_GUID;
+                        continue;
+                    }
                     Vector2 leftPoint = m_Workspace.WorldToLocal(input.ConnectorSymbol.worldBound.center);
                     
                     Vector2 rightPoint = m_Workspace.WorldToLocal(output.ConnectorSymbol.worldBound.center);
