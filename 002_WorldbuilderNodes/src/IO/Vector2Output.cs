@@ -34,12 +34,12 @@ namespace WorldBuilder.Nodes.IO
 
             set
             {
-                m_Vector2Value = value;
-
                 // Writing the text field raises a change event, which parses the formatted text
-                // again.
+                // again; that text is rounded, so the exact value is stored after it.
                 if (m_TextField != null)
-                    m_TextField.value = m_Vector2Value.ToString();
+                    m_TextField.value = value.ToString();
+
+                m_Vector2Value = value;
             }
         }
 

@@ -34,12 +34,12 @@ namespace WorldBuilder.Nodes.IO
 
             set
             {
-                m_Vector4Value = value;
-
                 // Setting the field text fires a change event that parses this formatted value
-                // again.
+                // again; that text is rounded, so the exact value is stored after it.
                 if (m_TextField != null)
-                    m_TextField.value = m_Vector4Value.ToString();
+                    m_TextField.value = value.ToString();
+
+                m_Vector4Value = value;
             }
         }
 
