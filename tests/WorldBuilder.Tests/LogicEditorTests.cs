@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UIElements;
 using WorldBuilder.Nodes;
+using WorldBuilder.Nodes.IO;
 using WorldBuilder.UI;
 using Worldbuilder.Nodes.FileIO;
 using Xunit;
@@ -105,6 +106,46 @@ public class LogicEditorTests
         {
             page.RemoveFromHierarchy();
             toolbar.RemoveFromHierarchy();
+        }
+    }
+
+    [Fact]
+    public void TheEditorShowsSetterNodesSkipsStaleLinksIgnoresStrayPressesAndKeepsTypedVectors()
+    {
+        using var scene = new LogicTests.LogicScene(("LogicController", new[] { typeof(UILogicEditorController), typeof(NodeTreeVisualizer) }),
+            ("SearchDialogPrefab", new[] { typeof(UIDocument), typeof(SearchDialog) }), ("Cursor", new[] { typeof(CursorController) }));
+        var g = new LogicTests.Graph();
+        g.Node(UpdateNode.NODE_GUID, "", ">f").Outputs[0].ConnectionGuid = Guid.NewGuid();
+        var text = g.Value(StringNode.NODE_GUID, 's', "hi");
+        LogicTests.Graph.Connect(text, 0, g.Node(StringNode.NODE_GUID, "s", "", null, NodeBase.VarMode.setter), 0);
+        var (page, stray) = (new VisualElement { name = "Page" }, new VisualElement());
+        (stray.style.position, stray.style.left, stray.style.top, stray.style.width, stray.style.height) = (Position.Absolute, 1800, 20, 20, 20);
+        UIDocument.PanelRoot.Add(page);
+        UIDocument.PanelRoot.Add(stray);
+        try
+        {
+            scene.Open("Stale", g);
+            var editor = scene.Scene.Get<NodeTreeVisualizer>();
+            scene.Scene.Get<UILogicEditorController>().BuildPage(true, page);
+            FrameLoop.Step();
+            Assert.Equal(3, scene.Tree.NodeList.Count);
+            Assert.Equal(new[] { NodeTree.VarTypeColor(NodeFactory.VarType.String).ToString() }, editor.Workspace.paintedStrokes.Select(s => s.color.ToString()));
+
+            stray.AddManipulator(new Worldbuilder.Nodes.Manipulators.ManipulateConnection(editor, editor.Zoomer));
+            Drag(stray.worldBound.center, stray.worldBound.center);
+            Assert.False(editor.SplineIsActivelyDrawn);
+
+            var (v2, v3, v4) = (new Vector2Output(scene.Tree, Guid.NewGuid(), Guid.NewGuid(), null, true), new Vector3Output(scene.Tree, Guid.NewGuid(), Guid.NewGuid(), null, true),
+                new Vector4Output(scene.Tree, Guid.NewGuid(), Guid.NewGuid(), null, true));
+            foreach (StringOutput output in new StringOutput[] { v2, v3, v4 })
+                output.AddOutputConnector(editor, "x");
+            (v2.Vector2Value, v3.Vector3Value, v4.Vector4Value) = (new Vector2(1.234f, 2), new Vector3(1.234f, 2, 3), new Vector4(1.234f, 2, 3, 4));
+            Assert.Equal(new[] { 1.234f, 1.234f, 1.234f }, new[] { v2.Vector2Value.x, v3.Vector3Value.x, v4.Vector4Value.x });
+        }
+        finally
+        {
+            page.RemoveFromHierarchy();
+            stray.RemoveFromHierarchy();
         }
     }
 

@@ -74,8 +74,8 @@ namespace Worldbuilder.Nodes.Manipulators
             m_PointerId = e.pointerId;
             m_Active = true;
 
-            // Outputs are checked first. If the press hits neither an output nor an input, Input
-            // is null and the following lines throw.
+            // Outputs are checked first. If the press hits neither an output nor an input, no drag
+            // starts.
             OutputBase Output = m_NodeTreeVisualizer.NodeTree.FindOutput(e.position);
             Color SplineColor;
             if (Output != null)
@@ -90,6 +90,11 @@ namespace Worldbuilder.Nodes.Manipulators
             else
             {
                 InputBase Input = m_NodeTreeVisualizer.NodeTree.FindInput(e.position);
+                if (Input == null)
+                {
+                    m_Active = false;
+                    return;
+                }
                 m_NodeTreeVisualizer.DragIsFromOutput = false;
                 m_NodeTreeVisualizer.DragSourceGuid = Input.InputGuid;
                 SplineColor = NodeTree.VarTypeColor(Input.Type);
