@@ -105,9 +105,9 @@ namespace WorldBuilder.Nodes
 
         bool GetValue()
         {
-            // This looks the Guid up again instead of using the cached m_BoolSignal. The two can
+            // This looks the Guid up again besides checking the cached m_BoolSignal. The two can
             // disagree if signals change after construction.
-            if ( SignalsManager.Instance.GetValueByGuid( m_VarGuid ) == null )
+            if ( SignalsManager.Instance.GetValueByGuid( m_VarGuid ) == null || m_BoolSignal == null )
             {
                 Debug.LogError( $"SignalsManager.Instance.GetValueByGuid( {m_VarGuid} ) is null." );
                 return false;

@@ -188,6 +188,22 @@ public class LogicTests
     }
 
     [Fact]
+    public void ASignalNodeBuiltBeforeItsSignalExistsReadsFalseUntilTheGraphLoadsAgain()
+    {
+        using var scene = new LogicScene();
+        var door = new BoolSignal("Door", false);
+        var g = new Graph();
+        var read = g.Node(BoolSignalNode.NODE_GUID, ">b", ">b", door.Id.ToString());
+        scene.Open("Late", g);
+        SignalsManager.Instance.Add(door);
+        door.ChangeValue(true);
+        Assert.False(scene.Output<BoolOutput>(read, 1).BoolValue);
+
+        scene.Open("Late", null, door);
+        Assert.True(scene.Output<BoolOutput>(read, 1).BoolValue);
+    }
+
+    [Fact]
     public void AMissingGraphFileGivesAnEmptyGraphAndSavingWritesItWhereItWasLoadedFrom()
     {
         using var scene = new LogicScene();
