@@ -109,13 +109,11 @@ namespace Worldbuilder.Nodes.Manipulators
             else
             {
                 target.CapturePointer(m_PointerId);
+                // The clicking cursor is set only for a drag, whose release sets it back to normal.
+                m_NodeTreeVisualizer.NodeTree.ReferenceProvider.CursorController.SetCursor(ICursorController.Modes.Clicking);
             }
 
             evt.StopPropagation();
-
-            // The clicking cursor is set in both branches. On a double-click nothing sets it back
-            // to normal.
-            m_NodeTreeVisualizer.NodeTree.ReferenceProvider.CursorController.SetCursor(ICursorController.Modes.Clicking);
         }
 
         private void DragTitle(PointerMoveEvent e)
