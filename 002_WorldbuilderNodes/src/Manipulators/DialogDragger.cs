@@ -98,7 +98,7 @@ namespace Worldbuilder.Nodes.Manipulators
         private void EndDragTitle(PointerUpEvent e)
         {
             m_DraggingTitle = false;
-            target.ReleaseMouse();
+            target.ReleasePointer(m_PointerId);
             e.StopPropagation();
         }
     }

@@ -137,7 +137,7 @@ namespace Worldbuilder.Nodes.Manipulators
             // The drawing flag is cleared before OnDragConnection runs, so the visualizer sees the
             // drag as finished when it handles the drop.
             m_Active = false;
-            target.ReleaseMouse();
+            target.ReleasePointer(m_PointerId);
             e.StopPropagation();
 
 

@@ -128,7 +128,7 @@ namespace Worldbuilder.Nodes.Manipulators
         private void EndDragTitle(PointerUpEvent e)
         {
             m_DraggingTitle = false;
-            target.ReleaseMouse();
+            target.ReleasePointer(m_PointerId);
             e.StopPropagation();
 
             // Connection curves are rebuilt once on release rather than on every move.

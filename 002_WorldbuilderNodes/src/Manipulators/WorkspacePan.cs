@@ -98,7 +98,7 @@ namespace Worldbuilder.Nodes.Manipulators
             }
 
             m_PaningWorkspace = false;
-            target.ReleaseMouse();
+            target.ReleasePointer(m_PointerId);
             e.StopPropagation();
 
             m_NodeTreeVisualizer.NodeTree.ReferenceProvider.CursorController.SetCursor(ICursorController.Modes.Normal);

@@ -209,7 +209,7 @@ namespace Worldbuilder.Nodes.Manipulators
 
             EndMultiSelect(e);
             
-            target.ReleaseMouse();
+            target.ReleasePointer(m_PointerId);
             e.StopPropagation();
             return;
         }
@@ -222,7 +222,7 @@ namespace Worldbuilder.Nodes.Manipulators
             m_NodeTreeVisualizer.Workspace.Remove(m_MultiSelectVisual);
             m_MultiSelectVisual = null;
 
-            target.ReleaseMouse();
+            target.ReleasePointer(m_PointerId);
             e.StopPropagation();
         }
         
