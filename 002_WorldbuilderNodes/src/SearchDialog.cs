@@ -101,10 +101,11 @@ namespace WorldBuilder.Nodes
             { (item as Label).text = m_SearchList[ix].Name;};
 
             m_ListView.itemsSource = m_SearchList;
-            // These handlers are added again on each call and never removed, so after several
-            // keystrokes one choice can raise them more than once. The m_SelectedText and
-            // m_DoubleClickedText checks make the repeats return early.
+            // Removing before adding keeps each handler registered once, however many keystrokes
+            // refilter the list.
+            m_ListView.itemsChosen -= OnSelectItem;
             m_ListView.itemsChosen += OnSelectItem;
+            m_ListView.selectionChanged -= OnSelectionChanged;
             m_ListView.selectionChanged += OnSelectionChanged;
         }
 
