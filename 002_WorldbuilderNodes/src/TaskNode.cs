@@ -433,6 +433,11 @@ namespace WorldBuilder.Nodes
             var displayName = flowOut.DisplayName;
             flowOut.OutputConnectorBox.parent.Remove(flowOut.OutputConnectorBox);
             Outputs.Remove(flowOut);
+            // The outlet also leaves the tree, and the inputs it fed are disconnected.
+            foreach (InputBase input in NodeTree.Inputs.Values)
+                if (input.OutputReference == flowOut.OutputGuid)
+                    input.ResetOutput();
+            NodeTree.Outputs.Remove(flowOut.OutputGuid);
             
             foreach (var task in m_TaskDescription.TaskList)
             {
