@@ -321,7 +321,8 @@ public class VideoPlayerNode : NodeBase
 		var videoData = GetVideoData();
 		videoData?.SetAsset(asset.MetaData.Id);
 		var vidPlayer = GetVideoPlayer();
-		vidPlayer.isLooping = false;
+		if (vidPlayer != null)
+			vidPlayer.isLooping = false;
 		if (videoData != null)
 		{
 			videoData.Play();
