@@ -67,7 +67,7 @@ namespace WorldBuilder.Nodes
             Outputs.Add(m_NewValueOutput);
 
             // The node subscribes during construction and never unsubscribes, so the signal keeps
-            // this node alive and goes on calling it.
+            // this node alive and goes on calling it; a deleted node's Run passes no flow.
             if ( SignalsManager.Instance.GetValueByGuid( varGuid ) is BoolSignal boolSignal )
             {
                 boolSignal.OnValueChanged += OnValueChanged;

@@ -77,8 +77,8 @@ namespace WorldBuilder.Nodes
 			m_NewValueOutput.DisplayName = "New Value";
 			Outputs.Add( m_NewValueOutput );
 
-			// The node subscribes while it is being built. If the signal is not found, the node
-			// still exists but never fires.
+			// The node subscribes while it is being built and never unsubscribes; a deleted node's
+			// Run passes no flow. If the signal is not found, the node still exists but never fires.
 			IntSignal s = SignalsManager.Instance.GetValueByGuid( varGuid ) as IntSignal;
 			if ( s != null )
 			{

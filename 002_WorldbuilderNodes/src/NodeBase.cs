@@ -108,12 +108,12 @@ namespace WorldBuilder.Nodes
         #region Methods - Public
         /// <summary>
         /// Passes the flow on along the node's first flow output. Flow runs only in the logic
-        /// runner's loaded tree while the simulation is on.
+        /// runner's loaded tree while the simulation is on, and not from a node deleted from it.
         /// </summary>
         public void Run()
         {
             ILogicRunner logicRunner = NodeTree.LogicRunner;
-            if (logicRunner == null || !logicRunner.IsRunning || logicRunner.LocationNodeTree != NodeTree)
+            if (logicRunner == null || !logicRunner.IsRunning || logicRunner.LocationNodeTree != NodeTree || !NodeTree.NodeList.ContainsKey(NodeInstanceGuid))
                 return;
 
             FindNextRunInput()?.RunAction?.Invoke();
