@@ -109,13 +109,11 @@ namespace Worldbuilder.Nodes.Manipulators
             else
             {
                 target.CapturePointer(m_PointerId);
+                // The clicking cursor is set only for a drag, whose release sets it back to normal.
+                m_NodeTreeVisualizer.NodeTree.ReferenceProvider.CursorController.SetCursor(ICursorController.Modes.Clicking);
             }
 
             evt.StopPropagation();
-
-            // The clicking cursor is set in both branches. On a double-click nothing sets it back
-            // to normal.
-            m_NodeTreeVisualizer.NodeTree.ReferenceProvider.CursorController.SetCursor(ICursorController.Modes.Clicking);
         }
 
         private void DragTitle(PointerMoveEvent e)
@@ -130,7 +128,7 @@ namespace Worldbuilder.Nodes.Manipulators
         private void EndDragTitle(PointerUpEvent e)
         {
             m_DraggingTitle = false;
-            target.ReleaseMouse();
+            target.ReleasePointer(m_PointerId);
             e.StopPropagation();
 
             // Connection curves are rebuilt once on release rather than on every move.
