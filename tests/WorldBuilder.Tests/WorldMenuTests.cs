@@ -184,4 +184,26 @@ public sealed class WorldMenuTests : IDisposable
         TestScene.RunUntil(() => Row(publishing, "Walk") == null);
         Assert.False(Directory.Exists(Path.Combine(m_Path, "Exports", "Walk")));
     }
+
+    [Fact]
+    public void ATargetWhosePluginIsMissingIsListedOnBothPagesAndLeftOutWhenPublishing()
+    {
+        var export = new Export(m_Project, "Tour");
+        File.WriteAllText(Path.Combine(export.ExportPath, "Tour.vrml"), "Tour");
+        m_Project.AddExport(export);
+        m_Project.AddPublishingTarget(new PublishingTarget { Name = "Lost" });
+        dynamic site = m_Scene.Get<PluginProvider>().GetPlugins<IPublishingPlugin>().Single().CreatePublishingTarget("Site");
+        site.Folder = Path.Combine(m_Scene.DataFolder, "Site");
+        m_Project.AddPublishingTarget(site);
+        var ended = new List<string>();
+        m_Scene.Get<ProcessManager>().OnProcessFinished += process => ended.Add(process.Name);
+
+        Assert.NotNull(Row(Open("Publishing Target"), "Lost"));
+        VisualElement publishing = Open("Publishing");
+        foreach (string row in new[] { "Tour", "Lost", "Site" })
+            Click(Row(publishing, row).Q<Toggle>());
+        Click(TestScene.FindByText<Button>(publishing, "Publish"));
+        TestScene.RunUntil(() => ended.Contains("Publishing processes"));
+        Assert.True(File.Exists(Path.Combine(m_Scene.DataFolder, "Site", "Tour", "Tour.vrml")));
+    }
 }

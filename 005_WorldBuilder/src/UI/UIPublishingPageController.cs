@@ -184,10 +184,10 @@ namespace WorldBuilder.UI
 				
 				var labelPublishingTargetName = new Label { text = publishingTarget.Name };
 				
-				// PluginName is read without a null check, unlike the edit handler, which
-				// tolerates a missing plugin.
+				// A target whose plugin is not loaded shows no plugin name; the edit handler
+				// tolerates a missing plugin too.
 				var publsihingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
-				var labelPublishingTargetPluginName = new Label { text = publsihingPlugin.PluginName };
+				var labelPublishingTargetPluginName = new Label { text = publsihingPlugin?.PluginName };
 
 				var actionsRow = new VisualElement();
 				actionsRow.style.flexDirection = FlexDirection.Row;
@@ -251,6 +251,11 @@ namespace WorldBuilder.UI
 					{
 						var plugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
 						var publishProcess = plugin?.CreatePublishProcess(export, publishingTarget);
+						// A target whose plugin is not loaded has nothing to publish with.
+						if (publishProcess == null)
+						{
+							continue;
+						}
 						// Each process is added after the previous one, so targets publish one
 						// after another in list order; the first has no predecessor.
 						container.Add(publishProcess, previousProcess);

@@ -125,9 +125,9 @@ namespace WorldBuilder.UI
 				var labelPublishingTargetName = new Label { text = publishingTarget.Name };
 				
 				var publsihingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
-				// PluginName is read without a null check, unlike the edit handler, which
-				// tolerates a missing plugin.
-				var labelPublishingTargetPluginName = new Label { text = publsihingPlugin.PluginName };
+				// A target whose plugin is not loaded shows no plugin name; the edit handler
+				// tolerates a missing plugin too.
+				var labelPublishingTargetPluginName = new Label { text = publsihingPlugin?.PluginName };
 
 				var actionsRow = new VisualElement();
 				actionsRow.style.flexDirection = FlexDirection.Row;
