@@ -110,9 +110,9 @@ public class UISunDataEditor : MonoBehaviour
 
         Location currentLocation = (Location)m_ReferenceProvider.LoadedLocation;
 
-        // If no location or sun data is loaded this is null, and reading its color below will
-        // throw.
+        // If no location or sun data is loaded this is null, and the window shows no controls.
         SunData sunData = currentLocation?.LocationData?.SunData;
+        if (sunData == null) { return; }
         // The sun may be absent, so edits then only update the data.
         SunComponent sunComponent = GameObject.FindAnyObjectByType<SunComponent>();
 

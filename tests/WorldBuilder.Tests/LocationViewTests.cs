@@ -298,6 +298,16 @@ public class LocationViewTests : IDisposable
         Assert.Equal((position.x, 30f), (startPoint.position.x, startPoint.eulerAngles.y), new Tolerance());
     }
 
+    [Fact]
+    public void SunAndSkyboxEditorsOpenWithNoLocationLoaded()
+    {
+        LocationManager.ChangeCurrentLocation(null);
+        EditMenu("Edit Sun Settings");
+        Assert.Equal(DisplayStyle.Flex, m_Page.Q("SundataEditor").style.display.value);
+        EditMenu("Change Skybox");
+        Assert.Equal(DisplayStyle.None, m_Page.Q("SundataEditor").style.display.value);
+    }
+
     class Tolerance : IEqualityComparer<(float, float)>
     {
         public bool Equals((float, float) a, (float, float) b) => Math.Abs(a.Item1 - b.Item1) < 1e-3f && Math.Abs(a.Item2 - b.Item2) < 1e-3f;

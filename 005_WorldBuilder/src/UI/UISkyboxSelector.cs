@@ -64,7 +64,9 @@ namespace WorldBuilder.UI
             m_Window?.RemoveFromHierarchy();
 
             IUIElementFactory uiFactory = m_ReferenceProvider.ElementFactory;
-            LocationData locationData = ((Location)m_ReferenceProvider.LoadedLocation).LocationData;
+            LocationData locationData = ((Location)m_ReferenceProvider.LoadedLocation)?.LocationData;
+            // With no location loaded there is no skybox to choose.
+            if (locationData == null) { return; }
 
             m_Window = uiFactory.CreateWindow(m_Document.rootVisualElement.Q(PARENT_NAME), WindowStyles.Close, "SkyboxSelector", false);
             Button closeButton = uiFactory.CreateButton(m_Window, "", ButtonStyles.IconOnly, "", "", m_ReferenceProvider.IconProvider.GetIconByName("Close2"));
