@@ -184,6 +184,12 @@ public class SignalsTests
             UnityEngine.UIElements.Panel.KeyDown(KeyCode.Escape);
             FrameLoop.Run(1f);
             Assert.Equal(DisplayStyle.None, panel.Children().Single().style.display.value);
+            // Opened again during the close transition, the panel stays shown.
+            Click(buttons[2]);
+            UnityEngine.UIElements.Panel.KeyDown(KeyCode.Escape);
+            Click(buttons[2]);
+            FrameLoop.Run(1f);
+            Assert.Equal(DisplayStyle.Flex, panel.Children().Last().style.display.value);
         }
         finally
         {

@@ -29,6 +29,7 @@ namespace WorldBuilder.UI
         private bool m_IsIncoming;
         private IUITable m_SignalList;
         private VisualElement m_PossibleSignalTypes;
+        private Coroutine m_HideWindowCoroutine;
 
         /// <summary>
         /// The setup flag makes repeat calls do nothing, so the window and blocking layer are never
@@ -84,6 +85,12 @@ namespace WorldBuilder.UI
         /// </summary>
         public void Show(SignalConnector signalConnector, UISignalConnector uiSignalConnector, bool isIncoming, Vector2 windowUpperRightCorner)
         {
+            // A hide still waiting for its transition would hide the window shown again here.
+            if (m_HideWindowCoroutine != null)
+            {
+                StopCoroutine(m_HideWindowCoroutine);
+                m_HideWindowCoroutine = null;
+            }
             m_SignalConnector = signalConnector;
             m_UISignalConnector = uiSignalConnector;
             m_IsIncoming = isIncoming;
@@ -117,8 +124,8 @@ namespace WorldBuilder.UI
         /// </summary>
         public void Hide()
         {
-            m_Document.rootVisualElement.Remove(m_BlockingLayer);
-            StartCoroutine(HideWindowCoroutine());
+            m_BlockingLayer.RemoveFromHierarchy();
+            m_HideWindowCoroutine = StartCoroutine(HideWindowCoroutine());
         }
 
         /// <summary>
