@@ -113,4 +113,21 @@ public class UISystemsTests
         Assert.Contains("\"customThemeName\": \"Light\"", saved);
         Object.Destroy(themes.gameObject);
     }
+
+    [Fact]
+    public void AVideoTooltipsRenderTextureIsDestroyedWithIt()
+    {
+        using var scene = new UiScene();
+        var tooltips = new WorldBuilder.Core.Tooltips.VideoTooltipFactory();
+        Set(tooltips, "m_TooltipTemplate", View("<ui:VisualElement><ui:VisualElement name=\"Video\" /></ui:VisualElement>"));
+        UIDocument document = scene.Provider.GetComponent<UIDocument>();
+        tooltips.Setup(document);
+        tooltips.ShowTooltip(new WorldBuilder.Core.Tooltips.TooltipSystem.Tooltip { Value = "clip.mp4" });
+        VisualElement tooltip = document.rootVisualElement.Children().Last();
+        RenderTexture texture = tooltip.Q("Video").style.backgroundImage.value.renderTexture;
+
+        tooltips.OnTooltipDestroyed(tooltip);
+        FrameLoop.Step();
+        Assert.True(texture == null);
+    }
 }

@@ -60,6 +60,8 @@ namespace WorldBuilder.Core.Tooltips
             {
                 foreach (RunningVideoData runningVideoData in m_RunningVideos)
                 {
+                    // The render texture made for the tooltip goes with its player.
+                    GameObject.Destroy(runningVideoData.VideoPlayerGameObject.GetComponent<VideoPlayer>().targetTexture);
                     GameObject.Destroy(runningVideoData.VideoPlayerGameObject);
                 }
                 m_RunningVideos.Clear();
@@ -71,6 +73,7 @@ namespace WorldBuilder.Core.Tooltips
             {
                 if(videoPlayer.Tooltip == tooltip)
                 {
+                    GameObject.Destroy(videoPlayer.VideoPlayerGameObject.GetComponent<VideoPlayer>().targetTexture);
                     GameObject.Destroy(videoPlayer.VideoPlayerGameObject);
                     m_RunningVideos.Remove(videoPlayer);
                     return;
