@@ -193,6 +193,15 @@ namespace WorldBuilder.UI
             m_Window.AddToClassList("popup-window-transition");
             m_Window.style.width = 300f;
             m_Window.style.display = DisplayStyle.None;
+            // The window is not inside the layer, so Escape on a focused control in it is caught
+            // here.
+            m_Window.RegisterCallback<KeyDownEvent>(evt =>
+            {
+                if (evt.keyCode == KeyCode.Escape)
+                {
+                    Hide();
+                }
+            });
 
             m_Scrollview = m_ElementFactory.CreateScrollView(m_Window, ScrollViewMode.Vertical);
             m_Scrollview.horizontalScrollerVisibility = ScrollerVisibility.Hidden;
