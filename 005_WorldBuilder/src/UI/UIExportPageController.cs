@@ -22,6 +22,9 @@ namespace WorldBuilder.UI
     [SerializeField] private UIElementFactory m_ElementFactory;
     [SerializeField] private ReferenceProvider m_ReferenceProvider;
 
+    private Coroutine m_CreateEntriesCoroutine;
+    private Texture2D m_BannerTexture;
+
     public void BuildPage(bool open, VisualElement pageRoot)
     {
       // hide subpage if necessary
@@ -45,8 +48,12 @@ namespace WorldBuilder.UI
       scrollView.style.flexShrink = 0;
       
       // Entries are built in a coroutine because the thumbnail must load first; the Export button
-      // appears only after they exist.
-      StartCoroutine(CreateEntries(scrollView, entries =>
+      // appears only after they exist. The entries of an earlier build still waiting are dropped.
+      if (m_CreateEntriesCoroutine != null)
+      {
+        StopCoroutine(m_CreateEntriesCoroutine);
+      }
+      m_CreateEntriesCoroutine = StartCoroutine(CreateEntries(scrollView, entries =>
       {
         CreateBottomContainer(pageRoot, entries);
       }));
@@ -123,6 +130,9 @@ namespace WorldBuilder.UI
       // Waits for the download to finish before creating entries, so every entry gets the
       // resulting texture.
       yield return new WaitUntil(downloadImageWebRequestProcess.IsFinished);
+      // The banner of the last build left with its entries when the page was cleared.
+      Destroy(m_BannerTexture);
+      m_BannerTexture = downloadImageWebRequestProcess.ResultTexture;
 
       var entryList = new List<Entry>();
       foreach (var location in project.Locations)
