@@ -43,5 +43,10 @@ public class ProjectTests
 
         var target = Assert.IsType<FolderTarget>(Assert.Single(reopened.PublishingTargets));
         Assert.Equal(("Kept", "/srv/out"), (target.Name, target.Folder));
+
+        // A target of a plugin that is not installed is left out; the project still opens.
+        saved.PublishingTargetsJson = saved.PublishingTargetsJson.Insert(1, "{\"$type\":\"GoneTarget, GonePlugin\",\"Name\":\"Lost\"},");
+        reopened = new Project(project.Path, new SettingsSystem(), saved);
+        Assert.Equal("Kept", Assert.Single(reopened.PublishingTargets).Name);
     }
 }

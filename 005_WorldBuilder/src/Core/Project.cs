@@ -357,6 +357,8 @@ namespace WorldBuilder.Core
             var jsonSerializerSettings = new JsonSerializerSettings();
             jsonSerializerSettings.TypeNameHandling = TypeNameHandling.Auto;
             jsonSerializerSettings.ObjectCreationHandling = ObjectCreationHandling.Auto;
+            // A target whose plugin is not installed can't be read; it is left out of the list.
+            jsonSerializerSettings.Error = (sender, args) => args.ErrorContext.Handled = args.CurrentObject is List<PublishingTarget>;
 
             string publishingTargetsJson = m_BuilderProjectSettings.PublishingTargetsJson;
             if (!string.IsNullOrEmpty(publishingTargetsJson))
