@@ -125,6 +125,10 @@ namespace WorldBuilder.UI
         public void Hide()
         {
             m_BlockingLayer.RemoveFromHierarchy();
+            if (m_HideWindowCoroutine != null)
+            {
+                StopCoroutine(m_HideWindowCoroutine);
+            }
             m_HideWindowCoroutine = StartCoroutine(HideWindowCoroutine());
         }
 
