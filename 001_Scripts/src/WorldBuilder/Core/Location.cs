@@ -69,7 +69,7 @@ namespace WorldBuilder.Core
                 string jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(location.LocationData,
                     Newtonsoft.Json.Formatting.Indented, CreateJsonSerializerSettings());
           
-                var locationDataEntry = archive.CreateEntry("LocationData.json");
+                var locationDataEntry = archive.CreateEntry(LocationData.LOCATION_DATA_FILE_NAME);
 
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
