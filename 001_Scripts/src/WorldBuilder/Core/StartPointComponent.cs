@@ -23,7 +23,7 @@ namespace WorldBuilder.Core
         {
             if (m_SelectionCoroutine == null)
             {
-                m_SelectionCoroutine = StartCoroutine(SelectedCorroutine());
+                m_SelectionCoroutine = StartCoroutine(SelectedCoroutine());
             }
         }
 
@@ -44,7 +44,7 @@ namespace WorldBuilder.Core
             LocationManager.CurrentLocation.LocationData.StartPointData.Rotation = transform.rotation.eulerAngles;
         }
 
-        private IEnumerator SelectedCorroutine()
+        private IEnumerator SelectedCoroutine()
         {
             while (true)
             {
