@@ -106,19 +106,12 @@ namespace WorldBuilderModelImport.AssimpNetImplementation
             Node node = new Node();
             node.Name = assimpNode.Name;
 
-            Assimp.Node[] childNodes;
-
             node.Transform = assimpNode.Transform;
             node.Mesh = GenerateMesh3D(assimpNode.MeshIndices);
 
-            childNodes = assimpNode.Children.ToArray();
-
-            if (childNodes.Length > 0)
+            foreach (var child in assimpNode.Children)
             {
-                foreach (var child in childNodes)
-                {
-                    node.Children.Add(GenerateNode(child, false));
-                }
+                node.Children.Add(GenerateNode(child, false));
             }
 
             return node;
