@@ -55,7 +55,6 @@ public class WBMaterial
         m_TextureAssetGuid = textureAssetGuid;
         // For some reason, Assets.GetTextureAssetGuid is not hitting the
         // field for some reason. This is a quick and dirty fix.
-        var temp = m_TextureAssetGuid;
         if (m_TextureAssetGuid != Guid.Empty)
         {
             // Only a non-empty Guid is turned into text, so a Guid.Empty argument leaves the
