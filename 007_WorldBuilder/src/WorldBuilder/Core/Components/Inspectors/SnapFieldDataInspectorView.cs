@@ -32,13 +32,13 @@ namespace WorldBuilder.Core.Components.Inspectors
                     // behavior tabs, the asset field, or the object field.
                     CreateInspectorEntries(window, referenceProvider, elementFactory, instance);
                 };
-                IUISelection shortCutsSelection = elementFactory.CreateInspectorTabSelection(window, false);
-                shortCutsSelection.Add("Zone", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Zone));
-                shortCutsSelection.Add("Asset", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Asset));
-                shortCutsSelection.Add("Object", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Object));
+                IUISelection snapFieldTypeSelection = elementFactory.CreateInspectorTabSelection(window, false);
+                snapFieldTypeSelection.Add("Zone", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Zone));
+                snapFieldTypeSelection.Add("Asset", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Asset));
+                snapFieldTypeSelection.Add("Object", () => changeSnapFieldType(SnapFieldData.SnapFieldTypes.Object));
                 // The enum is cast straight to a tab index, so SnapFieldTypes must be Zone = 0,
                 // Asset = 1, Object = 2, matching the Add order.
-                shortCutsSelection.SelectNoNotify((int)instance.SnapFieldType);
+                snapFieldTypeSelection.SelectNoNotify((int)instance.SnapFieldType);
                 // Object snap fields get no behavior choice.
                 if (instance.SnapFieldType != SnapFieldData.SnapFieldTypes.Object)
                 {
@@ -47,14 +47,14 @@ namespace WorldBuilder.Core.Components.Inspectors
                         instance.ChangeSnapBehavior(behavior);
                         CreateInspectorEntries(window, referenceProvider, elementFactory, instance);
                     };
-                    IUISelection shortCutsSelection2 = elementFactory.CreateInspectorTabSelection(window, false);
-                    shortCutsSelection2.Add("All", () => changeBehavior(SnapFieldData.SnapBehaviors.All));
-                    shortCutsSelection2.Add("TagsEqual", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsEqual));
-                    shortCutsSelection2.Add("TagsAny", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsAny));
-                    shortCutsSelection2.Add("TagsContainedIn", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsContainedIn));
+                    IUISelection snapBehaviorSelection = elementFactory.CreateInspectorTabSelection(window, false);
+                    snapBehaviorSelection.Add("All", () => changeBehavior(SnapFieldData.SnapBehaviors.All));
+                    snapBehaviorSelection.Add("TagsEqual", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsEqual));
+                    snapBehaviorSelection.Add("TagsAny", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsAny));
+                    snapBehaviorSelection.Add("TagsContainedIn", () => changeBehavior(SnapFieldData.SnapBehaviors.TagsContainedIn));
                     // The same cast rule applies: All, TagsEqual, TagsAny and TagsContainedIn must
                     // be 0 to 3 in this order.
-                    shortCutsSelection2.SelectNoNotify((int)instance.SnapBehavior);
+                    snapBehaviorSelection.SelectNoNotify((int)instance.SnapBehavior);
                 }
                 if (instance.SnapFieldType == SnapFieldData.SnapFieldTypes.Asset)
                 {
@@ -84,11 +84,11 @@ namespace WorldBuilder.Core.Components.Inspectors
                         transformData.ChangeCenterOffset(newValue), "m");
                 elementFactory.CreateInspectorColorField(window, instance.Color, instance.ChangeZoneColor, "Color");
                 elementFactory.CreateLabel(window, "Hologram");
-                var snapToPosShortCutsSelection3 = elementFactory.CreateInspectorTabSelection(window, false);
-                snapToPosShortCutsSelection3.Add(null, referenceProvider.IconProvider.GetIconByName("Visible"), () => instance.ChangeShowHologram(true));
-                snapToPosShortCutsSelection3.Add(null, referenceProvider.IconProvider.GetIconByName("Hidden"), () => instance.ChangeShowHologram(false));
+                var hologramSelection = elementFactory.CreateInspectorTabSelection(window, false);
+                hologramSelection.Add(null, referenceProvider.IconProvider.GetIconByName("Visible"), () => instance.ChangeShowHologram(true));
+                hologramSelection.Add(null, referenceProvider.IconProvider.GetIconByName("Hidden"), () => instance.ChangeShowHologram(false));
                 // Tab 0 (Visible icon) shows the hologram and tab 1 (Hidden icon) hides it.
-                snapToPosShortCutsSelection3.SelectNoNotify(instance.ShowHologram ? 0 : 1);
+                hologramSelection.SelectNoNotify(instance.ShowHologram ? 0 : 1);
                 elementFactory.CreateInspectorSignalConnector(window, instance.ObjectSignalConnector, "Object Signal");
             }
         }
