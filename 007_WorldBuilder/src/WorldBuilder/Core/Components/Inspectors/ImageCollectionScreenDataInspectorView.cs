@@ -31,7 +31,7 @@ namespace WorldBuilder.Core.Components.Inspectors
             // current state without calling ChangeIsLooping.
             loopSelection.SelectNoNotify(imageCollectionScreenDataInstance.IsLooping ? 0 : 1);
 
-            var displayIntervalField = elementFactory.CreateInspectorFloatField(window, "Display Interval", imageCollectionScreenDataInstance.DisplayInterval, (x, y) => { imageCollectionScreenDataInstance.ChangeDisplayInterval(y); });
+            elementFactory.CreateInspectorFloatField(window, "Display Interval", imageCollectionScreenDataInstance.DisplayInterval, (x, y) => { imageCollectionScreenDataInstance.ChangeDisplayInterval(y); });
         }
     }
 }

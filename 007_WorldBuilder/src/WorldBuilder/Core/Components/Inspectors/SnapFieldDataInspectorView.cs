@@ -59,7 +59,7 @@ namespace WorldBuilder.Core.Components.Inspectors
                 if (instance.SnapFieldType == SnapFieldData.SnapFieldTypes.Asset)
                 {
                     // Guid.Parse throws if AssetGuid is null or not a GUID string.
-                    IUIAssetSelectionDropdownField assetField = elementFactory.CreateInspectorAssetSelectionDropdownField(window, AssetManagment.AssetTypes.List, "Asset", Guid.Parse(instance.AssetGuid), (AssetManagment.Asset asset) => instance.ChangeAssetGuid(asset.MetaData.Id), false);
+                    elementFactory.CreateInspectorAssetSelectionDropdownField(window, AssetManagment.AssetTypes.List, "Asset", Guid.Parse(instance.AssetGuid), (AssetManagment.Asset asset) => instance.ChangeAssetGuid(asset.MetaData.Id), false);
                     // Tags only matter when the behavior filters by them, so All hides the tag
                     // section.
                     if (instance.SnapBehavior != SnapFieldData.SnapBehaviors.All)
@@ -73,13 +73,13 @@ namespace WorldBuilder.Core.Components.Inspectors
                     // throwing.
                     if(!Guid.TryParse(instance.ObjectGuid, out tmpObjectGuid))
                         tmpObjectGuid = Guid.Empty;
-                    IUIObjectSelectionDropdownField assetField = elementFactory.CreateObjectSelectionDropdownField(window, "Object", tmpObjectGuid, typeof(VisualObjectData), (ObjectIdentifierData obj) => instance.ChangeObjectGuid(obj?.Guid ?? Guid.Empty), true, "None");
+                    elementFactory.CreateObjectSelectionDropdownField(window, "Object", tmpObjectGuid, typeof(VisualObjectData), (ObjectIdentifierData obj) => instance.ChangeObjectGuid(obj?.Guid ?? Guid.Empty), true, "None");
                 }
 
                 // The GameObject must also carry a TransformData. The center offset edited below
                 // belongs to that component, not to the snap field.
                 var transformData = instance.gameObject.GetComponent<TransformData>();
-                var sizeVector = elementFactory.CreateInspectorVector3Field(window, "Center", transformData.CenterOffset,
+                elementFactory.CreateInspectorVector3Field(window, "Center", transformData.CenterOffset,
                     (Vector3 oldValue, Vector3 newValue) =>
                         transformData.ChangeCenterOffset(newValue), "m");
                 elementFactory.CreateInspectorColorField(window, instance.Color, instance.ChangeZoneColor, "Color");

@@ -14,13 +14,13 @@ namespace WorldBuilder.Core.Components.Inspectors
             // Position is edited in world space. In all four fields the callback ignores the old
             // value and passes the new vector straight to the instance. Rotation is shown in
             // degrees and scale has no unit.
-            var positionField = elementFactory.CreateInspectorVector3Field(window, "Position", instance.WorldPosition, 
+            elementFactory.CreateInspectorVector3Field(window, "Position", instance.WorldPosition, 
                 (oldValue, newVAlue) => instance.ChangePosition(newVAlue), "m");
-            var offsetField = elementFactory.CreateInspectorVector3Field(window, "Center Offset", instance.CenterOffset,
+            elementFactory.CreateInspectorVector3Field(window, "Center Offset", instance.CenterOffset,
                 (oldValue, newVAlue) => instance.ChangeCenterOffset(newVAlue), "m");
-            var rotationField = elementFactory.CreateInspectorVector3Field(window, "Rotation", instance.Rotation,
+            elementFactory.CreateInspectorVector3Field(window, "Rotation", instance.Rotation,
                 (oldValue, newVAlue) => instance.ChangeRotation(newVAlue), "°");
-            var scaleField = elementFactory.CreateInspectorVector3Field(window, "Scale", instance.Scale,
+            elementFactory.CreateInspectorVector3Field(window, "Scale", instance.Scale,
                 (oldValue, newVAlue) => instance.ChangeScale(newVAlue));
         }
     }

@@ -18,7 +18,7 @@ namespace WorldBuilder.Core.Components.Inspectors
             {
                 // Width, Height and Depth are shown as x, y and z. ChangeSize receives the whole
                 // vector, so the same axis order applies when it is written back.
-                var sizeVector = elementFactory.CreateInspectorVector3Field(window, "Size", new Vector3(instance.Width, instance.Height, instance.Depth),
+                elementFactory.CreateInspectorVector3Field(window, "Size", new Vector3(instance.Width, instance.Height, instance.Depth),
                     (Vector3 oldValue, Vector3 newValue) =>
                         instance.ChangeSize(newValue), "m");
                 elementFactory.CreateInspectorSignalConnector(window, instance.ObjectSignalConnector, "Object Signal");
