@@ -15,13 +15,13 @@ namespace WorldBuilder.Core.Components.Inspectors
             // value and passes the new vector straight to the instance. Rotation is shown in
             // degrees and scale has no unit.
             elementFactory.CreateInspectorVector3Field(window, "Position", instance.WorldPosition, 
-                (oldValue, newVAlue) => instance.ChangePosition(newVAlue), "m");
+                (oldValue, newValue) => instance.ChangePosition(newValue), "m");
             elementFactory.CreateInspectorVector3Field(window, "Center Offset", instance.CenterOffset,
-                (oldValue, newVAlue) => instance.ChangeCenterOffset(newVAlue), "m");
+                (oldValue, newValue) => instance.ChangeCenterOffset(newValue), "m");
             elementFactory.CreateInspectorVector3Field(window, "Rotation", instance.Rotation,
-                (oldValue, newVAlue) => instance.ChangeRotation(newVAlue), "°");
+                (oldValue, newValue) => instance.ChangeRotation(newValue), "°");
             elementFactory.CreateInspectorVector3Field(window, "Scale", instance.Scale,
-                (oldValue, newVAlue) => instance.ChangeScale(newVAlue));
+                (oldValue, newValue) => instance.ChangeScale(newValue));
         }
     }
 }
