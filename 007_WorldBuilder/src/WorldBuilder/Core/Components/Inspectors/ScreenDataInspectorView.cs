@@ -28,14 +28,14 @@ namespace WorldBuilder.Core.Components.Inspectors
             if (window != null && elementFactory != null && instance != null)
             {
                 elementFactory.CreateLabel(window, "Screen Type", UI.LabelStyles.InspectorDesc);
-                var selectionCamera = elementFactory.CreateInspectorTabSelection(window, false);
+                var screenTypeSelection = elementFactory.CreateInspectorTabSelection(window, false);
                 // The tab index below is the position in Enum.GetValues, which sorts by value.
                 // These three entries must follow that order, or the wrong tab is selected.
-                AddScreenTypeSelectionEntry(referenceProvider, selectionCamera, instance, ScreenData.ScreenTypes.Perspective, "#FIXED_WIDTH", "LockedWidth");
-                AddScreenTypeSelectionEntry(referenceProvider, selectionCamera, instance, ScreenData.ScreenTypes.Orthographic, "#FIXED_HEIGHT", "LockedHeight");
-                AddScreenTypeSelectionEntry(referenceProvider, selectionCamera, instance, ScreenData.ScreenTypes.Fit, "#FIXED_WIDTH_AND_HEIGHT", "LockedWidthAndHeight");
+                AddScreenTypeSelectionEntry(referenceProvider, screenTypeSelection, instance, ScreenData.ScreenTypes.Perspective, "#FIXED_WIDTH", "LockedWidth");
+                AddScreenTypeSelectionEntry(referenceProvider, screenTypeSelection, instance, ScreenData.ScreenTypes.Orthographic, "#FIXED_HEIGHT", "LockedHeight");
+                AddScreenTypeSelectionEntry(referenceProvider, screenTypeSelection, instance, ScreenData.ScreenTypes.Fit, "#FIXED_WIDTH_AND_HEIGHT", "LockedWidthAndHeight");
                 int selectionIndex = Array.IndexOf(Enum.GetValues(typeof(ScreenData.ScreenTypes)), instance.ScreenType);
-                selectionCamera.SelectNoNotify(selectionIndex);
+                screenTypeSelection.SelectNoNotify(selectionIndex);
 
                 // The width field is assigned after this line, but the callback only runs on later
                 // edits. Width is re-read from the instance so any width it derives shows up.

@@ -26,8 +26,8 @@ namespace WorldBuilder.Core.Components.Inspectors
 
             elementFactory.CreateInspectorTextField(window, "Video URL", videoScreenDataInstance.VideoUrl, (x, y) => { videoScreenDataInstance.ChangeVideoUrl(y); });
             elementFactory.CreateLabel(window, "Play On Start");
-            var displayIntervalSelection = elementFactory.CreateInspectorTabSelection(window, false);
-            displayIntervalSelection.Add("On", () => { 
+            var playOnStartSelection = elementFactory.CreateInspectorTabSelection(window, false);
+            playOnStartSelection.Add("On", () => { 
                 videoScreenDataInstance.ChangePlayOnStart(true); 
 
                 // Turning Play On Start on starts a process that rebuilds this inspector with the
@@ -35,9 +35,9 @@ namespace WorldBuilder.Core.Components.Inspectors
                 RecreateVideoScreenDataInspectorProcess process = new RecreateVideoScreenDataInspectorProcess(window, videoScreenDataInstance, () => { CreateInspectorEntries(window, referenceProvider, elementFactory, instance); });
                 process.Start();
             });
-            displayIntervalSelection.Add("Off", () => { videoScreenDataInstance.ChangePlayOnStart(false); });
+            playOnStartSelection.Add("Off", () => { videoScreenDataInstance.ChangePlayOnStart(false); });
             // Tab 0 is "On" and tab 1 is "Off", in the order added.
-            displayIntervalSelection.SelectNoNotify(videoScreenDataInstance.PlayOnStart ? 0 : 1);
+            playOnStartSelection.SelectNoNotify(videoScreenDataInstance.PlayOnStart ? 0 : 1);
 
             elementFactory.CreateLabel(window, "Loop");
             var loopSelection = elementFactory.CreateInspectorTabSelection(window, false);
