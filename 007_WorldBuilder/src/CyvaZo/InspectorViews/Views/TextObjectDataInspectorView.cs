@@ -73,10 +73,10 @@ namespace CyvaZo.InspectorViews.Views
             {
 
                 elementFactory.CreateLabel(window, "Text Source", LabelStyles.BackViewIndex1);
-                VisualElement switchBackgroundContainer = elementFactory.CreateContainer(window);
-                VisualElement textContainer = elementFactory.CreateContainer(switchBackgroundContainer);
-                VisualElement textAssetContainer = elementFactory.CreateContainer(switchBackgroundContainer);
-                IUISelection selection = elementFactory.CreateInspectorTabSelection(switchBackgroundContainer, false, "", null);
+                VisualElement textSourceContainer = elementFactory.CreateContainer(window);
+                VisualElement textContainer = elementFactory.CreateContainer(textSourceContainer);
+                VisualElement textAssetContainer = elementFactory.CreateContainer(textSourceContainer);
+                IUISelection selection = elementFactory.CreateInspectorTabSelection(textSourceContainer, false, "", null);
                 // Each tab stores the new source, then clears the whole window and rebuilds it.
                 // The rebuilt pass reads UseTextAsset to decide whether to build the text field or
                 // the asset fields.
