@@ -253,27 +253,27 @@ namespace CyvaZo.InspectorViews.Views
 
                     Texture2D alignLeft = referenceProvider.IconProvider.GetIconByName("AlignLeft");
                     selectHorizontal.Add("#ALIGN_LEFT", alignLeft,
-                        () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Left));
+                        () => m_TextObjectDataInstance.ChangeAlignmentHorizontal(HorizontalAlignmentOptions.Left));
 
                     Texture2D alignCenter = referenceProvider.IconProvider.GetIconByName("AlignCenter");
                     selectHorizontal.Add("#ALIGN_CENTER", alignCenter,
-                        () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Center));
+                        () => m_TextObjectDataInstance.ChangeAlignmentHorizontal(HorizontalAlignmentOptions.Center));
 
                     Texture2D alignRight = referenceProvider.IconProvider.GetIconByName("AlignRight");
                     selectHorizontal.Add("#ALIGN_RIGHT", alignRight,
-                        () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Right));
+                        () => m_TextObjectDataInstance.ChangeAlignmentHorizontal(HorizontalAlignmentOptions.Right));
 
                     Texture2D alignJustify = referenceProvider.IconProvider.GetIconByName("AlignJustify");
                     selectHorizontal.Add("#ALIGN_JUSTIFY", alignJustify,
-                        () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Justified));
+                        () => m_TextObjectDataInstance.ChangeAlignmentHorizontal(HorizontalAlignmentOptions.Justified));
                     
                     Texture2D alignFlush = referenceProvider.IconProvider.GetIconByName("AlignFlush");
                     selectHorizontal.Add("#ALIGN_FLUSH", alignFlush,
-                        () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Flush));
+                        () => m_TextObjectDataInstance.ChangeAlignmentHorizontal(HorizontalAlignmentOptions.Flush));
 
                     Texture2D alignGeometry = referenceProvider.IconProvider.GetIconByName("AlignGeometryCenter");
                     selectHorizontal.Add("#ALIGN_GEOMETRY_CENTER", alignGeometry,
-                        () => m_TextObjectDataInstance.ChangeAligmentHorizontal(HorizontalAlignmentOptions.Geometry));
+                        () => m_TextObjectDataInstance.ChangeAlignmentHorizontal(HorizontalAlignmentOptions.Geometry));
 
                     // Indices follow Add order: Left 0, Center 1, Right 2, Justified 3, Flush 4,
                     // Geometry 5. Any other alignment value leaves no tab selected.
@@ -306,15 +306,15 @@ namespace CyvaZo.InspectorViews.Views
                 {
                     Texture2D alignTop = referenceProvider.IconProvider.GetIconByName("AlignTop");
                     selectVertical.Add("#ALIGN_TOP", alignTop,
-                        () => m_TextObjectDataInstance.ChangeAligmentVertical(VerticalAlignmentOptions.Top));
+                        () => m_TextObjectDataInstance.ChangeAlignmentVertical(VerticalAlignmentOptions.Top));
 
                     Texture2D alignMiddle = referenceProvider.IconProvider.GetIconByName("AlignMiddle");
                     selectVertical.Add("#ALIGN_MIDDLE", alignMiddle,
-                        () => m_TextObjectDataInstance.ChangeAligmentVertical(VerticalAlignmentOptions.Middle));
+                        () => m_TextObjectDataInstance.ChangeAlignmentVertical(VerticalAlignmentOptions.Middle));
 
                     Texture2D alignBottom = referenceProvider.IconProvider.GetIconByName("AlignBottom");
                     selectVertical.Add("#ALIGN_BOTTOM", alignBottom,
-                        () => m_TextObjectDataInstance.ChangeAligmentVertical(VerticalAlignmentOptions.Bottom));
+                        () => m_TextObjectDataInstance.ChangeAlignmentVertical(VerticalAlignmentOptions.Bottom));
                     
                     // Top is 0, Middle 1 and Bottom 2. Other vertical options, such as Baseline or
                     // Capline, leave no tab selected.

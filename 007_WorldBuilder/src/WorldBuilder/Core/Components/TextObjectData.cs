@@ -181,12 +181,12 @@ namespace WorldBuilder.Core.Components
             m_TextColor = color;
         }
 
-        public void ChangeAligmentHorizontal(HorizontalAlignmentOptions horizontalAlignment)
+        public void ChangeAlignmentHorizontal(HorizontalAlignmentOptions horizontalAlignment)
         {
             m_HorizontalAlignment = horizontalAlignment;
         }
 
-        public void ChangeAligmentVertical(VerticalAlignmentOptions verticalAlignment)
+        public void ChangeAlignmentVertical(VerticalAlignmentOptions verticalAlignment)
         {
             m_VerticalAlignment = verticalAlignment;
         }
