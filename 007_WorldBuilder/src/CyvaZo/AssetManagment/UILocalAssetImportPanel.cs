@@ -39,14 +39,14 @@ public static class UILocalAssetImportPanel
         // type.
         string importHeading = localizationSystem.Localize("IMPORT", null) + " " + localizationSystem.Localize(m_ReferenceProvider.AssetDataProvider.GetNameLocalizationKeyForAssetType(assetType), null);
         VisualElement popupContent = popupSystem.ShowEmptyPopup(importHeading, popupButtons, "");
-        VisualElement mainableContainer = uiFactory.CreateContainer(popupContent);
+        VisualElement mainContainer = uiFactory.CreateContainer(popupContent);
 
-        VisualElement leftContainer = uiFactory.CreateContainer(mainableContainer, ContainerStyles.Translucent);
+        VisualElement leftContainer = uiFactory.CreateContainer(mainContainer, ContainerStyles.Translucent);
         leftContainer.style.width = 400.0f;
 
-        uiFactory.CreateSeperatorVertical(mainableContainer);
+        uiFactory.CreateSeperatorVertical(mainContainer);
 
-        VisualElement rightContainer = uiFactory.CreateContainer(mainableContainer, ContainerStyles.Translucent);
+        VisualElement rightContainer = uiFactory.CreateContainer(mainContainer, ContainerStyles.Translucent);
         rightContainer.style.width = 400.0f;
 
         uiFactory.CreateSpaceVertical(popupContent, 0.0f);
@@ -58,8 +58,8 @@ public static class UILocalAssetImportPanel
         uiFactory.CreateSetPathGUI(leftContainer, "Icon", ExtentionLabelByAssetType(AssetTypes.Images), ExtentionsByAssetType(AssetTypes.Images), out TextField iconPathTextField, TextFieldStyles.HalfHeight);
 
         // Thumbnails accept both image and mesh endings, with "webp" left out of the image list.
-        List<AssetTypes> assetTypesLisForThumbnails = new List<AssetTypes>() { AssetTypes.Images, AssetTypes.Prefabs };
-        IUIPathsElement thumbnailPathsElement = m_ReferenceProvider.ElementFactory.CreateSetPathsGUI(leftContainer, "Thumbnails", ExtentionLabelByAssetTypes(assetTypesLisForThumbnails), ExtentionsByAssetTypes(assetTypesLisForThumbnails, true), true, TextFieldStyles.HalfHeight);
+        List<AssetTypes> thumbnailAssetTypes = new List<AssetTypes>() { AssetTypes.Images, AssetTypes.Prefabs };
+        IUIPathsElement thumbnailPathsElement = m_ReferenceProvider.ElementFactory.CreateSetPathsGUI(leftContainer, "Thumbnails", ExtentionLabelByAssetTypes(thumbnailAssetTypes), ExtentionsByAssetTypes(thumbnailAssetTypes, true), true, TextFieldStyles.HalfHeight);
         thumbnailPathsElement.TextField.style.flexGrow = 1.0f;
 
         TextField creatorNameTextField = uiFactory.CreateTextField(rightContainer, "Creator name");
