@@ -55,18 +55,18 @@ public static class UILocalAssetImportPanel
         TextField descriptionTextField = uiFactory.CreateTextField(leftContainer, "Description", TextFieldStyles.HalfHeight);
         descriptionTextField.multiline = true;
 
-        uiFactory.CreateSetPathGUI(leftContainer, "Icon", ExtentionLabelByAssetType(AssetTypes.Images), ExtentionsByAssetType(AssetTypes.Images), out TextField iconPathTextField, TextFieldStyles.HalfHeight);
+        uiFactory.CreateSetPathGUI(leftContainer, "Icon", ExtensionLabelByAssetType(AssetTypes.Images), ExtensionsByAssetType(AssetTypes.Images), out TextField iconPathTextField, TextFieldStyles.HalfHeight);
 
         // Thumbnails accept both image and mesh endings, with "webp" left out of the image list.
         List<AssetTypes> thumbnailAssetTypes = new List<AssetTypes>() { AssetTypes.Images, AssetTypes.Prefabs };
-        IUIPathsElement thumbnailPathsElement = m_ReferenceProvider.ElementFactory.CreateSetPathsGUI(leftContainer, "Thumbnails", ExtentionLabelByAssetTypes(thumbnailAssetTypes), ExtentionsByAssetTypes(thumbnailAssetTypes, true), true, TextFieldStyles.HalfHeight);
+        IUIPathsElement thumbnailPathsElement = m_ReferenceProvider.ElementFactory.CreateSetPathsGUI(leftContainer, "Thumbnails", ExtensionLabelByAssetTypes(thumbnailAssetTypes), ExtensionsByAssetTypes(thumbnailAssetTypes, true), true, TextFieldStyles.HalfHeight);
         thumbnailPathsElement.TextField.style.flexGrow = 1.0f;
 
         TextField creatorNameTextField = uiFactory.CreateTextField(rightContainer, "Creator name");
         // Only the creator fields and the licence are pre-filled; name, description, icon and
         // thumbnails start empty.
         creatorNameTextField.value = preFilledData.CreatorName;
-        uiFactory.CreateSetPathGUI(rightContainer, "Creator icon", ExtentionLabelByAssetType(AssetTypes.Images), ExtentionsByAssetType(AssetTypes.Images), out TextField creatorIconPathTextField, TextFieldStyles.HalfHeight);
+        uiFactory.CreateSetPathGUI(rightContainer, "Creator icon", ExtensionLabelByAssetType(AssetTypes.Images), ExtensionsByAssetType(AssetTypes.Images), out TextField creatorIconPathTextField, TextFieldStyles.HalfHeight);
         creatorIconPathTextField.value = preFilledData.CreatorIconPath;
         TextField creatorUrlTextField = uiFactory.CreateTextField(rightContainer, "Creator url", TextFieldStyles.HalfHeight);
         creatorUrlTextField.value = preFilledData.CreatorUrl;
@@ -75,7 +75,7 @@ public static class UILocalAssetImportPanel
 
         // The asset file chooser offers only endings for the chosen type; Mov also offers image
         // endings.
-        IUIPathsElement pathsElement = m_ReferenceProvider.ElementFactory.CreateSetPathsGUI(popupContent, "Asset path", ExtentionLabelByAssetType(assetType), ExtentionsByAssetType(assetType), true, TextFieldStyles.HalfHeight);
+        IUIPathsElement pathsElement = m_ReferenceProvider.ElementFactory.CreateSetPathsGUI(popupContent, "Asset path", ExtensionLabelByAssetType(assetType), ExtensionsByAssetType(assetType), true, TextFieldStyles.HalfHeight);
         pathsElement.TextField.style.width = 500.0f;
         pathsElement.TextField.AddToClassList(ASSET_PATH_TEXT_FIELD_STYLE_NAME);
 
@@ -107,7 +107,7 @@ public static class UILocalAssetImportPanel
     /// Returns the localized type name used as the chooser label, not a list of endings; null when
     /// no provider has been stored yet.
     /// </summary>
-    private static string ExtentionLabelByAssetType(AssetTypes assetType)
+    private static string ExtensionLabelByAssetType(AssetTypes assetType)
     {
         if (m_ReferenceProvider == null)
             return null;
@@ -119,67 +119,67 @@ public static class UILocalAssetImportPanel
     /// Joins the type labels with ", ", so Image and Mesh give "&lt;Image&gt;, &lt;Mesh&gt;"; an
     /// empty list gives an empty string.
     /// </summary>
-    private static string ExtentionLabelByAssetTypes(List<AssetTypes> assetTypes)
+    private static string ExtensionLabelByAssetTypes(List<AssetTypes> assetTypes)
     {
-        string extention = string.Empty;
+        string extension = string.Empty;
 
         foreach(AssetTypes assetType in assetTypes)
         {
-            extention += ExtentionLabelByAssetType(assetType);
-            extention += ", ";
+            extension += ExtensionLabelByAssetType(assetType);
+            extension += ", ";
         }
 
         // Drops the separator left after the last label.
-        if (extention.Length >= 2)
-            extention = extention.Remove(extention.Length - 2);
+        if (extension.Length >= 2)
+            extension = extension.Remove(extension.Length - 2);
 
-        return extention;
+        return extension;
     }
 
     /// <summary>
     /// "excludeWebP" only applies to types other than Mov.
     /// </summary>
-    private static string[] ExtentionsByAssetType(AssetTypes assetType, bool excludeWebP = false)
+    private static string[] ExtensionsByAssetType(AssetTypes assetType, bool excludeWebP = false)
     {
-        List<string> extentions = new List<string>();
+        List<string> extensions = new List<string>();
 
         // Mov accepts image endings as well, matching the image sequence subcaption on its type
         // button.
         if(assetType == AssetTypes.Mov)
         {
-            extentions.AddRange(AssetTypeSettings.GetFileEndingsByAssetType(AssetTypes.Mov));
-            extentions.AddRange(AssetTypeSettings.GetFileEndingsByAssetType(AssetTypes.Images));
+            extensions.AddRange(AssetTypeSettings.GetFileEndingsByAssetType(AssetTypes.Mov));
+            extensions.AddRange(AssetTypeSettings.GetFileEndingsByAssetType(AssetTypes.Images));
         }
         else
         {
             string[] fileEndings = AssetTypeSettings.GetFileEndingsByAssetType(assetType);
-            extentions = fileEndings.ToList();
+            extensions = fileEndings.ToList();
 
             if(excludeWebP)
             {
                 // Matches the exact string "webp" and removes only its first occurrence.
-                int webpIndex = extentions.IndexOf("webp");
+                int webpIndex = extensions.IndexOf("webp");
                 if (webpIndex != -1)
-                    extentions.RemoveAt(webpIndex);
+                    extensions.RemoveAt(webpIndex);
             }
         }
 
-        return extentions.ToArray();
+        return extensions.ToArray();
     }
 
     /// <summary>
     /// Concatenates per-type lists in order; a duplicated ending is kept twice.
     /// </summary>
-    private static string[] ExtentionsByAssetTypes(List<AssetTypes> assetTypes, bool excludeWebP = false)
+    private static string[] ExtensionsByAssetTypes(List<AssetTypes> assetTypes, bool excludeWebP = false)
     {
-        List<string> extentions = new List<string>();
+        List<string> extensions = new List<string>();
 
         foreach(AssetTypes assetType in assetTypes)
         {
-            extentions.AddRange(ExtentionsByAssetType(assetType, excludeWebP).ToList());
+            extensions.AddRange(ExtensionsByAssetType(assetType, excludeWebP).ToList());
         }
 
-        return extentions.ToArray();
+        return extensions.ToArray();
     }
 
     private const string ASSET_PATH_TEXT_FIELD_STYLE_NAME = "text-field-import-asset-path";
