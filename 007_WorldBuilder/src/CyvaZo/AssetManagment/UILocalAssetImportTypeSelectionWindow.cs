@@ -31,10 +31,10 @@ namespace CyvaZo.AssetManagment
 
             CreateUpperArea(referenceProvider, elementFactory, m_Window);
 
-            VisualElement scrollView = elementFactory.CreateContainer(m_Window, ContainerStyles.HorizontalDirection | ContainerStyles.Translucent);
-            scrollView.style.flexWrap = Wrap.Wrap;
+            VisualElement buttonContainer = elementFactory.CreateContainer(m_Window, ContainerStyles.HorizontalDirection | ContainerStyles.Translucent);
+            buttonContainer.style.flexWrap = Wrap.Wrap;
 
-            CreateImportButtons(referenceProvider, elementFactory, scrollView, importAssetTypes);
+            CreateImportButtons(referenceProvider, elementFactory, buttonContainer, importAssetTypes);
         }
 
         private void CloseWindow()
@@ -58,10 +58,10 @@ namespace CyvaZo.AssetManagment
 
             elementFactory.CreateLabelLocalized(upperArea, "SELECT_ASSET_TYPE_WINDOW_HEADING");
 
-            Button closeTab = elementFactory.CreateButton(upperArea, "", ButtonStyles.Small, "", "", 
+            Button closeButton = elementFactory.CreateButton(upperArea, "", ButtonStyles.Small, "", "", 
                 referenceProvider.IconProvider.GetIconByName("Close2"));
 
-            closeTab.clicked += CloseWindow;
+            closeButton.clicked += CloseWindow;
         }
 
         /// <summary>
