@@ -91,7 +91,7 @@ namespace WorldBuilder.UI
         internal void Hide()
         {
             m_Document.rootVisualElement.Remove(m_BlockingLayer);
-            m_Window.AddToClassList("popup-window-transition");
+            m_Window.AddToClassList(UIAnimations.AssetSelectionWindowTransition);
             m_Scrollview.Clear();
 
             m_ComponentElement?.RemoveFromClassList(SLOT_EDIT_STYLE_NAME);
@@ -189,8 +189,8 @@ namespace WorldBuilder.UI
         {
             m_Window = m_ElementFactory.CreateWindow(m_Document.rootVisualElement, WindowStyles.WindowReferenceResolutionSize, "InspectorWindow", true);
             m_Window.style.position = Position.Absolute;
-            m_Window.AddToClassList("popup-window-transition-base");
-            m_Window.AddToClassList("popup-window-transition");
+            m_Window.AddToClassList(UIAnimations.AssetSelectionWindowTransitionBase);
+            m_Window.AddToClassList(UIAnimations.AssetSelectionWindowTransition);
             m_Window.style.width = 300f;
             m_Window.style.display = DisplayStyle.None;
             // The window is not inside the layer, so Escape on a focused control in it is caught
@@ -243,7 +243,7 @@ namespace WorldBuilder.UI
             m_Window.style.maxHeight = windowHeight;
 
             // Removing the transition class after positioning lets the pop-up animate into view.
-            m_Window.RemoveFromClassList("popup-window-transition");
+            m_Window.RemoveFromClassList(UIAnimations.AssetSelectionWindowTransition);
 
             inspectorView.CreateInspectorEntries(m_Scrollview, m_ReferenceProvider, m_ElementFactory, dataComponent);
         }
