@@ -98,7 +98,7 @@ namespace WorldBuilder.UI
         public void Show(bool updateProjectsSelection = false)
         {
             m_Document.rootVisualElement.style.display = DisplayStyle.Flex;
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             if (updateProjectsSelection)
                 BindProjectsList(ProjectManager.Projects);
         }
@@ -108,7 +108,7 @@ namespace WorldBuilder.UI
             var root = m_Document.rootVisualElement;
 
             m_ProjectsHUBScreen = root.Q<VisualElement>(PROJECTS_HUB_SCREEN_NAME);
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
 
             var profileButton = root.Q<Button>(PROFILE_BUTTON_NAME);
             var sideBarMenuController = m_ElementFactory.CreateDropdownMenu(profileButton);
@@ -345,7 +345,7 @@ namespace WorldBuilder.UI
 
         private IEnumerator TransitionToPostLogoutScreen()
         {
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             yield return new WaitForSeconds(1.5f);
             HandleLogout();
             yield return new WaitForSeconds(0.2f);
@@ -354,14 +354,14 @@ namespace WorldBuilder.UI
 
         private IEnumerator TransitionToProjectView()
         {
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             yield return new WaitForSeconds(1.5f);
             m_Document.rootVisualElement.style.display = DisplayStyle.None;
         }
 
         private IEnumerator TransitionToNewProjectView()
         {
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             yield return new WaitForSeconds(1.5f);
             m_Document.rootVisualElement.style.display = DisplayStyle.None;
             m_OnNewProject?.Invoke();
