@@ -77,7 +77,7 @@ namespace WorldBuilder.UI
         private const string OPEN_PROJECT_BUTTON_NAME = "OpenProjectButton";
         private const string OPEN_IN_FILE_BROWSER_BUTTON_NAME = "OpenInFileBrowserButton";
         private const string DELETE_PROJECT_BUTTON_NAME = "DeleteProjectButton";
-        private const string PROJECT_Name_TEXT_FIELD_NAME = "ProjectNameTextField";
+        private const string PROJECT_NAME_TEXT_FIELD_NAME = "ProjectNameTextField";
         private const string PROJECT_DESCRIPTION_TEXT_FIELD_NAME = "ProjectDescriptionTextField";
         
         //Selection
@@ -216,7 +216,7 @@ namespace WorldBuilder.UI
 
                 var popup = m_PopupSystem.ShowTemplatePopup("Edit Project", m_EditProjectTemplate, buttons);
                 
-                var nameTextField = popup.Q<TextField>(PROJECT_Name_TEXT_FIELD_NAME);
+                var nameTextField = popup.Q<TextField>(PROJECT_NAME_TEXT_FIELD_NAME);
                 nameTextField.SetValueWithoutNotify(m_CurrentSelectedProject.name);
 
                 var descriptionTextField = popup.Q<TextField>(PROJECT_DESCRIPTION_TEXT_FIELD_NAME);
