@@ -111,8 +111,8 @@ namespace WorldBuilder.UI
             m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
 
             var profileButton = root.Q<Button>(PROFILE_BUTTON_NAME);
-            var sideBarMenuController = m_ElementFactory.CreateDropdownMenu(profileButton);
-            sideBarMenuController.AddMenuItemsList(m_ProfileMenuItems);
+            var profileMenu = m_ElementFactory.CreateDropdownMenu(profileButton);
+            profileMenu.AddMenuItemsList(m_ProfileMenuItems);
             if (m_ProfileMenuItems.Count > 0)
                 m_ProfileMenuItems.Add(new DropdownItem(null));
 
