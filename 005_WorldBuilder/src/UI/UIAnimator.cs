@@ -32,20 +32,19 @@ namespace WorldBuilder.UI
         }
 
         /// <summary>
-        /// Follows the same steps as UIAnimations.ProcessingIconAnimationCoroutine, with the class
-        /// name written out inline.
+        /// Follows the same steps as UIAnimations.ProcessingIconAnimationCoroutine.
         /// </summary>
         private IEnumerator ProcessingIconAnimationCoroutine(VisualElement window, Button button, VisualElement icon, Func<bool> isFinished, Action onFinished)
         {
             UIHelper.SetInteractabilityForVisualElementAndAllItsChildren(window, false);
             icon.style.display = DisplayStyle.Flex;
-            button.ToggleInClassList("transparent-text");
+            button.ToggleInClassList(UIAnimations.TransparentTextClass);
             while (!isFinished())
             {
                 icon.transform.rotation *= Quaternion.Euler(0, 0, 90f * Time.deltaTime);
                 yield return null;
             }
-            button.ToggleInClassList("transparent-text");
+            button.ToggleInClassList(UIAnimations.TransparentTextClass);
             icon.style.display = DisplayStyle.None;
             UIHelper.SetInteractabilityForVisualElementAndAllItsChildren(window);
             onFinished?.Invoke();
