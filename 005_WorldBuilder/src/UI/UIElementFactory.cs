@@ -255,12 +255,11 @@ namespace WorldBuilder.UI
             return m_DropdownFactory.CreateDropdownField(parent, labelText, entries, startIndex, DropdownStyles.InspectorDropdown, LabelStyles.InspectorDesc, name, tooltip);
         }
         /// <summary>
-        /// Overload returning the plugin-facing wrapper instead of a raw DropdownField. The cast
-        /// hands the provider on through its interface type.
+        /// Overload returning the plugin-facing wrapper instead of a raw DropdownField.
         /// </summary>
         public IUIDropdownField CreateDropdownField(VisualElement parent, Action selectedCallback = null, DropdownStyles styles = DropdownStyles.Normal, bool isDropup = false, UIDocument document = null)
         {
-            return m_DropdownFactory.CreateDropdownField((IReferenceProvider)m_ReferenceProvider, parent, selectedCallback, styles, isDropup, document);
+            return m_DropdownFactory.CreateDropdownField(m_ReferenceProvider, parent, selectedCallback, styles, isDropup, document);
         }
         public IUIAssetSelectionDropdownField CreateAssetSelectionDropdownField(VisualElement parent, AssetTypes assetType, string label, Guid selectedAssetId = default, Action<Asset> onSelectedCallback = null, bool createNoneEntry = false, string noneEntryLabel = "")
         {
