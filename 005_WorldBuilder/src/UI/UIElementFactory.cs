@@ -52,7 +52,7 @@ namespace WorldBuilder.UI
         private UIDropdownFactory m_DropdownFactory = new UIDropdownFactory();
         private UIDropdownMenuFactory m_DropdownMenuFactory = new UIDropdownMenuFactory();
         private UIContextMenuFactory m_ContextMenuFactory = new UIContextMenuFactory();
-        private UITableFactory m_ListFactory = new UITableFactory();
+        private UITableFactory m_TableFactory = new UITableFactory();
         private UISelectionFactory m_SelectionFactory = new UISelectionFactory();
         private UISetPathGUIFactory m_SetPathGUIFactory = new UISetPathGUIFactory();
         private UIMenuPageFactory m_MenuPageFactory = new UIMenuPageFactory();
@@ -336,7 +336,7 @@ namespace WorldBuilder.UI
         /// </summary>
         public IUITable CreateTable(VisualElement parent, string[] labels, int[] widths, TableStyles style = TableStyles.Normal, TableLabelStyles labelStyle = TableLabelStyles.Normal, TableEntryStyles entryStyle = TableEntryStyles.None, string name = "", IUITable.Selectability selectability = IUITable.Selectability.NonSelectable)
         {
-            return m_ListFactory.CreateTable(parent, labels, widths, style, labelStyle, entryStyle, name, selectability);
+            return m_TableFactory.CreateTable(parent, labels, widths, style, labelStyle, entryStyle, name, selectability);
         }
         /// <summary>
         /// Returns an interface from the Worldbuilder.UI namespace, spelled differently from the
@@ -345,7 +345,7 @@ namespace WorldBuilder.UI
         /// </summary>
         public Worldbuilder.UI.IUITableDragAndDropManipulator CreateTableDragAndDropManipulator<T>(IReferenceProvider referenceProvider, VisualElement visualTarget, VisualElement parent, List<IUITable> allTables, IUITable draggedFromTable, Func<T, IUITable, VisualElement> addFileToTableFunc) where T : class
         {
-            return m_ListFactory.CreateTableDragAndDropManipulator<T>(referenceProvider, visualTarget, parent, allTables, draggedFromTable, addFileToTableFunc);
+            return m_TableFactory.CreateTableDragAndDropManipulator<T>(referenceProvider, visualTarget, parent, allTables, draggedFromTable, addFileToTableFunc);
         }
 
 
