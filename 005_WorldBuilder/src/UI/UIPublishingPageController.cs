@@ -186,8 +186,8 @@ namespace WorldBuilder.UI
 				
 				// A target whose plugin is not loaded shows no plugin name; the edit handler
 				// tolerates a missing plugin too.
-				var publsihingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
-				var labelPublishingTargetPluginName = new Label { text = publsihingPlugin?.PluginName };
+				var publishingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
+				var labelPublishingTargetPluginName = new Label { text = publishingPlugin?.PluginName };
 
 				var actionsRow = new VisualElement();
 				actionsRow.style.flexDirection = FlexDirection.Row;

@@ -124,10 +124,10 @@ namespace WorldBuilder.UI
 			{
 				var labelPublishingTargetName = new Label { text = publishingTarget.Name };
 				
-				var publsihingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
+				var publishingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
 				// A target whose plugin is not loaded shows no plugin name; the edit handler
 				// tolerates a missing plugin too.
-				var labelPublishingTargetPluginName = new Label { text = publsihingPlugin?.PluginName };
+				var labelPublishingTargetPluginName = new Label { text = publishingPlugin?.PluginName };
 
 				var actionsRow = new VisualElement();
 				actionsRow.style.flexDirection = FlexDirection.Row;
