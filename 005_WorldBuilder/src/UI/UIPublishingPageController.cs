@@ -21,7 +21,7 @@ namespace WorldBuilder.UI
 		/// Holds one toggle per row, in the same order as m_DisplayedExports, so a toggle index
 		/// maps directly to its export.
 		/// </summary>
-		private List<Toggle> m_SelectedExports = new List<Toggle>();
+		private List<Toggle> m_SelectedExportToggles = new List<Toggle>();
 		/// <summary>
 		/// Holds one toggle per row, in the order of project.PublishingTargets at build time;
 		/// GetSelectedTargets relies on that order.
@@ -129,7 +129,7 @@ namespace WorldBuilder.UI
 			Project project = (Project)m_ReferenceProvider.Project;
 			// Cleared before rows are added so indices restart at zero and stay aligned with
 			// m_DisplayedExports.
-			m_SelectedExports.Clear();
+			m_SelectedExportToggles.Clear();
 
 			var exports = new List<Export>(project.Exports);
 			// Sorted oldest first; m_DisplayedExports keeps this order so a selected toggle index
@@ -140,7 +140,7 @@ namespace WorldBuilder.UI
 			foreach (var export in exports)
 			{
 				var selectExportToggle = new Toggle();
-				m_SelectedExports.Add(selectExportToggle);
+				m_SelectedExportToggles.Add(selectExportToggle);
 				selectExportToggle.RegisterCallback<ChangeEvent<bool>>(ExportSelectionChangedCallback);
 				
 				var labelExportName = new Label { text = export.Name };
@@ -219,7 +219,7 @@ namespace WorldBuilder.UI
 			var currentToggle = evt.currentTarget as Toggle;
 
 			// Set new value without triggering value changed
-			foreach (var toggle in m_SelectedExports)
+			foreach (var toggle in m_SelectedExportToggles)
 			{
 				if (toggle.value && toggle != currentToggle)
 				{
@@ -270,7 +270,7 @@ namespace WorldBuilder.UI
 		{
 			Export result = null;
 			// Only the first checked toggle is used; the selection callback keeps it to one.
-			var index = m_SelectedExports.FindIndex(x => x.value);
+			var index = m_SelectedExportToggles.FindIndex(x => x.value);
 			if (index != -1)
 			{
 				result = m_DisplayedExports[index];
