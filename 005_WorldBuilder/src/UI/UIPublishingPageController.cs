@@ -243,7 +243,7 @@ namespace WorldBuilder.UI
 				var export = GetExport(project);
 				if (export != null)
 				{
-					var container = new ContainerProcess("Publishing processes");
+					var containerProcess = new ContainerProcess("Publishing processes");
 					
 					var selectedTargets = GetSelectedTargets(project);
 					Process previousProcess = null;
@@ -258,10 +258,10 @@ namespace WorldBuilder.UI
 						}
 						// Each process is added after the previous one, so targets publish one
 						// after another in list order; the first has no predecessor.
-						container.Add(publishProcess, previousProcess);
+						containerProcess.Add(publishProcess, previousProcess);
 						previousProcess = publishProcess;
 					}
-					container?.Start();
+					containerProcess?.Start();
 				}
 			};
 		}
