@@ -38,7 +38,7 @@ namespace WorldBuilder.UI
         // Command execution
         private const string COMMAND_TEXT_FIELD_NAME = "CommandTextField";
         private const string COMMAND_EXECUTE_BUTTON_NAME = "CommandExecuteButton";
-        private const string COMMAND_USE_MUlTILINE_TOGGLE_NAME = "UseMultilineToggle";
+        private const string COMMAND_USE_MULTILINE_TOGGLE_NAME = "UseMultilineToggle";
         private const string COMMAND_LOAD_SCRIPT_BUTTON_NAME = "LoadScriptFileButton";
 
         // Log
@@ -109,7 +109,7 @@ namespace WorldBuilder.UI
             Button executeCommandButton  = m_Root.Q<Button>(COMMAND_EXECUTE_BUTTON_NAME);
             executeCommandButton.clicked += () => { ExecuteCommand(m_CommandTextField.value); };
 
-            m_UseMultilineToggle = m_Root.Q<Toggle>(COMMAND_USE_MUlTILINE_TOGGLE_NAME);
+            m_UseMultilineToggle = m_Root.Q<Toggle>(COMMAND_USE_MULTILINE_TOGGLE_NAME);
             m_UseMultilineToggle.RegisterValueChangedCallback(OnUseMultilineValueChanged);
 
             Button loadScriptFileButton = m_Root.Q<Button>(COMMAND_LOAD_SCRIPT_BUTTON_NAME);
