@@ -101,7 +101,7 @@ namespace WorldBuilder.UI
 
         public TextField CreateInspectorTextField(VisualElement parent, UILabelFactory labelFactory, string labelText, string startValue, Action<string, string> valueChanged = null, string name = "", string tooltip = "")
         {
-            Label label = labelFactory.CreateLabel(parent, labelText);
+            labelFactory.CreateLabel(parent, labelText);
             // A null label is passed, since the caption comes from the separate label created
             // above.
             TextField textField = CreateTextField(parent, null, TextFieldStyles.Inspector, name, tooltip);
@@ -123,7 +123,7 @@ namespace WorldBuilder.UI
         /// </summary>
         public FloatField CreateInspectorFloatField(IReferenceProvider referenceProvider, UISignalConnectorFactory signalConnectorFactory, VisualElement parent, UILabelFactory labelFactory,  string labelText, float startValue, Action<float, float> valueChanged = null, string unit = "", string name = "", string tooltip = "", SignalConnector signalConnector = null)
         {
-            Label label = labelFactory.CreateLabel(parent, labelText);
+            labelFactory.CreateLabel(parent, labelText);
             VisualElement visualElement = new VisualElement();
             visualElement.style.flexDirection = FlexDirection.Row;
             visualElement.AddToClassList(INSPECTOR_ENTRY_STYLE_NAME);
@@ -160,7 +160,7 @@ namespace WorldBuilder.UI
 
         public IntegerField CreateInspectorIntegerField(VisualElement parent, UILabelFactory labelFactory, string labelText, int startValue, Action<int, int> valueChanged = null, string unit = "", string name = "", string tooltip = "")
         {
-            Label label = labelFactory.CreateLabel(parent, labelText);
+            labelFactory.CreateLabel(parent, labelText);
             IntegerField integerField = new IntegerField();
             integerField.AddToClassList(INSPECTOR_ENTRY_STYLE_NAME);
             integerField.value = startValue;
@@ -170,7 +170,7 @@ namespace WorldBuilder.UI
             if (!string.IsNullOrEmpty(unit))
             {
                 // The unit is placed inside the field's last child, as for the float field.
-                Label unitLabel = labelFactory.CreateLabel(integerField.Children().Last(), unit, LabelStyles.Fancy);
+                labelFactory.CreateLabel(integerField.Children().Last(), unit, LabelStyles.Fancy);
             }
 
             integerField.AddToClassList(INSPECTOR_TEXT_FIELD_STYLE_NAME);
@@ -189,7 +189,7 @@ namespace WorldBuilder.UI
         /// </summary>
         public Vector3Field CreateInspectorVector3Field(VisualElement parent, UILabelFactory labelFactory, string labelText, Vector3 startValue, Action<Vector3, Vector3> valueChanged = null, string unit = "", string name = "", string tooltip = "")
         {
-            Label label = labelFactory.CreateLabel(parent, labelText);
+            labelFactory.CreateLabel(parent, labelText);
             Vector3Field vector3Field = new Vector3Field();
             vector3Field.AddToClassList(INSPECTOR_ENTRY_STYLE_NAME);
             vector3Field.value = startValue;
@@ -202,7 +202,7 @@ namespace WorldBuilder.UI
                 // label to each one's input area.
                 foreach (VisualElement x in vector3Field.Children().First().Children())
                 {
-                    Label unitLabel = labelFactory.CreateLabel(x.Children().Last(), unit, LabelStyles.Fancy);
+                    labelFactory.CreateLabel(x.Children().Last(), unit, LabelStyles.Fancy);
                 }
             }
 
