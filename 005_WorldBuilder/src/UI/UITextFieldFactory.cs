@@ -200,9 +200,9 @@ namespace WorldBuilder.UI
             {
                 // Walks the X, Y and Z sub-fields in the field's first child, adding the same unit
                 // label to each one's input area.
-                foreach (VisualElement x in vector3Field.Children().First().Children())
+                foreach (VisualElement axisField in vector3Field.Children().First().Children())
                 {
-                    labelFactory.CreateLabel(x.Children().Last(), unit, LabelStyles.Fancy);
+                    labelFactory.CreateLabel(axisField.Children().Last(), unit, LabelStyles.Fancy);
                 }
             }
 
