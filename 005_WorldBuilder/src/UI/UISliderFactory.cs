@@ -142,7 +142,7 @@ namespace WorldBuilder.UI
                 }
             }
 
-            VisualElement[] visualElements = new VisualElement[3]
+            VisualElement[] rows = new VisualElement[3]
             {
                 new VisualElement(),
                 new VisualElement(),
@@ -156,17 +156,17 @@ namespace WorldBuilder.UI
                 "Z"
             };
 
-            for (int i = 0; i < visualElements.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
-                VisualElement tempVisualElement = visualElements[i];
-                tempVisualElement.style.flexDirection = FlexDirection.Row;
+                VisualElement row = rows[i];
+                row.style.flexDirection = FlexDirection.Row;
 
-                Label label = labelFactory.CreateLabel(tempVisualElement, vectorTags[i], LabelStyles.Normal);
+                Label label = labelFactory.CreateLabel(row, vectorTags[i], LabelStyles.Normal);
                 label.AddToClassList(INSPECTOR_SLIDER_VECTOR3_LABEL_STYLE_NAME);
 
-                tempVisualElement.Add(label);
-                tempVisualElement.Add(sliders[i]);
-                visualElement.Add(tempVisualElement);
+                row.Add(label);
+                row.Add(sliders[i]);
+                visualElement.Add(row);
 
                 // If a connectors array is given, it must hold at least three entries, since it is
                 // indexed by row. A null entry just skips the connector for that axis.
