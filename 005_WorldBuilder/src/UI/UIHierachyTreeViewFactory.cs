@@ -48,8 +48,7 @@ namespace WorldBuilder.UI
         /// </summary>
         private VisualElement MakeItem(UIElementFactory elementFactory)
         {
-            VisualElement container = new VisualElement();
-            return container;
+            return new VisualElement();
         }
 
         /// <summary>
@@ -73,8 +72,7 @@ namespace WorldBuilder.UI
             // current object.
             if (addManipulator != null)
             {
-                IManipulator manipulator = addManipulator?.Invoke(obj);
-                mainContainer.AddManipulator(manipulator);
+                mainContainer.AddManipulator(addManipulator.Invoke(obj));
             }
             VisualElement s = new VisualElement();
             s.style.backgroundImage = GetIcon(obj);
