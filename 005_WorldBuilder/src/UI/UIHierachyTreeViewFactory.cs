@@ -74,10 +74,10 @@ namespace WorldBuilder.UI
             {
                 mainContainer.AddManipulator(addManipulator.Invoke(obj));
             }
-            VisualElement s = new VisualElement();
-            s.style.backgroundImage = GetIcon(obj);
-            s.AddToClassList(OBJECT_HIERARCHY_ENTRY_ICON_STYLE_NAME);
-            mainContainer.Add(s);
+            VisualElement icon = new VisualElement();
+            icon.style.backgroundImage = GetIcon(obj);
+            icon.AddToClassList(OBJECT_HIERARCHY_ENTRY_ICON_STYLE_NAME);
+            mainContainer.Add(icon);
             Label label = new Label();
             label.text = obj.Name;
             label.AddToClassList(OBJECT_HIERARCHY_ENTRY_LABEL_STYLE_NAME);
