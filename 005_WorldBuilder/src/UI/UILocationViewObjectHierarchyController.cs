@@ -30,7 +30,7 @@ namespace WorldBuilder.UI
         VisualElement m_LocationObjectListPanel;
         bool m_IsChangingSelection = false;
 
-        IUIHierarchyTreeView m_HierachyTreeView = null;
+        IUIHierarchyTreeView m_HierarchyTreeView = null;
         bool m_AvoidFeedbackSelection = false;
 
         public void Setup()
@@ -45,8 +45,8 @@ namespace WorldBuilder.UI
 
             m_LocationObjectListPanel.style.display = DisplayStyle.None;
 
-            m_HierachyTreeView = m_ElementFactory.CreateHierachyTreeView(m_LocationObjectListPanel, SelectionType.Multiple, null, true);
-            m_HierachyTreeView.OnSelectionChanged += OnElementSelectionChangedInTreeView;
+            m_HierarchyTreeView = m_ElementFactory.CreateHierachyTreeView(m_LocationObjectListPanel, SelectionType.Multiple, null, true);
+            m_HierarchyTreeView.OnSelectionChanged += OnElementSelectionChangedInTreeView;
 
             m_IsSetupFinished = true;
         }
@@ -61,7 +61,7 @@ namespace WorldBuilder.UI
             isVisible = !isVisible;
             if (isVisible)
             {
-                m_HierachyTreeView?.Refresh();
+                m_HierarchyTreeView?.Refresh();
             }
 
             // Clears a flag that stays set when a selection change arrived while the panel was
@@ -98,7 +98,7 @@ namespace WorldBuilder.UI
                 selectedDataComponents.Add(selection.gameObject.GetComponent<ObjectIdentifierData>());
             }
 
-            m_HierachyTreeView.Select(selectedDataComponents);
+            m_HierarchyTreeView.Select(selectedDataComponents);
             m_IsChangingSelection = false;
         }
 
