@@ -77,9 +77,8 @@ namespace WorldBuilder.UI
             StartCoroutine(SetAvoidFeedbackSelectionToFalseInNextFrame());
             if (m_IsChangingSelection) { return; }
 
-            List<GameObject> actualObjects = selectedObjects.Select(x => x.gameObject).ToList();
             // Manually select because we want to avoid a feedback loop
-            m_WorldEditor.SelectObjects(actualObjects.ToArray()); // Manually select because we want to avoid a feedback loop
+            m_WorldEditor.SelectObjects(selectedObjects.Select(x => x.gameObject).ToArray());
         }
 
         private void OnElementSelectionChangedInLocationView(bool isChanged = true)
