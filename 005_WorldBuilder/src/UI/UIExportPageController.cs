@@ -102,9 +102,7 @@ namespace WorldBuilder.UI
     private IUISelectionEntry CreateLocationEntry(Location location, ScrollView scrollView, Texture2D bannerTexture)
     {
       // create menu entry for World Menu
-      var locationEntry = m_ElementFactory.CreateSelectionEntry(scrollView, bannerTexture, true, ButtonStyles.Tiled, location.Name, "SELECTED", null, true);
-
-      return locationEntry;
+      return m_ElementFactory.CreateSelectionEntry(scrollView, bannerTexture, true, ButtonStyles.Tiled, location.Name, "SELECTED", null, true);
     }
 
     private class Entry
