@@ -87,14 +87,14 @@ namespace WorldBuilder.UI
       {
         // Asks about saving the loaded location first; the export runs as the continuation of that
         // command.
-        var _cmd = new AskForSavingLoadedLocationCommand(() => 
+        var askForSavingCommand = new AskForSavingLoadedLocationCommand(() => 
         {
           // The name is read when confirmed, not when the popup opened, so it reflects the user's
           // latest typing.
           var cmd = new ExportCommand(exportNameTextField.value, selectedLocations);
           cmd.Execute();
         });
-        _cmd.Execute();
+        askForSavingCommand.Execute();
         
       };
     }
