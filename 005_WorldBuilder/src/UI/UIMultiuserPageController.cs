@@ -59,21 +59,21 @@ namespace WorldBuilder.UI
             portIntField.SetValueWithoutNotify(port);
             portIntField.SetEnabled(multiuserEnabled);
 
-            activateToggle.RegisterValueChangedCallback(enabled =>
+            activateToggle.RegisterValueChangedCallback(evt =>
             {
-                addressTextField.SetEnabled(enabled.newValue);
-                portIntField.SetEnabled(enabled.newValue);
-                m_ReferenceProvider.Project.ProjectSettings.WriteBool("MultiuserEnable", enabled.newValue, true);
+                addressTextField.SetEnabled(evt.newValue);
+                portIntField.SetEnabled(evt.newValue);
+                m_ReferenceProvider.Project.ProjectSettings.WriteBool("MultiuserEnable", evt.newValue, true);
             });
 
-            addressTextField.RegisterValueChangedCallback(address =>
+            addressTextField.RegisterValueChangedCallback(evt =>
             {
-                m_ReferenceProvider.Project.ProjectSettings.WriteString("MultiuserAddress", address.newValue, true);   
+                m_ReferenceProvider.Project.ProjectSettings.WriteString("MultiuserAddress", evt.newValue, true);   
             });
 
-            portIntField.RegisterValueChangedCallback(port =>
+            portIntField.RegisterValueChangedCallback(evt =>
             {
-                m_ReferenceProvider.Project.ProjectSettings.WriteInt("MultiuserPort", port.newValue, true);   
+                m_ReferenceProvider.Project.ProjectSettings.WriteInt("MultiuserPort", evt.newValue, true);   
             });
         }
     }
