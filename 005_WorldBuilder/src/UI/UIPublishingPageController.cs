@@ -155,8 +155,7 @@ namespace WorldBuilder.UI
 				{
 					// The lambda captures this row's export, so the delete always removes the
 					// entry shown in that row.
-					Action action = () => project.DeleteExport(export);
-					var cmd = new AskForRemoveCommand(export.Name, "Remove Export", action);
+					var cmd = new AskForRemoveCommand(export.Name, "Remove Export", () => project.DeleteExport(export));
 					cmd.Execute();
 				};
 
@@ -202,8 +201,7 @@ namespace WorldBuilder.UI
 				var deleteButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, iconTexture: m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
 				deleteButton.clicked += () =>
 				{
-					Action action = () => project.DeletePublishingTarget(publishingTarget);
-					var cmd = new AskForRemoveCommand(publishingTarget.Name, "Remove Publishing Target", action);
+					var cmd = new AskForRemoveCommand(publishingTarget.Name, "Remove Publishing Target", () => project.DeletePublishingTarget(publishingTarget));
 					cmd.Execute();
 				};
 

@@ -142,8 +142,7 @@ namespace WorldBuilder.UI
 				var deleteButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, iconTexture: m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
 				deleteButton.clicked += () =>
 				{
-					Action action = () => project.DeletePublishingTarget(publishingTarget);
-					var cmd = new AskForRemoveCommand(publishingTarget.Name, "Remove Publishing Target", action);
+					var cmd = new AskForRemoveCommand(publishingTarget.Name, "Remove Publishing Target", () => project.DeletePublishingTarget(publishingTarget));
 					cmd.Execute();
 				};
 
