@@ -112,7 +112,6 @@ namespace WorldBuilder.UI
             m_BlockingLayer.Focus();
             m_Window.style.display = DisplayStyle.Flex;
             m_Window.transform.position = windowUpperRightCorner + 360f * Vector2.left;
-            m_Window.style.display = DisplayStyle.Flex;
             // Removing the transition class plays the show animation; the base class stays on the
             // element.
             m_Window.RemoveFromClassList(UIAnimations.AssetSelectionWindowTransition);
