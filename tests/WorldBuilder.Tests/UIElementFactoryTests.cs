@@ -258,7 +258,7 @@ public class UIElementFactoryTests
         }).ToList();
         var reported = new List<string>();
 
-        IUIHierarchyTreeView tree = scene.Factory.CreateHierachyTreeView(scene.Root, SelectionType.Multiple, null, true);
+        IUIHierarchyTreeView tree = scene.Factory.CreateHierarchyTreeView(scene.Root, SelectionType.Multiple, null, true);
         tree.OnSelectionChanged += selection => reported.AddRange(selection.Select(o => o.Name));
         tree.Refresh();
         Click(Descendants(scene.Root).OfType<Label>().Single(l => l.text == "Lamp"));

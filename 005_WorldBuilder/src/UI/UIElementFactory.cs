@@ -561,21 +561,21 @@ namespace WorldBuilder.UI
         #endregion
 
 
-        #region Hierachy TreeView
+        #region Hierarchy TreeView
 
         /// <summary>
         /// addManipulator, when given, builds a manipulator for each row from the row's object.
         /// </summary>
-        public IUIHierarchyTreeView CreateHierachyTreeView(VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable = false)
+        public IUIHierarchyTreeView CreateHierarchyTreeView(VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable = false)
         {
-            return m_HierachyTreeViewFactory.CreateHierachyTreeView(this, parent, selectionType, addManipulator, isReorderable);
+            return m_HierachyTreeViewFactory.CreateHierarchyTreeView(this, parent, selectionType, addManipulator, isReorderable);
         }
         /// <summary>
         /// No per-row manipulator in this overload; only reordering is configurable.
         /// </summary>
-        public IUIHierarchyTreeView CreateHierachyTreeView(VisualElement parent, SelectionType selectionType, bool isReorderable)
+        public IUIHierarchyTreeView CreateHierarchyTreeView(VisualElement parent, SelectionType selectionType, bool isReorderable)
         {
-            return m_HierachyTreeViewFactory.CreateHierachyTreeView(this, parent, selectionType, null, isReorderable);
+            return m_HierachyTreeViewFactory.CreateHierarchyTreeView(this, parent, selectionType, null, isReorderable);
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace WorldBuilder.UI
         /// Rows are built lazily. makeItem returns an empty shell, and bindItem fills it each time
         /// a row scrolls into view or is reused.
         /// </summary>
-        public IUIHierarchyTreeView CreateHierachyTreeView(UIElementFactory elementFactory, VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable)
+        public IUIHierarchyTreeView CreateHierarchyTreeView(UIElementFactory elementFactory, VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable)
         {
             TreeView tree = new TreeView();
 

@@ -45,7 +45,7 @@ namespace WorldBuilder.UI
 
             m_LocationObjectListPanel.style.display = DisplayStyle.None;
 
-            m_HierarchyTreeView = m_ElementFactory.CreateHierachyTreeView(m_LocationObjectListPanel, SelectionType.Multiple, null, true);
+            m_HierarchyTreeView = m_ElementFactory.CreateHierarchyTreeView(m_LocationObjectListPanel, SelectionType.Multiple, null, true);
             m_HierarchyTreeView.OnSelectionChanged += OnElementSelectionChangedInTreeView;
 
             m_IsSetupFinished = true;
