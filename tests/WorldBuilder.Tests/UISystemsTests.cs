@@ -108,7 +108,7 @@ public class UISystemsTests
         themes.ChangeTheme("Light", true);
 
         Assert.Equal(("Light", 1, true), (themes.GetCurrentThemeName(), themes.GetCurrentThemeId(), themes.UseSelectedTheme));
-        Assert.False(themes.DoesThemeExists("Blue"));
+        Assert.False(themes.DoesThemeExist("Blue"));
         string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, ReferenceProvider.BUILDER_SETTINGS_FILE_NAME));
         Assert.Contains("\"customThemeName\": \"Light\"", saved);
         Object.Destroy(themes.gameObject);

@@ -58,7 +58,7 @@ namespace WorldBuilder.UI
             ApplyTheme();
         }
 
-        public bool DoesThemeExists(string themeName)
+        public bool DoesThemeExist(string themeName)
         {
             return AvailableThemeNames.Contains(themeName);
         }
@@ -69,7 +69,7 @@ namespace WorldBuilder.UI
         public string GetCurrentThemeName()
         {
             string themeName = m_ReferenceProvider.BuilderSettings.ReadString(CUSTOM_THEME_NAME_KEY, "");
-            return DoesThemeExists(themeName) ? themeName : AvailableThemeNames.FirstOrDefault();
+            return DoesThemeExist(themeName) ? themeName : AvailableThemeNames.FirstOrDefault();
         }
 
         /// <summary>

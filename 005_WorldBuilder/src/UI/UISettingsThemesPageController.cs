@@ -64,7 +64,7 @@ namespace WorldBuilder.UI
         /// </summary>
         private void DropDownValueChangedCallback(DropdownField dropdown, string newValue)
         {
-            if (m_ThemeLoader.DoesThemeExists(newValue))
+            if (m_ThemeLoader.DoesThemeExist(newValue))
             {
                 var replacements = new Dictionary<string, string>
                 {
