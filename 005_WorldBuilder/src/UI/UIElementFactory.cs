@@ -52,7 +52,7 @@ namespace WorldBuilder.UI
         private UIDropdownFactory m_DropdownFactory = new UIDropdownFactory();
         private UIDropdownMenuFactory m_DropdownMenuFactory = new UIDropdownMenuFactory();
         private UIContextMenuFactory m_ContextMenuFactory = new UIContextMenuFactory();
-        private UITableFactory m_ListFactory = new UITableFactory();
+        private UITableFactory m_TableFactory = new UITableFactory();
         private UISelectionFactory m_SelectionFactory = new UISelectionFactory();
         private UISetPathGUIFactory m_SetPathGUIFactory = new UISetPathGUIFactory();
         private UIMenuPageFactory m_MenuPageFactory = new UIMenuPageFactory();
@@ -255,12 +255,11 @@ namespace WorldBuilder.UI
             return m_DropdownFactory.CreateDropdownField(parent, labelText, entries, startIndex, DropdownStyles.InspectorDropdown, LabelStyles.InspectorDesc, name, tooltip);
         }
         /// <summary>
-        /// Overload returning the plugin-facing wrapper instead of a raw DropdownField. The cast
-        /// hands the provider on through its interface type.
+        /// Overload returning the plugin-facing wrapper instead of a raw DropdownField.
         /// </summary>
         public IUIDropdownField CreateDropdownField(VisualElement parent, Action selectedCallback = null, DropdownStyles styles = DropdownStyles.Normal, bool isDropup = false, UIDocument document = null)
         {
-            return m_DropdownFactory.CreateDropdownField((IReferenceProvider)m_ReferenceProvider, parent, selectedCallback, styles, isDropup, document);
+            return m_DropdownFactory.CreateDropdownField(m_ReferenceProvider, parent, selectedCallback, styles, isDropup, document);
         }
         public IUIAssetSelectionDropdownField CreateAssetSelectionDropdownField(VisualElement parent, AssetTypes assetType, string label, Guid selectedAssetId = default, Action<Asset> onSelectedCallback = null, bool createNoneEntry = false, string noneEntryLabel = "")
         {
@@ -337,7 +336,7 @@ namespace WorldBuilder.UI
         /// </summary>
         public IUITable CreateTable(VisualElement parent, string[] labels, int[] widths, TableStyles style = TableStyles.Normal, TableLabelStyles labelStyle = TableLabelStyles.Normal, TableEntryStyles entryStyle = TableEntryStyles.None, string name = "", IUITable.Selectability selectability = IUITable.Selectability.NonSelectable)
         {
-            return m_ListFactory.CreateTable(parent, labels, widths, style, labelStyle, entryStyle, name, selectability);
+            return m_TableFactory.CreateTable(parent, labels, widths, style, labelStyle, entryStyle, name, selectability);
         }
         /// <summary>
         /// Returns an interface from the Worldbuilder.UI namespace, spelled differently from the
@@ -346,7 +345,7 @@ namespace WorldBuilder.UI
         /// </summary>
         public Worldbuilder.UI.IUITableDragAndDropManipulator CreateTableDragAndDropManipulator<T>(IReferenceProvider referenceProvider, VisualElement visualTarget, VisualElement parent, List<IUITable> allTables, IUITable draggedFromTable, Func<T, IUITable, VisualElement> addFileToTableFunc) where T : class
         {
-            return m_ListFactory.CreateTableDragAndDropManipulator<T>(referenceProvider, visualTarget, parent, allTables, draggedFromTable, addFileToTableFunc);
+            return m_TableFactory.CreateTableDragAndDropManipulator<T>(referenceProvider, visualTarget, parent, allTables, draggedFromTable, addFileToTableFunc);
         }
 
 
@@ -562,21 +561,21 @@ namespace WorldBuilder.UI
         #endregion
 
 
-        #region Hierachy TreeView
+        #region Hierarchy TreeView
 
         /// <summary>
         /// addManipulator, when given, builds a manipulator for each row from the row's object.
         /// </summary>
-        public IUIHierarchyTreeView CreateHierachyTreeView(VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable = false)
+        public IUIHierarchyTreeView CreateHierarchyTreeView(VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable = false)
         {
-            return m_HierachyTreeViewFactory.CreateHierachyTreeView(this, parent, selectionType, addManipulator, isReorderable);
+            return m_HierachyTreeViewFactory.CreateHierarchyTreeView(this, parent, selectionType, addManipulator, isReorderable);
         }
         /// <summary>
         /// No per-row manipulator in this overload; only reordering is configurable.
         /// </summary>
-        public IUIHierarchyTreeView CreateHierachyTreeView(VisualElement parent, SelectionType selectionType, bool isReorderable)
+        public IUIHierarchyTreeView CreateHierarchyTreeView(VisualElement parent, SelectionType selectionType, bool isReorderable)
         {
-            return m_HierachyTreeViewFactory.CreateHierachyTreeView(this, parent, selectionType, null, isReorderable);
+            return m_HierachyTreeViewFactory.CreateHierarchyTreeView(this, parent, selectionType, null, isReorderable);
         }
 
         #endregion

@@ -87,14 +87,14 @@ namespace WorldBuilder.UI
       {
         // Asks about saving the loaded location first; the export runs as the continuation of that
         // command.
-        var _cmd = new AskForSavingLoadedLocationCommand(() => 
+        var askForSavingCommand = new AskForSavingLoadedLocationCommand(() => 
         {
           // The name is read when confirmed, not when the popup opened, so it reflects the user's
           // latest typing.
           var cmd = new ExportCommand(exportNameTextField.value, selectedLocations);
           cmd.Execute();
         });
-        _cmd.Execute();
+        askForSavingCommand.Execute();
         
       };
     }
@@ -102,9 +102,7 @@ namespace WorldBuilder.UI
     private IUISelectionEntry CreateLocationEntry(Location location, ScrollView scrollView, Texture2D bannerTexture)
     {
       // create menu entry for World Menu
-      var locationEntry = m_ElementFactory.CreateSelectionEntry(scrollView, bannerTexture, true, ButtonStyles.Tiled, location.Name, "SELECTED", null, true);
-
-      return locationEntry;
+      return m_ElementFactory.CreateSelectionEntry(scrollView, bannerTexture, true, ButtonStyles.Tiled, location.Name, "SELECTED", null, true);
     }
 
     private class Entry

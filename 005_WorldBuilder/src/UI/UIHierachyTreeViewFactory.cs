@@ -25,7 +25,7 @@ namespace WorldBuilder.UI
         /// Rows are built lazily. makeItem returns an empty shell, and bindItem fills it each time
         /// a row scrolls into view or is reused.
         /// </summary>
-        public IUIHierarchyTreeView CreateHierachyTreeView(UIElementFactory elementFactory, VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable)
+        public IUIHierarchyTreeView CreateHierarchyTreeView(UIElementFactory elementFactory, VisualElement parent, SelectionType selectionType, Func<ObjectIdentifierData, IManipulator> addManipulator, bool isReorderable)
         {
             TreeView tree = new TreeView();
 
@@ -48,8 +48,7 @@ namespace WorldBuilder.UI
         /// </summary>
         private VisualElement MakeItem(UIElementFactory elementFactory)
         {
-            VisualElement container = new VisualElement();
-            return container;
+            return new VisualElement();
         }
 
         /// <summary>
@@ -73,13 +72,12 @@ namespace WorldBuilder.UI
             // current object.
             if (addManipulator != null)
             {
-                IManipulator manipulator = addManipulator?.Invoke(obj);
-                mainContainer.AddManipulator(manipulator);
+                mainContainer.AddManipulator(addManipulator.Invoke(obj));
             }
-            VisualElement s = new VisualElement();
-            s.style.backgroundImage = GetIcon(obj);
-            s.AddToClassList(OBJECT_HIERARCHY_ENTRY_ICON_STYLE_NAME);
-            mainContainer.Add(s);
+            VisualElement icon = new VisualElement();
+            icon.style.backgroundImage = GetIcon(obj);
+            icon.AddToClassList(OBJECT_HIERARCHY_ENTRY_ICON_STYLE_NAME);
+            mainContainer.Add(icon);
             Label label = new Label();
             label.text = obj.Name;
             label.AddToClassList(OBJECT_HIERARCHY_ENTRY_LABEL_STYLE_NAME);

@@ -77,7 +77,7 @@ namespace WorldBuilder.UI
         private const string OPEN_PROJECT_BUTTON_NAME = "OpenProjectButton";
         private const string OPEN_IN_FILE_BROWSER_BUTTON_NAME = "OpenInFileBrowserButton";
         private const string DELETE_PROJECT_BUTTON_NAME = "DeleteProjectButton";
-        private const string PROJECT_Name_TEXT_FIELD_NAME = "ProjectNameTextField";
+        private const string PROJECT_NAME_TEXT_FIELD_NAME = "ProjectNameTextField";
         private const string PROJECT_DESCRIPTION_TEXT_FIELD_NAME = "ProjectDescriptionTextField";
         
         //Selection
@@ -98,7 +98,7 @@ namespace WorldBuilder.UI
         public void Show(bool updateProjectsSelection = false)
         {
             m_Document.rootVisualElement.style.display = DisplayStyle.Flex;
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             if (updateProjectsSelection)
                 BindProjectsList(ProjectManager.Projects);
         }
@@ -108,11 +108,11 @@ namespace WorldBuilder.UI
             var root = m_Document.rootVisualElement;
 
             m_ProjectsHUBScreen = root.Q<VisualElement>(PROJECTS_HUB_SCREEN_NAME);
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
 
             var profileButton = root.Q<Button>(PROFILE_BUTTON_NAME);
-            var sideBarMenuController = m_ElementFactory.CreateDropdownMenu(profileButton);
-            sideBarMenuController.AddMenuItemsList(m_ProfileMenuItems);
+            var profileMenu = m_ElementFactory.CreateDropdownMenu(profileButton);
+            profileMenu.AddMenuItemsList(m_ProfileMenuItems);
             if (m_ProfileMenuItems.Count > 0)
                 m_ProfileMenuItems.Add(new DropdownItem(null));
 
@@ -216,7 +216,7 @@ namespace WorldBuilder.UI
 
                 var popup = m_PopupSystem.ShowTemplatePopup("Edit Project", m_EditProjectTemplate, buttons);
                 
-                var nameTextField = popup.Q<TextField>(PROJECT_Name_TEXT_FIELD_NAME);
+                var nameTextField = popup.Q<TextField>(PROJECT_NAME_TEXT_FIELD_NAME);
                 nameTextField.SetValueWithoutNotify(m_CurrentSelectedProject.name);
 
                 var descriptionTextField = popup.Q<TextField>(PROJECT_DESCRIPTION_TEXT_FIELD_NAME);
@@ -345,7 +345,7 @@ namespace WorldBuilder.UI
 
         private IEnumerator TransitionToPostLogoutScreen()
         {
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             yield return new WaitForSeconds(1.5f);
             HandleLogout();
             yield return new WaitForSeconds(0.2f);
@@ -354,14 +354,14 @@ namespace WorldBuilder.UI
 
         private IEnumerator TransitionToProjectView()
         {
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             yield return new WaitForSeconds(1.5f);
             m_Document.rootVisualElement.style.display = DisplayStyle.None;
         }
 
         private IEnumerator TransitionToNewProjectView()
         {
-            m_ProjectsHUBScreen.ToggleInClassList("bottom-side-transition");
+            m_ProjectsHUBScreen.ToggleInClassList(UIAnimations.BottomSideTransitionClass);
             yield return new WaitForSeconds(1.5f);
             m_Document.rootVisualElement.style.display = DisplayStyle.None;
             m_OnNewProject?.Invoke();

@@ -21,7 +21,7 @@ namespace WorldBuilder.UI
 		/// Holds one toggle per row, in the same order as m_DisplayedExports, so a toggle index
 		/// maps directly to its export.
 		/// </summary>
-		private List<Toggle> m_SelectedExports = new List<Toggle>();
+		private List<Toggle> m_SelectedExportToggles = new List<Toggle>();
 		/// <summary>
 		/// Holds one toggle per row, in the order of project.PublishingTargets at build time;
 		/// GetSelectedTargets relies on that order.
@@ -129,7 +129,7 @@ namespace WorldBuilder.UI
 			Project project = (Project)m_ReferenceProvider.Project;
 			// Cleared before rows are added so indices restart at zero and stay aligned with
 			// m_DisplayedExports.
-			m_SelectedExports.Clear();
+			m_SelectedExportToggles.Clear();
 
 			var exports = new List<Export>(project.Exports);
 			// Sorted oldest first; m_DisplayedExports keeps this order so a selected toggle index
@@ -140,7 +140,7 @@ namespace WorldBuilder.UI
 			foreach (var export in exports)
 			{
 				var selectExportToggle = new Toggle();
-				m_SelectedExports.Add(selectExportToggle);
+				m_SelectedExportToggles.Add(selectExportToggle);
 				selectExportToggle.RegisterCallback<ChangeEvent<bool>>(ExportSelectionChangedCallback);
 				
 				var labelExportName = new Label { text = export.Name };
@@ -155,8 +155,7 @@ namespace WorldBuilder.UI
 				{
 					// The lambda captures this row's export, so the delete always removes the
 					// entry shown in that row.
-					Action action = () => project.DeleteExport(export);
-					var cmd = new AskForRemoveCommand(export.Name, "Remove Export", action);
+					var cmd = new AskForRemoveCommand(export.Name, "Remove Export", () => project.DeleteExport(export));
 					cmd.Execute();
 				};
 
@@ -186,8 +185,8 @@ namespace WorldBuilder.UI
 				
 				// A target whose plugin is not loaded shows no plugin name; the edit handler
 				// tolerates a missing plugin too.
-				var publsihingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
-				var labelPublishingTargetPluginName = new Label { text = publsihingPlugin?.PluginName };
+				var publishingPlugin = PublishingHelper.GetPublishingPluginForPublishingTarget(m_ReferenceProvider, publishingTarget);
+				var labelPublishingTargetPluginName = new Label { text = publishingPlugin?.PluginName };
 
 				var actionsRow = new VisualElement();
 				actionsRow.style.flexDirection = FlexDirection.Row;
@@ -202,8 +201,7 @@ namespace WorldBuilder.UI
 				var deleteButton = m_ElementFactory.CreateButton(actionsRow, "", ButtonStyles.Small, iconTexture: m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
 				deleteButton.clicked += () =>
 				{
-					Action action = () => project.DeletePublishingTarget(publishingTarget);
-					var cmd = new AskForRemoveCommand(publishingTarget.Name, "Remove Publishing Target", action);
+					var cmd = new AskForRemoveCommand(publishingTarget.Name, "Remove Publishing Target", () => project.DeletePublishingTarget(publishingTarget));
 					cmd.Execute();
 				};
 
@@ -219,7 +217,7 @@ namespace WorldBuilder.UI
 			var currentToggle = evt.currentTarget as Toggle;
 
 			// Set new value without triggering value changed
-			foreach (var toggle in m_SelectedExports)
+			foreach (var toggle in m_SelectedExportToggles)
 			{
 				if (toggle.value && toggle != currentToggle)
 				{
@@ -243,7 +241,7 @@ namespace WorldBuilder.UI
 				var export = GetExport(project);
 				if (export != null)
 				{
-					var container = new ContainerProcess("Publishing processes");
+					var containerProcess = new ContainerProcess("Publishing processes");
 					
 					var selectedTargets = GetSelectedTargets(project);
 					Process previousProcess = null;
@@ -258,10 +256,10 @@ namespace WorldBuilder.UI
 						}
 						// Each process is added after the previous one, so targets publish one
 						// after another in list order; the first has no predecessor.
-						container.Add(publishProcess, previousProcess);
+						containerProcess.Add(publishProcess, previousProcess);
 						previousProcess = publishProcess;
 					}
-					container?.Start();
+					containerProcess?.Start();
 				}
 			};
 		}
@@ -270,7 +268,7 @@ namespace WorldBuilder.UI
 		{
 			Export result = null;
 			// Only the first checked toggle is used; the selection callback keeps it to one.
-			var index = m_SelectedExports.FindIndex(x => x.value);
+			var index = m_SelectedExportToggles.FindIndex(x => x.value);
 			if (index != -1)
 			{
 				result = m_DisplayedExports[index];
