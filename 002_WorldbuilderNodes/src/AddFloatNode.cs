@@ -48,8 +48,8 @@ namespace WorldBuilder.Nodes
 
         void MakeIO(Guid nodeInstanceGuid,
             Guid flowInputId, Guid flowInputRef,
-            Guid aVectorId, Guid aVectorRef,
-            Guid bVectorId, Guid bVectorRef,
+            Guid aFloatId, Guid aFloatRef,
+            Guid bFloatId, Guid bFloatRef,
             Guid flowOutputId, Guid flowOutputRef,
             Guid floatOutputId, Guid floatOutputRef)
         {
@@ -70,25 +70,25 @@ namespace WorldBuilder.Nodes
             m_AFloat = new InputBase(
                 NodeTree,
                 nodeInstanceGuid,
-                aVectorId,
+                aFloatId,
                 "x",
                 NodeFactory.VarType.Float,
                 SYMBOL_CIRCLE_FILLED
             );
 
-            m_AFloat.OutputReference = aVectorRef;
+            m_AFloat.OutputReference = aFloatRef;
             Inputs.Add(m_AFloat);
         
             m_BFloat = new InputBase(
                 NodeTree,
                 nodeInstanceGuid,
-                bVectorId,
+                bFloatId,
                 "y",
                 NodeFactory.VarType.Float,
                 SYMBOL_CIRCLE_FILLED
             );
 
-            m_BFloat.OutputReference = bVectorRef;
+            m_BFloat.OutputReference = bFloatRef;
             Inputs.Add(m_BFloat);
             
             OutputBase flowOut = new OutputBase(

@@ -18,7 +18,7 @@ namespace WorldBuilder.Nodes
 
         InputBase m_AVector3;
         InputBase m_BVector3;
-        Vector3Output m_FloatOutput;
+        Vector3Output m_Vector3Output;
         Vector3 m_Result;
 
         public AddVector3Node(NodeTree nodeTree, Guid nodeInstanceGuid) : base(nodeTree, nodeInstanceGuid)
@@ -51,7 +51,7 @@ namespace WorldBuilder.Nodes
             Guid aVectorId, Guid aVectorRef,
             Guid bVectorId, Guid bVectorRef,
             Guid flowOutputId, Guid flowOutputRef,
-            Guid floatOutputId, Guid floatOutputRef)
+            Guid vector3OutputId, Guid vector3OutputRef)
         {
             //in
             InputBase flowInput = new InputBase(
@@ -104,17 +104,17 @@ namespace WorldBuilder.Nodes
             flowOut.InputReference = flowOutputRef;
             Outputs.Add(flowOut);
 
-            m_FloatOutput = new Vector3Output(
+            m_Vector3Output = new Vector3Output(
                 NodeTree,
                 nodeInstanceGuid,
-                floatOutputId,
+                vector3OutputId,
                 () => m_Result,
                 false
             );
 
-            m_FloatOutput.InputReference = floatOutputRef;
-            m_FloatOutput.DisplayName = "result";
-            Outputs.Add(m_FloatOutput);
+            m_Vector3Output.InputReference = vector3OutputRef;
+            m_Vector3Output.DisplayName = "result";
+            Outputs.Add(m_Vector3Output);
         }
 
         /// <summary>
