@@ -31,7 +31,7 @@ namespace WorldBuilder.Nodes
         string m_Operation;
         bool m_Result;
 
-        DropdownField m_ListView;
+        DropdownField m_Dropdown;
         List<string> m_ComparisonList = new List<string>
         {
             "<",
@@ -131,16 +131,16 @@ namespace WorldBuilder.Nodes
         {
             base.InsertVisual(visualizer, root, position);
             int operationIndex = FindSelectedComparison(m_Operation);
-            m_ListView = NodeTree.ReferenceProvider.ElementFactory
+            m_Dropdown = NodeTree.ReferenceProvider.ElementFactory
                 .CreateDropdownField(null, "", m_ComparisonList, operationIndex, 
                     DropdownStyles.HorizontalCentered|
                     DropdownStyles.LabelStyle, LabelStyles.Bold);
             // The selected-value formatter also writes m_Operation, which is how a dropdown choice
             // reaches RunAction and GetExtraData.
-            m_ListView.formatSelectedValueCallback += FormatString;
-            m_ListView.formatListItemCallback += FormatListCallback;
+            m_Dropdown.formatSelectedValueCallback += FormatString;
+            m_Dropdown.formatListItemCallback += FormatListCallback;
             // Index 1 places the dropdown just after the first child of the node box.
-            m_NodeBox.Insert(1, m_ListView);
+            m_NodeBox.Insert(1, m_Dropdown);
         }
 
         int FindSelectedComparison(string operation)

@@ -30,12 +30,12 @@ namespace WorldBuilder.Nodes
         string m_Operation;
         float m_Result;
 
-        DropdownField m_ListView;
+        DropdownField m_Dropdown;
         /// <summary>
         /// These strings are both the dropdown entries and the switch keys in RunAction, so they
         /// must match character for character.
         /// </summary>
-        List<string> m_ComparisonList = new List<string>
+        List<string> m_OperationList = new List<string>
         {
               "rad sin"
             , "rad cos"
@@ -185,19 +185,19 @@ namespace WorldBuilder.Nodes
         {
             base.InsertVisual(visualizer, root, position);
             int operationIndex = OperationIndex(m_Operation);
-            m_ListView = NodeTree.ReferenceProvider.ElementFactory
-                .CreateDropdownField(null, "", m_ComparisonList, operationIndex, 
+            m_Dropdown = NodeTree.ReferenceProvider.ElementFactory
+                .CreateDropdownField(null, "", m_OperationList, operationIndex, 
                     DropdownStyles.HorizontalCentered|
                     DropdownStyles.LabelStyle, LabelStyles.Bold);
-            m_ListView.formatSelectedValueCallback += FormatString;
-            m_ListView.formatListItemCallback += FormatListCallback;
-            m_NodeBox.Insert(1, m_ListView);
+            m_Dropdown.formatSelectedValueCallback += FormatString;
+            m_Dropdown.formatListItemCallback += FormatListCallback;
+            m_NodeBox.Insert(1, m_Dropdown);
         }
 
         int OperationIndex(string operation)
         {
             int i = 0;
-            foreach (string listedOperation in m_ComparisonList)
+            foreach (string listedOperation in m_OperationList)
             {
                 if (listedOperation == operation)
                     return i;
