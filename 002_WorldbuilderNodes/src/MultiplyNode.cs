@@ -58,13 +58,13 @@ namespace WorldBuilder.Nodes
         /// that were already saved.
         /// </summary>
         private void MakeIO(Guid nodeInstanceGuid,
-            Guid flowInputid, Guid flowInputRef,
+            Guid flowInputId, Guid flowInputRef,
             Guid aInputId, Guid aInputRef,
             Guid bInputId, Guid bInputRef,
             Guid flowOutputId, Guid flowOutputRef,
             Guid resultOutputId, Guid resultOutputRef)
         {
-            var flowInput = new InputBase(NodeTree, nodeInstanceGuid, flowInputid, "", NodeFactory.VarType.Flow, SYMBOL_FLOW);
+            var flowInput = new InputBase(NodeTree, nodeInstanceGuid, flowInputId, "", NodeFactory.VarType.Flow, SYMBOL_FLOW);
             flowInput.OutputReference = flowInputRef;
             // Only the flow input gets a RunAction, so the product is worked out only when control
             // reaches this node, not when a reader pulls the result.
