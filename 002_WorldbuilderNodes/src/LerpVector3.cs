@@ -21,7 +21,7 @@ namespace WorldBuilder.Nodes
         InputBase m_AVector3;
         InputBase m_BVector3;
         InputBase m_Scalar;
-        Vector3Output m_ScaledOutput3;
+        Vector3Output m_ResultOutput3;
 
         Vector3 m_Result;
 
@@ -75,10 +75,10 @@ namespace WorldBuilder.Nodes
 
             // The output returns the cached m_Result, which stays at zero until the first
             // successful run.
-            m_ScaledOutput3 = new Vector3Output(NodeTree, nodeInstanceGuid, resultOutput3Id, () => { return m_Result; }, false);
-            m_ScaledOutput3.InputReference = resultOutput3Ref;
-            m_ScaledOutput3.DisplayName = "V3";
-            Outputs.Add(m_ScaledOutput3);
+            m_ResultOutput3 = new Vector3Output(NodeTree, nodeInstanceGuid, resultOutput3Id, () => { return m_Result; }, false);
+            m_ResultOutput3.InputReference = resultOutput3Ref;
+            m_ResultOutput3.DisplayName = "V3";
+            Outputs.Add(m_ResultOutput3);
         }
 
         public void RunAction()

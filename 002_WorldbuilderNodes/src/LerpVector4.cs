@@ -23,7 +23,7 @@ namespace WorldBuilder.Nodes
         InputBase m_AVector4;
         InputBase m_BVector4;
         InputBase m_Scalar;
-        Vector4Output m_ScaledOutput4;
+        Vector4Output m_ResultOutput4;
 
         Vector4 m_Result;
 
@@ -78,10 +78,10 @@ namespace WorldBuilder.Nodes
             flowOutput.InputReference = flowOutputRef;
             Outputs.Add(flowOutput);
 
-            m_ScaledOutput4 = new Vector4Output(NodeTree, nodeInstanceGuid, resultOutput4Id, () => { return m_Result; }, false);
-            m_ScaledOutput4.InputReference = resultOutput4Ref;
-            m_ScaledOutput4.DisplayName = "V4";
-            Outputs.Add(m_ScaledOutput4);
+            m_ResultOutput4 = new Vector4Output(NodeTree, nodeInstanceGuid, resultOutput4Id, () => { return m_Result; }, false);
+            m_ResultOutput4.InputReference = resultOutput4Ref;
+            m_ResultOutput4.DisplayName = "V4";
+            Outputs.Add(m_ResultOutput4);
         }
 
         public void RunAction()

@@ -22,7 +22,7 @@ namespace WorldBuilder.Nodes
         private InputBase m_BVector4;
         private InputBase m_Scalar;
 
-        private Vector4Output m_ScaledOutput;
+        private Vector4Output m_ResultOutput;
 
         private Vector4 m_Result;
 
@@ -83,10 +83,10 @@ namespace WorldBuilder.Nodes
             flowOutput.InputReference = flowOutputRef;
             this.Outputs.Add(flowOutput);
 
-            m_ScaledOutput = new Vector4Output(NodeTree, nodeInstanceGuid, resultOutputId, () => m_Result);
-            m_ScaledOutput.InputReference = resultOutputRef;
-            m_ScaledOutput.DisplayName = "R";
-            this.Outputs.Add(m_ScaledOutput);
+            m_ResultOutput = new Vector4Output(NodeTree, nodeInstanceGuid, resultOutputId, () => m_Result);
+            m_ResultOutput.InputReference = resultOutputRef;
+            m_ResultOutput.DisplayName = "R";
+            this.Outputs.Add(m_ResultOutput);
         }
 
         public void RunAction()
