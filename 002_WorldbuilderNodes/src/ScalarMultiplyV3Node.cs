@@ -52,10 +52,10 @@ namespace WorldBuilder.Nodes
         /// </summary>
         private void MakeIO(Guid nodeInstanceGuid,
             Guid flowInputId, Guid flowInputRef,
-            Guid ScalarInId, Guid ScalerInRef,
-            Guid Vector3InId, Guid Vector3InRef,
+            Guid scalarInId, Guid scalarInRef,
+            Guid vector3InId, Guid vector3InRef,
             Guid flowOutId, Guid flowOutRef,
-            Guid Vector3OutId, Guid Vector3OutRef)
+            Guid vector3OutId, Guid vector3OutRef)
         {
             var flowInput = new InputBase(NodeTree, nodeInstanceGuid, flowInputId, "", NodeFactory.VarType.Flow, SYMBOL_FLOW);
             flowInput.OutputReference = flowInputRef;
@@ -63,16 +63,16 @@ namespace WorldBuilder.Nodes
             this.Inputs.Add(flowInput);
 
 
-            m_ScalarFloat = new InputBase(NodeTree, nodeInstanceGuid, ScalarInId, "x", NodeFactory.VarType.Float, SYMBOL_CIRCLE_FILLED);
-            m_ScalarFloat.OutputReference = ScalerInRef;
+            m_ScalarFloat = new InputBase(NodeTree, nodeInstanceGuid, scalarInId, "x", NodeFactory.VarType.Float, SYMBOL_CIRCLE_FILLED);
+            m_ScalarFloat.OutputReference = scalarInRef;
             // The scalar input also accepts Int outputs.
             m_ScalarFloat.CompatibleTypes = new List<NodeFactory.VarType> {
                 NodeFactory.VarType.Int
             };
             this.Inputs.Add(m_ScalarFloat);
 
-            m_Vector3 = new InputBase(NodeTree, nodeInstanceGuid, Vector3InId, "(x,y,z)", NodeFactory.VarType.Vector3, SYMBOL_CIRCLE_FILLED);
-            m_Vector3.OutputReference = Vector3InRef;
+            m_Vector3 = new InputBase(NodeTree, nodeInstanceGuid, vector3InId, "(x,y,z)", NodeFactory.VarType.Vector3, SYMBOL_CIRCLE_FILLED);
+            m_Vector3.OutputReference = vector3InRef;
             m_ScalarFloat.CompatibleTypes = new List<NodeFactory.VarType> {
                 NodeFactory.VarType.Int
             };
@@ -84,8 +84,8 @@ namespace WorldBuilder.Nodes
 
             // Pulling the output returns the stored m_Result. It does not compute the product
             // again.
-            m_Vector3Output = new Vector3Output(NodeTree, nodeInstanceGuid, Vector3OutId, () => m_Result);
-            m_Vector3Output.InputReference = Vector3OutRef;
+            m_Vector3Output = new Vector3Output(NodeTree, nodeInstanceGuid, vector3OutId, () => m_Result);
+            m_Vector3Output.InputReference = vector3OutRef;
             m_Vector3Output.DisplayName = "result";
             this.Outputs.Add(m_Vector3Output);
         }
