@@ -112,12 +112,9 @@ namespace WorldBuilder.Nodes
 
         public void RunAction()
         {
-            var guid = m_GameObjectInput.GetGameObjectId();
-
-
             // The object is looked up by its id each time the node runs. If no object is
             // connected, the lookup finds nothing and the node only passes the flow on.
-            Transform transfrom = ObjectManager.Instance.GetObjectIdentifierData(m_GameObjectInput.GetGameObjectId())?.gameObject.transform;
+            Transform transform = ObjectManager.Instance.GetObjectIdentifierData(m_GameObjectInput.GetGameObjectId())?.gameObject.transform;
             var angle = m_AngleFloat.GetFloat();
             var axis = m_AxisInput.GetVector3();
             var exteriorAxis = m_ExteriorAxisInput.GetVector3();
@@ -125,7 +122,7 @@ namespace WorldBuilder.Nodes
 
             // A connected self axis takes priority. The rotation around an outside point is used
             // only when the self axis is not connected.
-            if (transfrom == null)
+            if (transform == null)
             {
                 // No object has that id, so nothing turns.
             }
@@ -134,13 +131,13 @@ namespace WorldBuilder.Nodes
                 // Rotates about the given axis in the object's own local space by the angle in
                 // degrees. For example, axis (0,1,0) with angle 90 turns the object a quarter turn
                 // about its own up axis.
-                transfrom.Rotate(axis, angle, UnityEngine.Space.Self);
+                transform.Rotate(axis, angle, UnityEngine.Space.Self);
             }
             else if (m_ExteriorAxisInput.HasValidConnection() && m_ExtCenterPoint.HasValidConnection())
             {
                 // Moves and turns the object about the line through extCenterPos along
                 // exteriorAxis, so both its position and its rotation change.
-                transfrom.RotateAround(extCenterPos, exteriorAxis, angle);
+                transform.RotateAround(extCenterPos, exteriorAxis, angle);
             }
 
 
