@@ -267,7 +267,7 @@ namespace WorldBuilder.Nodes
             {
                 // Return and the keypad enter key both add the task; OnPlusButtonClicked ignores
                 // them while the button is disabled.
-                if (ev.keyCode == KeyCode.Return || (int)ev.keyCode == 271)
+                if (ev.keyCode == KeyCode.Return || ev.keyCode == KeyCode.KeypadEnter)
                 {
                     OnPlusButtonClicked();
                 }
