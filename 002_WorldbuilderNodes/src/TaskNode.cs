@@ -518,8 +518,7 @@ namespace WorldBuilder.Nodes
         /// </summary>
         public override string GetExtraData(NodeFile nodeFile)
         {
-            var taskListString = JsonConvert.SerializeObject(m_TaskDescription.TaskList);
-            return taskListString;
+            return JsonConvert.SerializeObject(m_TaskDescription.TaskList);
         }
 
         /// <summary>
