@@ -45,21 +45,21 @@ public class VideoPlayerNode : NodeBase
 
 		var ownerId = nodeInstanceGuid;
 		var flowPlayInputId = Guid.NewGuid();
-		var flowPlayInpufRef = NodeTree.INVALID_GUID;
+		var flowPlayInputRef = NodeTree.INVALID_GUID;
 		var flowStopInputId = Guid.NewGuid();
-		var flowStopInpufRef = NodeTree.INVALID_GUID;
-		var flowPosInputId = Guid.NewGuid();
-		var flowTimeInpufRef = NodeTree.INVALID_GUID;
-		var posInputId = Guid.NewGuid();
-		var timeInpufRef = NodeTree.INVALID_GUID;
+		var flowStopInputRef = NodeTree.INVALID_GUID;
+		var flowTimeInputId = Guid.NewGuid();
+		var flowTimeInputRef = NodeTree.INVALID_GUID;
+		var timeInputId = Guid.NewGuid();
+		var timeInputRef = NodeTree.INVALID_GUID;
 		var goInputId = Guid.NewGuid();
 		var goInputRef = NodeTree.INVALID_GUID;
 		var flowOutId = Guid.NewGuid();
 		var flowOutRef = NodeTree.INVALID_GUID;
 		var isPlayingOutId = Guid.NewGuid();
 		var isPlayingOutRef = NodeTree.INVALID_GUID;
-		MakeIO(ownerId, flowPlayInputId, flowPlayInpufRef, flowStopInputId, flowStopInpufRef,
-			flowPosInputId, flowTimeInpufRef, posInputId, timeInpufRef, goInputId, goInputRef, flowOutId,
+		MakeIO(ownerId, flowPlayInputId, flowPlayInputRef, flowStopInputId, flowStopInputRef,
+			flowTimeInputId, flowTimeInputRef, timeInputId, timeInputRef, goInputId, goInputRef, flowOutId,
 			flowOutRef, isPlayingOutId, isPlayingOutRef, Guid.Empty.ToString());
 	}
 
@@ -89,37 +89,37 @@ public class VideoPlayerNode : NodeBase
 	/// assetGuidString must parse as a Guid, or Guid.Parse throws here and in GetAssetReferences.
 	/// </summary>
 	private void MakeIO(Guid ownerId,
-		Guid flowPlayInputId, Guid flowPlayInpufRef,
-		Guid flowStopInputId, Guid flowStopInpufRef,
-		Guid flowPosInputId, Guid flowTimeInpufRef, Guid posInputId,
-		Guid timeInpufRef, Guid goInputId, Guid goInputRef,
+		Guid flowPlayInputId, Guid flowPlayInputRef,
+		Guid flowStopInputId, Guid flowStopInputRef,
+		Guid flowTimeInputId, Guid flowTimeInputRef, Guid timeInputId,
+		Guid timeInputRef, Guid goInputId, Guid goInputRef,
 		Guid flowOutId, Guid flowOutRef, Guid isPlayingOutId,
 		Guid isPlayingOutRef, string assetGuidString)
 	{
 		m_PlayFlowIn = new InputBase(NodeTree, ownerId, flowPlayInputId, "Play", NodeFactory.VarType.Flow, SYMBOL_FLOW)
 		{
-			OutputReference = flowPlayInpufRef,
+			OutputReference = flowPlayInputRef,
 			RunAction = Play
 		};
 		Inputs.Add(m_PlayFlowIn);
 
 		m_StopFlowIn = new InputBase(NodeTree, ownerId, flowStopInputId, "Stop", NodeFactory.VarType.Flow, SYMBOL_FLOW)
 		{
-			OutputReference = flowStopInpufRef,
+			OutputReference = flowStopInputRef,
 			RunAction = Stop
 		};
 		Inputs.Add(m_StopFlowIn);
 
-		m_SetTimeFlowIn = new InputBase(NodeTree, ownerId, flowPosInputId, "Set Time", NodeFactory.VarType.Flow, SYMBOL_FLOW)
+		m_SetTimeFlowIn = new InputBase(NodeTree, ownerId, flowTimeInputId, "Set Time", NodeFactory.VarType.Flow, SYMBOL_FLOW)
 		{
-			OutputReference = flowTimeInpufRef,
+			OutputReference = flowTimeInputRef,
 			RunAction = ChangeTime
 		};
 		Inputs.Add(m_SetTimeFlowIn);
 
-		m_TimeFloatIn = new InputBase(NodeTree, ownerId, posInputId, "Time", NodeFactory.VarType.Float, SYMBOL_CIRCLE_FILLED)
+		m_TimeFloatIn = new InputBase(NodeTree, ownerId, timeInputId, "Time", NodeFactory.VarType.Float, SYMBOL_CIRCLE_FILLED)
 		{
-			OutputReference = timeInpufRef
+			OutputReference = timeInputRef
 		};
 		Inputs.Add(m_TimeFloatIn);
 
