@@ -43,24 +43,9 @@ public class VideoPlayerNode : NodeBase
 	{
 		VariableMode = VarMode.getter;
 
-		var ownerId = nodeInstanceGuid;
-		var flowPlayInputId = Guid.NewGuid();
-		var flowPlayInputRef = NodeTree.INVALID_GUID;
-		var flowStopInputId = Guid.NewGuid();
-		var flowStopInputRef = NodeTree.INVALID_GUID;
-		var flowTimeInputId = Guid.NewGuid();
-		var flowTimeInputRef = NodeTree.INVALID_GUID;
-		var timeInputId = Guid.NewGuid();
-		var timeInputRef = NodeTree.INVALID_GUID;
-		var goInputId = Guid.NewGuid();
-		var goInputRef = NodeTree.INVALID_GUID;
-		var flowOutId = Guid.NewGuid();
-		var flowOutRef = NodeTree.INVALID_GUID;
-		var isPlayingOutId = Guid.NewGuid();
-		var isPlayingOutRef = NodeTree.INVALID_GUID;
-		MakeIO(ownerId, flowPlayInputId, flowPlayInputRef, flowStopInputId, flowStopInputRef,
-			flowTimeInputId, flowTimeInputRef, timeInputId, timeInputRef, goInputId, goInputRef, flowOutId,
-			flowOutRef, isPlayingOutId, isPlayingOutRef, Guid.Empty.ToString());
+		MakeIO(nodeInstanceGuid, Guid.NewGuid(), NodeTree.INVALID_GUID, Guid.NewGuid(), NodeTree.INVALID_GUID,
+			Guid.NewGuid(), NodeTree.INVALID_GUID, Guid.NewGuid(), NodeTree.INVALID_GUID, Guid.NewGuid(), NodeTree.INVALID_GUID,
+			Guid.NewGuid(), NodeTree.INVALID_GUID, Guid.NewGuid(), NodeTree.INVALID_GUID, Guid.Empty.ToString());
 	}
 
 	/// <summary>
