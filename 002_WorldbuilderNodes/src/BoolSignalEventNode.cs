@@ -40,8 +40,8 @@ namespace WorldBuilder.Nodes
         {
             // When there is no extra-data string, the all-zero Guid is used, so the signal lookup
             // fails and only an error is logged.
-            var varGuidStringId = nodeFileEntry.ExtraDataStringId == NodeTree.INVALID_GUID ? "00000000-0000-0000-0000-000000000000" : nodeFile.StringList[nodeFileEntry.ExtraDataStringId];
-            m_VarGuid = Guid.Parse( varGuidStringId );
+            var varGuidString = nodeFileEntry.ExtraDataStringId == NodeTree.INVALID_GUID ? "00000000-0000-0000-0000-000000000000" : nodeFile.StringList[nodeFileEntry.ExtraDataStringId];
+            m_VarGuid = Guid.Parse( varGuidString );
 
             // The file must list exactly three outputs, in this order: flow, old value, new value.
             MakeIO( nodeFileEntry.Identity, m_VarGuid,

@@ -39,9 +39,9 @@ namespace WorldBuilder.Nodes
         // This instance constructors is used when loading from .node file
         public BoolSignalNode( NodeTree nodeTree, NodeFile nodeFile, NodeFileEntry nodeFileEntry ) : base(nodeTree, nodeFileEntry.Identity)
         {
-            var varGuidStringId = nodeFileEntry.ExtraDataStringId == NodeTree.INVALID_GUID ? "00000000-0000-0000-0000-000000000000" : nodeFile.StringList[nodeFileEntry.ExtraDataStringId];
+            var varGuidString = nodeFileEntry.ExtraDataStringId == NodeTree.INVALID_GUID ? "00000000-0000-0000-0000-000000000000" : nodeFile.StringList[nodeFileEntry.ExtraDataStringId];
             // Guid.Parse throws if the stored string is not a valid Guid.
-            m_VarGuid = Guid.Parse( varGuidStringId );
+            m_VarGuid = Guid.Parse( varGuidString );
             
             // Saved port order: inputs are flow then value, and outputs are flow then value.
             MakeIO( nodeFileEntry.Identity, nodeFileEntry.Inputs[0].Identity, nodeFileEntry.Inputs[0].ConnectionGuid,
