@@ -85,15 +85,15 @@ namespace Worldbuilder.Nodes.FileIO
                 // The node receives this file and so can add its own entries before its record is
                 // built.
                 var extraData = nodeValue.GetExtraData(this);
-                Guid extraDataString = NodeTree.INVALID_GUID;
+                Guid extraDataStringId = NodeTree.INVALID_GUID;
                 if (extraData != null)
                 {
                     // A fresh random key on every save, so the extra-data keys differ between
                     // saves of the same graph.
-                    extraDataString = Guid.NewGuid();
+                    extraDataStringId = Guid.NewGuid();
                     if (StringList == null)
                         StringList = new Dictionary<Guid, string>();
-                    StringList.Add(extraDataString, extraData);
+                    StringList.Add(extraDataStringId, extraData);
                 }
 
                 var nodeFileEntry = new NodeFileEntry
@@ -103,7 +103,7 @@ namespace Worldbuilder.Nodes.FileIO
                     GroupGuid = nodeValue.GroupGuid,
                     Title = nodeValue.Title,
                     VarMode = nodeValue.VariableMode,
-                    ExtraDataStringId = extraDataString,
+                    ExtraDataStringId = extraDataStringId,
                 };
                 SaveInputs(nodeValue, nodeFileEntry);
                 SaveOutputs(nodeValue, nodeFileEntry);
