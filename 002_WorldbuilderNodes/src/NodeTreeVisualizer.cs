@@ -137,17 +137,17 @@ namespace WorldBuilder.Nodes
         #endregion
         // --------------------------------------------------------------------
         #region Connections
-        public void OnDragConnection(VisualElement sourcElement, Vector2 dropPositionInWorldSpace)
+        public void OnDragConnection(VisualElement sourceElement, Vector2 dropPositionInWorldSpace)
         {
             // The source element is tried first, then the drop point, so a drag may start at
             // either end; whichever end is missing is looked up at the other position.
-            var output = m_NodeTree.FindOutput(sourcElement);
+            var output = m_NodeTree.FindOutput(sourceElement);
             if(output == null)
                 output = m_NodeTree.FindOutput(dropPositionInWorldSpace);
 
             var input = m_NodeTree.FindInput(dropPositionInWorldSpace);
             if(input == null)
-                input = m_NodeTree.FindInput(sourcElement);
+                input = m_NodeTree.FindInput(sourceElement);
 
             if(input != null && output != null)
             {
