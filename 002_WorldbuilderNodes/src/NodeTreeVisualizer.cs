@@ -486,7 +486,7 @@ namespace WorldBuilder.Nodes
         }
         #endregion
         // --------------------------------------------------------------------
-        #region Initial Node Visulization
+        #region Initial Node Visualization
         void InitializeNodeTree(VisualElement topRoot)
         {
             m_NodeRoot = new VisualElement();
