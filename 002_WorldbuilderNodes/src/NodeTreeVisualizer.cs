@@ -538,14 +538,14 @@ namespace WorldBuilder.Nodes
 
                     // A node with no saved position throws here and is culled, which removes it
                     // from the tree and not only from the view.
-                    var data = nodeFile.NodePosition[n.Key];
-                    Visualize(node, data);
+                    var position = nodeFile.NodePosition[n.Key];
+                    Visualize(node, position);
                     // The left-most node sets both coordinates, so y comes from that node, not
                     // from the top-most one.
-                    if(data.x < topLeftMost.x)
+                    if(position.x < topLeftMost.x)
                     {
-                        topLeftMost.x = data.x;
-                        topLeftMost.y = data.y;
+                        topLeftMost.x = position.x;
+                        topLeftMost.y = position.y;
                     }
                 }
                 catch(Exception)
