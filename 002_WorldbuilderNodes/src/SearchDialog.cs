@@ -73,10 +73,6 @@ namespace WorldBuilder.Nodes
 
         public void ApplyFilterToListView( string filterString )
         {
-            // ToLower returns a new string and the result is discarded, so the filter text reaches
-            // FilterTitles with its original case.
-            filterString.ToLower();
-            
             // A fresh list is made on every keystroke, so list indices always refer to the current
             // filter result.
             m_SearchList = new List<NodeFactory.ListData>();
