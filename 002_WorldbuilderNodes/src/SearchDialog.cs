@@ -137,8 +137,7 @@ namespace WorldBuilder.Nodes
             m_TextField.SetValueWithoutNotify(listData.Name);
             m_DoubleClickedText = listData.Name;
             
-            var debugSelectedListItem = $"OnSelectItem({listData.Name})";
-            Debug.Log(debugSelectedListItem);
+            Debug.Log($"OnSelectItem({listData.Name})");
         }
 
         private void OnKeyDownReceived( KeyDownEvent e )
