@@ -17,7 +17,6 @@ using Worldbuilder.Nodes.FileIO;
 using WorldBuilder.Nodes;
 using WorldBuilder.Nodes.IO;
 using WorldBuilder.Signals;
-using Enumerable = System.Linq.Enumerable;
 
 namespace WorldBuilder.Nodes
 {
@@ -130,7 +129,7 @@ namespace WorldBuilder.Nodes
         {
             // The name check stops the same item being handled again when the event is raised
             // repeatedly.
-            var listData = Enumerable.First( selectedItems ) as NodeFactory.ListData;
+            var listData = selectedItems.First() as NodeFactory.ListData;
             if ( listData.Name == m_DoubleClickedText )
                 return;
             
@@ -162,7 +161,7 @@ namespace WorldBuilder.Nodes
         /// </summary>
         private void OnSelectionChanged( IEnumerable<object> selectedItems )
         {
-            var listData = Enumerable.First( selectedItems ) as NodeFactory.ListData;
+            var listData = selectedItems.First() as NodeFactory.ListData;
             // The same name selected twice in a row is ignored. This also absorbs duplicate events
             // from handlers registered more than once.
             if ( listData == null || listData.Name == m_SelectedText )
@@ -195,14 +194,14 @@ namespace WorldBuilder.Nodes
                     {
                         // Find Output that matches input's Var Type
                         var matchingOutputs = node.FindOutputsOfType( m_ConnectionInput.Type );
-                        m_ConnectionOutput = Enumerable.FirstOrDefault( matchingOutputs );
+                        m_ConnectionOutput = matchingOutputs.FirstOrDefault();
                     }
                     
                     if ( m_ConnectionInput == null && m_ConnectionOutput != null )
                     {
                         // Find Input that matches output's Var Type
                         var matchingInputs = node.FindInputsOfType( m_ConnectionOutput.Type );
-                        m_ConnectionInput = Enumerable.FirstOrDefault( matchingInputs );
+                        m_ConnectionInput = matchingInputs.FirstOrDefault();
                     }
 
                     if ( m_ConnectionInput != null && m_ConnectionOutput != null )
