@@ -76,29 +76,29 @@ namespace Worldbuilder.Nodes.Manipulators
 
             // Outputs are checked first. If the press hits neither an output nor an input, no drag
             // starts.
-            OutputBase Output = m_NodeTreeVisualizer.NodeTree.FindOutput(e.position);
-            Color SplineColor;
-            if (Output != null)
+            OutputBase output = m_NodeTreeVisualizer.NodeTree.FindOutput(e.position);
+            Color splineColor;
+            if (output != null)
             {
                 m_NodeTreeVisualizer.DragIsFromOutput = true;
-                m_NodeTreeVisualizer.DragSourceGuid = Output.OutputGuid;
-                SplineColor = NodeTree.VarTypeColor(Output.Type);
+                m_NodeTreeVisualizer.DragSourceGuid = output.OutputGuid;
+                splineColor = NodeTree.VarTypeColor(output.Type);
                 // The curve's start is moved to the port symbol's center, so it always leaves from
                 // the port, not from wherever the click landed.
-                m_NodeTreeVisualizer.SplineDraw_From = m_NodeTreeVisualizer.Workspace.WorldToLocal(Output.ConnectorSymbol.worldBound.center);
+                m_NodeTreeVisualizer.SplineDraw_From = m_NodeTreeVisualizer.Workspace.WorldToLocal(output.ConnectorSymbol.worldBound.center);
             }
             else
             {
-                InputBase Input = m_NodeTreeVisualizer.NodeTree.FindInput(e.position);
-                if (Input == null)
+                InputBase input = m_NodeTreeVisualizer.NodeTree.FindInput(e.position);
+                if (input == null)
                 {
                     m_Active = false;
                     return;
                 }
                 m_NodeTreeVisualizer.DragIsFromOutput = false;
-                m_NodeTreeVisualizer.DragSourceGuid = Input.InputGuid;
-                SplineColor = NodeTree.VarTypeColor(Input.Type);
-                m_NodeTreeVisualizer.SplineDraw_From = m_NodeTreeVisualizer.Workspace.WorldToLocal(Input.ConnectorSymbol.worldBound.center);
+                m_NodeTreeVisualizer.DragSourceGuid = input.InputGuid;
+                splineColor = NodeTree.VarTypeColor(input.Type);
+                m_NodeTreeVisualizer.SplineDraw_From = m_NodeTreeVisualizer.Workspace.WorldToLocal(input.ConnectorSymbol.worldBound.center);
             }
 
             // The pointer is captured only after the source is found, so a failed lookup leaves no
@@ -108,7 +108,7 @@ namespace Worldbuilder.Nodes.Manipulators
             e.StopPropagation();
 
             m_NodeTreeVisualizer.SplineIsActivelyDrawn = true;
-            m_NodeTreeVisualizer.SplineColor = SplineColor;
+            m_NodeTreeVisualizer.SplineColor = splineColor;
             m_NodeTreeVisualizer.Workspace.MarkDirtyRepaint();
         }
 
