@@ -13,7 +13,7 @@ namespace Worldbuilder.Nodes.Manipulators
     {
         int m_PointerId;
 
-        bool m_PaningWorkspace;
+        bool m_PanningWorkspace;
 
         NodeTreeVisualizer m_NodeTreeVisualizer;
 
@@ -26,7 +26,7 @@ namespace Worldbuilder.Nodes.Manipulators
                 button = MouseButton.RightMouse
             });
 
-            m_PaningWorkspace = false;
+            m_PanningWorkspace = false;
         }
 
         protected override void RegisterCallbacksOnTarget()
@@ -45,7 +45,7 @@ namespace Worldbuilder.Nodes.Manipulators
 
         protected void OnPointerDown(PointerDownEvent e)
         {
-            if (m_PaningWorkspace) //prevent mousespam
+            if (m_PanningWorkspace) //prevent mousespam
             {
                 e.StopImmediatePropagation();
                 return;
@@ -57,7 +57,7 @@ namespace Worldbuilder.Nodes.Manipulators
             }
 
             m_PointerId = e.pointerId;
-            m_PaningWorkspace = true;
+            m_PanningWorkspace = true;
             target.CapturePointer(m_PointerId);
             e.StopPropagation();
 
@@ -66,7 +66,7 @@ namespace Worldbuilder.Nodes.Manipulators
 
         protected void OnPointerMove(PointerMoveEvent e)
         {
-            if (!m_PaningWorkspace || !target.HasPointerCapture(m_PointerId))
+            if (!m_PanningWorkspace || !target.HasPointerCapture(m_PointerId))
             {
                 return;
             }
@@ -92,12 +92,12 @@ namespace Worldbuilder.Nodes.Manipulators
 
         protected void OnPointerUp(PointerUpEvent e)
         {
-            if (!m_PaningWorkspace || !target.HasPointerCapture(m_PointerId) || !CanStopManipulation(e))
+            if (!m_PanningWorkspace || !target.HasPointerCapture(m_PointerId) || !CanStopManipulation(e))
             {
                 return;
             }
 
-            m_PaningWorkspace = false;
+            m_PanningWorkspace = false;
             target.ReleasePointer(m_PointerId);
             e.StopPropagation();
 
