@@ -76,12 +76,12 @@ namespace Worldbuilder.Nodes.Manipulators
             m_NodeTreeVisualizer.Nodespace.style.left = m_NodeTreeVisualizer.Nodespace.layout.x + e.deltaPosition.x;
             m_NodeTreeVisualizer.Nodespace.style.top = m_NodeTreeVisualizer.Nodespace.layout.y + e.deltaPosition.y;
 
-            VisualElement Workspace = m_NodeTreeVisualizer.Workspace;
+            VisualElement workspace = m_NodeTreeVisualizer.Workspace;
             // The background offset wraps every 256 units so it stays small while the tiles stay
             // aligned. For example, left = 600 gives 600 % 256 = 88. A negative left gives a
             // negative remainder, such as -300 % 256 = -44.
-            Workspace.style.backgroundPositionX = new BackgroundPosition(BackgroundPositionKeyword.Left, m_NodeTreeVisualizer.Nodespace.style.left.value.value % 256);
-            Workspace.style.backgroundPositionY = new BackgroundPosition(BackgroundPositionKeyword.Top, m_NodeTreeVisualizer.Nodespace.style.top.value.value % 256);
+            workspace.style.backgroundPositionX = new BackgroundPosition(BackgroundPositionKeyword.Left, m_NodeTreeVisualizer.Nodespace.style.left.value.value % 256);
+            workspace.style.backgroundPositionY = new BackgroundPosition(BackgroundPositionKeyword.Top, m_NodeTreeVisualizer.Nodespace.style.top.value.value % 256);
 
             // A zero move makes the visualizer refresh what depends on node positions after the
             // pan, without moving the selection.
