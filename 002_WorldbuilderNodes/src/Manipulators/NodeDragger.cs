@@ -118,7 +118,7 @@ namespace Worldbuilder.Nodes.Manipulators
 
         private void DragTitle(PointerMoveEvent e)
         {
-            Vector2 localDelta = e.localPosition - (Vector3)m_TitleDragStart;
+            Vector2 localDelta = e.localPosition - m_TitleDragStart;
 
             m_NodeTreeVisualizer.DeltaMoveSelection(localDelta);
 
