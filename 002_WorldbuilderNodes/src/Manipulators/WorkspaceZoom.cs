@@ -177,7 +177,7 @@ namespace Worldbuilder.Nodes.Manipulators
         {
             var origin = m_NodeTreeVisualizer.NodeRoot.WorldToLocal(m_MultiStart);
             var originalPosit = origin;
-            var current= (Vector3)m_NodeTreeVisualizer.NodeRoot.WorldToLocal(e.position);
+            var current= m_NodeTreeVisualizer.NodeRoot.WorldToLocal(e.position);
             if (origin.x > current.x)
             {
                 originalPosit.x = current.x;
@@ -195,7 +195,7 @@ namespace Worldbuilder.Nodes.Manipulators
             m_MultiSelectVisual.style.height = Math.Abs(originalPosit.y - current.y);
                
             // Converted back to world space, the same space RectSelect gets on press.
-            m_NodeTreeVisualizer.RectSelect(m_NodeTreeVisualizer.NodeRoot.LocalToWorld(originalPosit), m_NodeTreeVisualizer.NodeRoot.LocalToWorld((Vector2)current),e.ctrlKey);
+            m_NodeTreeVisualizer.RectSelect(m_NodeTreeVisualizer.NodeRoot.LocalToWorld(originalPosit), m_NodeTreeVisualizer.NodeRoot.LocalToWorld(current),e.ctrlKey);
 
         }
         protected void OnPointerUp(PointerUpEvent e)
