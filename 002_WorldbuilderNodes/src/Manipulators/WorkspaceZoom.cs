@@ -176,26 +176,26 @@ namespace Worldbuilder.Nodes.Manipulators
         private void MultiSelect(PointerMoveEvent e)
         {
             var origin = m_NodeTreeVisualizer.NodeRoot.WorldToLocal(m_MultiStart);
-            var originalPosit = origin;
+            var topLeft = origin;
             var current= m_NodeTreeVisualizer.NodeRoot.WorldToLocal(e.position);
             if (origin.x > current.x)
             {
-                originalPosit.x = current.x;
+                topLeft.x = current.x;
                 current.x = origin.x;
             }
             if (origin.y > current.y)
             {
-                originalPosit.y = current.y;
+                topLeft.y = current.y;
                 current.y = origin.y;
             }
 
-            m_MultiSelectVisual.style.left = originalPosit.x;
-            m_MultiSelectVisual.style.top = originalPosit.y;
-            m_MultiSelectVisual.style.width = Math.Abs(originalPosit.x - current.x);
-            m_MultiSelectVisual.style.height = Math.Abs(originalPosit.y - current.y);
+            m_MultiSelectVisual.style.left = topLeft.x;
+            m_MultiSelectVisual.style.top = topLeft.y;
+            m_MultiSelectVisual.style.width = Math.Abs(topLeft.x - current.x);
+            m_MultiSelectVisual.style.height = Math.Abs(topLeft.y - current.y);
                
             // Converted back to world space, the same space RectSelect gets on press.
-            m_NodeTreeVisualizer.RectSelect(m_NodeTreeVisualizer.NodeRoot.LocalToWorld(originalPosit), m_NodeTreeVisualizer.NodeRoot.LocalToWorld(current),e.ctrlKey);
+            m_NodeTreeVisualizer.RectSelect(m_NodeTreeVisualizer.NodeRoot.LocalToWorld(topLeft), m_NodeTreeVisualizer.NodeRoot.LocalToWorld(current),e.ctrlKey);
 
         }
         protected void OnPointerUp(PointerUpEvent e)
