@@ -94,8 +94,8 @@ namespace WorldBuilder.Nodes.IO
             // "(1.0, 2.0)", be parsed back; StringValue keeps the stripped text even if
             // parsing fails below.
             StringValue = valueString.Trim(new char[] { '(', ')' });
-            // Empty entries are kept, so "1,,2" gives three parts and then fails on the empty
-            // middle one rather than passing the count check.
+            // Empty entries are kept, so "1," gives two parts and then fails on the empty
+            // second one rather than passing the count check.
             string[] strings = StringValue.Split(',', StringSplitOptions.None);
             if (strings.Length != 2)
                 return false;
@@ -122,7 +122,7 @@ namespace WorldBuilder.Nodes.IO
                 CultureInfo.CurrentCulture = prev;
             }
 
-            // The backing value changes only after all three parts parse, so a bad edit leaves the
+            // The backing value changes only after both parts parse, so a bad edit leaves the
             // last good vector in place.
             m_Vector2Value = new Vector2(x, y);
             return true;
