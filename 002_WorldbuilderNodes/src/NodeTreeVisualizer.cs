@@ -312,8 +312,7 @@ namespace WorldBuilder.Nodes
 
         public NodeBase ClickSelect(Vector3 clickPoint, bool addToSelection)
         {
-            var convertedClickPoint = new Vector2(clickPoint.x, clickPoint.y);
-            return ClickSelect(convertedClickPoint, addToSelection);
+            return ClickSelect(new Vector2(clickPoint.x, clickPoint.y), addToSelection);
         }
 
         public void DeselectAll()
