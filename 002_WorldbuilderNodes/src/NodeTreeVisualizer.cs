@@ -137,17 +137,17 @@ namespace WorldBuilder.Nodes
         #endregion
         // --------------------------------------------------------------------
         #region Connections
-        public void OnDragConnection(VisualElement sourcElement, Vector2 dropPositionInWorldSpace)
+        public void OnDragConnection(VisualElement sourceElement, Vector2 dropPositionInWorldSpace)
         {
             // The source element is tried first, then the drop point, so a drag may start at
             // either end; whichever end is missing is looked up at the other position.
-            var output = m_NodeTree.FindOutput(sourcElement);
+            var output = m_NodeTree.FindOutput(sourceElement);
             if(output == null)
                 output = m_NodeTree.FindOutput(dropPositionInWorldSpace);
 
             var input = m_NodeTree.FindInput(dropPositionInWorldSpace);
             if(input == null)
-                input = m_NodeTree.FindInput(sourcElement);
+                input = m_NodeTree.FindInput(sourceElement);
 
             if(input != null && output != null)
             {
@@ -312,8 +312,7 @@ namespace WorldBuilder.Nodes
 
         public NodeBase ClickSelect(Vector3 clickPoint, bool addToSelection)
         {
-            var convertedClickPoint = new Vector2(clickPoint.x, clickPoint.y);
-            return ClickSelect(convertedClickPoint, addToSelection);
+            return ClickSelect(new Vector2(clickPoint.x, clickPoint.y), addToSelection);
         }
 
         public void DeselectAll()
@@ -486,7 +485,7 @@ namespace WorldBuilder.Nodes
         }
         #endregion
         // --------------------------------------------------------------------
-        #region Initial Node Visulization
+        #region Initial Node Visualization
         void InitializeNodeTree(VisualElement topRoot)
         {
             m_NodeRoot = new VisualElement();
@@ -538,14 +537,14 @@ namespace WorldBuilder.Nodes
 
                     // A node with no saved position throws here and is culled, which removes it
                     // from the tree and not only from the view.
-                    var data = nodeFile.NodePosition[n.Key];
-                    Visualize(node, data);
+                    var position = nodeFile.NodePosition[n.Key];
+                    Visualize(node, position);
                     // The left-most node sets both coordinates, so y comes from that node, not
                     // from the top-most one.
-                    if(data.x < topLeftMost.x)
+                    if(position.x < topLeftMost.x)
                     {
-                        topLeftMost.x = data.x;
-                        topLeftMost.y = data.y;
+                        topLeftMost.x = position.x;
+                        topLeftMost.y = position.y;
                     }
                 }
                 catch(Exception)

@@ -17,7 +17,6 @@ using Worldbuilder.Nodes.FileIO;
 using WorldBuilder.Nodes;
 using WorldBuilder.Nodes.IO;
 using WorldBuilder.Signals;
-using Enumerable = System.Linq.Enumerable;
 
 namespace WorldBuilder.Nodes
 {
@@ -73,10 +72,6 @@ namespace WorldBuilder.Nodes
 
         public void ApplyFilterToListView( string filterString )
         {
-            // ToLower returns a new string and the result is discarded, so the filter text reaches
-            // FilterTitles with its original case.
-            filterString.ToLower();
-            
             // A fresh list is made on every keystroke, so list indices always refer to the current
             // filter result.
             m_SearchList = new List<NodeFactory.ListData>();
@@ -134,15 +129,14 @@ namespace WorldBuilder.Nodes
         {
             // The name check stops the same item being handled again when the event is raised
             // repeatedly.
-            var listData = Enumerable.First( selectedItems ) as NodeFactory.ListData;
+            var listData = selectedItems.First() as NodeFactory.ListData;
             if ( listData.Name == m_DoubleClickedText )
                 return;
             
             m_TextField.SetValueWithoutNotify(listData.Name);
             m_DoubleClickedText = listData.Name;
             
-            var debugSelectedListItem = $"OnSelectItem({listData.Name})";
-            Debug.Log(debugSelectedListItem);
+            Debug.Log($"OnSelectItem({listData.Name})");
         }
 
         private void OnKeyDownReceived( KeyDownEvent e )
@@ -167,7 +161,7 @@ namespace WorldBuilder.Nodes
         /// </summary>
         private void OnSelectionChanged( IEnumerable<object> selectedItems )
         {
-            var listData = Enumerable.First( selectedItems ) as NodeFactory.ListData;
+            var listData = selectedItems.First() as NodeFactory.ListData;
             // The same name selected twice in a row is ignored. This also absorbs duplicate events
             // from handlers registered more than once.
             if ( listData == null || listData.Name == m_SelectedText )
@@ -200,14 +194,14 @@ namespace WorldBuilder.Nodes
                     {
                         // Find Output that matches input's Var Type
                         var matchingOutputs = node.FindOutputsOfType( m_ConnectionInput.Type );
-                        m_ConnectionOutput = Enumerable.FirstOrDefault( matchingOutputs );
+                        m_ConnectionOutput = matchingOutputs.FirstOrDefault();
                     }
                     
                     if ( m_ConnectionInput == null && m_ConnectionOutput != null )
                     {
                         // Find Input that matches output's Var Type
                         var matchingInputs = node.FindInputsOfType( m_ConnectionOutput.Type );
-                        m_ConnectionInput = Enumerable.FirstOrDefault( matchingInputs );
+                        m_ConnectionInput = matchingInputs.FirstOrDefault();
                     }
 
                     if ( m_ConnectionInput != null && m_ConnectionOutput != null )

@@ -267,7 +267,7 @@ namespace WorldBuilder.Nodes
             {
                 // Return and the keypad enter key both add the task; OnPlusButtonClicked ignores
                 // them while the button is disabled.
-                if (ev.keyCode == KeyCode.Return || (int)ev.keyCode == 271)
+                if (ev.keyCode == KeyCode.Return || ev.keyCode == KeyCode.KeypadEnter)
                 {
                     OnPlusButtonClicked();
                 }
@@ -518,8 +518,7 @@ namespace WorldBuilder.Nodes
         /// </summary>
         public override string GetExtraData(NodeFile nodeFile)
         {
-            var taskListString = JsonConvert.SerializeObject(m_TaskDescription.TaskList);
-            return taskListString;
+            return JsonConvert.SerializeObject(m_TaskDescription.TaskList);
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Worldbuilder.Nodes.Manipulators
     {
         int m_PointerId;
 
-        bool m_PaningWorkspace;
+        bool m_PanningWorkspace;
 
         NodeTreeVisualizer m_NodeTreeVisualizer;
 
@@ -26,7 +26,7 @@ namespace Worldbuilder.Nodes.Manipulators
                 button = MouseButton.RightMouse
             });
 
-            m_PaningWorkspace = false;
+            m_PanningWorkspace = false;
         }
 
         protected override void RegisterCallbacksOnTarget()
@@ -45,7 +45,7 @@ namespace Worldbuilder.Nodes.Manipulators
 
         protected void OnPointerDown(PointerDownEvent e)
         {
-            if (m_PaningWorkspace) //prevent mousespam
+            if (m_PanningWorkspace) //prevent mousespam
             {
                 e.StopImmediatePropagation();
                 return;
@@ -57,7 +57,7 @@ namespace Worldbuilder.Nodes.Manipulators
             }
 
             m_PointerId = e.pointerId;
-            m_PaningWorkspace = true;
+            m_PanningWorkspace = true;
             target.CapturePointer(m_PointerId);
             e.StopPropagation();
 
@@ -66,7 +66,7 @@ namespace Worldbuilder.Nodes.Manipulators
 
         protected void OnPointerMove(PointerMoveEvent e)
         {
-            if (!m_PaningWorkspace || !target.HasPointerCapture(m_PointerId))
+            if (!m_PanningWorkspace || !target.HasPointerCapture(m_PointerId))
             {
                 return;
             }
@@ -76,12 +76,12 @@ namespace Worldbuilder.Nodes.Manipulators
             m_NodeTreeVisualizer.Nodespace.style.left = m_NodeTreeVisualizer.Nodespace.layout.x + e.deltaPosition.x;
             m_NodeTreeVisualizer.Nodespace.style.top = m_NodeTreeVisualizer.Nodespace.layout.y + e.deltaPosition.y;
 
-            VisualElement Workspace = m_NodeTreeVisualizer.Workspace;
+            VisualElement workspace = m_NodeTreeVisualizer.Workspace;
             // The background offset wraps every 256 units so it stays small while the tiles stay
             // aligned. For example, left = 600 gives 600 % 256 = 88. A negative left gives a
             // negative remainder, such as -300 % 256 = -44.
-            Workspace.style.backgroundPositionX = new BackgroundPosition(BackgroundPositionKeyword.Left, m_NodeTreeVisualizer.Nodespace.style.left.value.value % 256);
-            Workspace.style.backgroundPositionY = new BackgroundPosition(BackgroundPositionKeyword.Top, m_NodeTreeVisualizer.Nodespace.style.top.value.value % 256);
+            workspace.style.backgroundPositionX = new BackgroundPosition(BackgroundPositionKeyword.Left, m_NodeTreeVisualizer.Nodespace.style.left.value.value % 256);
+            workspace.style.backgroundPositionY = new BackgroundPosition(BackgroundPositionKeyword.Top, m_NodeTreeVisualizer.Nodespace.style.top.value.value % 256);
 
             // A zero move makes the visualizer refresh what depends on node positions after the
             // pan, without moving the selection.
@@ -92,12 +92,12 @@ namespace Worldbuilder.Nodes.Manipulators
 
         protected void OnPointerUp(PointerUpEvent e)
         {
-            if (!m_PaningWorkspace || !target.HasPointerCapture(m_PointerId) || !CanStopManipulation(e))
+            if (!m_PanningWorkspace || !target.HasPointerCapture(m_PointerId) || !CanStopManipulation(e))
             {
                 return;
             }
 
-            m_PaningWorkspace = false;
+            m_PanningWorkspace = false;
             target.ReleasePointer(m_PointerId);
             e.StopPropagation();
 
