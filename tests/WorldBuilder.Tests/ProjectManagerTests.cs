@@ -18,7 +18,7 @@ public class ProjectManagerTests
         using var scene = LoadScene();
         ProjectManager.FindProjects();
         string folder = Directory.CreateDirectory(Path.Combine(scene.DataFolder, "Kept")).FullName;
-        ProjectManager.AddExitingProject(folder);
+        ProjectManager.AddExistingProject(folder);
 
         ProjectManager.FindProjects();
 
@@ -31,7 +31,7 @@ public class ProjectManagerTests
         using var scene = LoadScene();
         ProjectManager.FindProjects();
         string folder = Directory.CreateDirectory(Path.Combine(scene.DataFolder, "Open")).FullName;
-        ProjectManager.AddExitingProject(folder);
+        ProjectManager.AddExistingProject(folder);
         ProjectManager.SetCurrentProject(new Project(folder, new SettingsSystem(), new BuilderProjectSettings()));
 
         ProjectManager.RenameProject(ProjectManager.Projects[0], "Moved");

@@ -88,27 +88,27 @@ namespace WorldBuilder.Core
                 }
             }
         }
-        public static void AddExitingProject(string projectsDirectory)
+        public static void AddExistingProject(string projectDirectory)
         {
-            Debug.Log("Add path: " + projectsDirectory);
-            if (!Directory.Exists(projectsDirectory))
+            Debug.Log("Add path: " + projectDirectory);
+            if (!Directory.Exists(projectDirectory))
             {
                 return;
             }
             foreach (var project in m_Projects.projects)
             {
-                if (project.path == projectsDirectory)
+                if (project.path == projectDirectory)
                 {
-                    PopupSystem.ShowOkPopup("Add project", $"The project at the path \"{projectsDirectory}\" is already in the proojects list.");
+                    PopupSystem.ShowOkPopup("Add project", $"The project at the path \"{projectDirectory}\" is already in the proojects list.");
                     return;
                 }
             }
 
-            var directoryInfo = new DirectoryInfo(projectsDirectory);
+            var directoryInfo = new DirectoryInfo(projectDirectory);
             var projectData = new ProjectData
             {
                 name = directoryInfo.Name,
-                path = projectsDirectory,
+                path = projectDirectory,
                 lastChangeDate = DateTime.Now.ToString()
             };
 

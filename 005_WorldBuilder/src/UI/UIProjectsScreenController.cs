@@ -133,13 +133,13 @@ namespace WorldBuilder.UI
 #if UNITY_EDITOR
                 string folder = UnityEditor.EditorUtility.OpenFolderPanel("Open exiting project",
                     ProjectManager.DefaultProjectsFolder, "");
-                ProjectManager.AddExitingProject(folder);
+                ProjectManager.AddExistingProject(folder);
 #else
 				StandaloneFileBrowser.OpenFolderPanelAsync("Open exiting project", ProjectManager.DefaultProjectsFolder, false, (paths) =>
 				{
 					if (paths.Length > 0)
 					{
-						ProjectManager.AddExitingProject(paths[0]);
+						ProjectManager.AddExistingProject(paths[0]);
 						BindProjectsList(ProjectManager.Projects);
 					}
 				});
