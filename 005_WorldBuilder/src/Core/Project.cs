@@ -45,7 +45,7 @@ namespace WorldBuilder.Core
         public string TestPath => System.IO.Path.Combine(Path, "Test");
         public string TempDirectoryPath => System.IO.Path.Combine(Path, "Temp");
         public ISettingsSystem ProjectSettings => m_ProjectSettings;
-        public BuilderProjectSettings BuildProjectSettings => m_BuilderProjectSettings;
+        public BuilderProjectSettings BuilderProjectSettings => m_BuilderProjectSettings;
         public List<Location> Locations => m_Locations;
         /// <summary>
         /// Returns a copy, so callers cannot add or remove targets without going through the

@@ -107,10 +107,10 @@ namespace WorldBuilder.Core.Processes
             m_ScreenController.LoadingFinished();
 
             var runner = GameObject.FindAnyObjectByType<WizzardRunner>();
-            if (runner != null && project.BuildProjectSettings.WizardsToRunAtOpen != null &&
-                project.BuildProjectSettings.WizardsToRunAtOpen.Length > 0)
+            if (runner != null && project.BuilderProjectSettings.WizardsToRunAtOpen != null &&
+                project.BuilderProjectSettings.WizardsToRunAtOpen.Length > 0)
             {
-                runner.RunWizards(project.BuildProjectSettings.WizardsToRunAtOpen, () => new ExitProjectCommand().Execute());
+                runner.RunWizards(project.BuilderProjectSettings.WizardsToRunAtOpen, () => new ExitProjectCommand().Execute());
             }
 
         }
@@ -119,13 +119,13 @@ namespace WorldBuilder.Core.Processes
         {
             string locationLoadName = "";
 
-            var lastOpenLocation = project.BuildProjectSettings.LastOpenLocation;
+            var lastOpenLocation = project.BuilderProjectSettings.LastOpenLocation;
             if (!string.IsNullOrEmpty(lastOpenLocation))
             {
                 var location = project.GetLocationByName(lastOpenLocation);
                 if (location != null)
                 {
-                    locationLoadName = project.BuildProjectSettings.LastOpenLocation;
+                    locationLoadName = project.BuilderProjectSettings.LastOpenLocation;
                 }
             }
             else
