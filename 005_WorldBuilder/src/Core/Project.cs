@@ -184,13 +184,13 @@ namespace WorldBuilder.Core
             // after the move so the stored name matches the new file name.
             using (ZipArchive archive = ZipFile.Open(newLocation.LocationPath, ZipArchiveMode.Update))
             {
-                var oldEntryData = archive.GetEntry("LocationData.json");
+                var oldEntryData = archive.GetEntry(LocationData.LOCATION_DATA_FILE_NAME);
                 // Zip archives allow duplicate entry names, so the old entry is removed first to
                 // keep only one LocationData.json.
                 oldEntryData?.Delete();
 
                 string updatedLocationDataJson = JsonConvert.SerializeObject(newData, Formatting.Indented, CreateJsonSerializerSettings());
-                var entry = archive.CreateEntry("LocationData.json");
+                var entry = archive.CreateEntry(LocationData.LOCATION_DATA_FILE_NAME);
                 using (var streamToWriteTo = new MemoryStream())
                 {
                     var data = System.Text.Encoding.UTF8.GetBytes(updatedLocationDataJson);

@@ -104,7 +104,7 @@ namespace WorldBuilder.Core.Processes
 
             using (var archive = ZipFile.Open(locationExportPath, ZipArchiveMode.Update))
             {
-                var locationEntry = archive.GetEntry("LocationData.json");
+                var locationEntry = archive.GetEntry(LocationData.LOCATION_DATA_FILE_NAME);
                 var locationData = GetDeserializedObjetFromJsonZipArchiveEntry<LocationData>(locationEntry);
 
                 if (locationData != null)
