@@ -48,7 +48,7 @@ namespace WorldBuilder.Core.Processes
                 yield return new WaitForSeconds(STEP_DURATION);
             }
 
-            var projectSettingFilePath = Path.Combine(m_Data.path, "projectSettings.json");
+            var projectSettingFilePath = Path.Combine(m_Data.path, ProjectSettings.PROJECT_SETTINGS_FILE_NAME);
             m_ScreenController.ChangeLoadingLabel($"Try to load project settings file at path:\n{projectSettingFilePath}");
             yield return new WaitForSeconds(STEP_DURATION);
 
