@@ -20,7 +20,7 @@ namespace WorldBuilder.Core.Commands
         /// </summary>
         public override bool Do(IReferenceProvider referenceProvider)
         {
-            string hopperPath = referenceProvider.BuilderSettings.ReadString("hopperPath", "");
+            string hopperPath = referenceProvider.BuilderSettings.ReadString(TestModeManager.SETTINGS_HOPPER_PATH_KEY, "");
             if (string.IsNullOrEmpty(hopperPath) || !File.Exists(hopperPath))
             {
                 // Returns true even when the path is missing, because showing the popup counts as
