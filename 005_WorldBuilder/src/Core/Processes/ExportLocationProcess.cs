@@ -105,12 +105,12 @@ namespace WorldBuilder.Core.Processes
             using (var archive = ZipFile.Open(locationExportPath, ZipArchiveMode.Update))
             {
                 var locationEntry = archive.GetEntry(LocationData.LOCATION_DATA_FILE_NAME);
-                var locationData = GetDeserializedObjetFromJsonZipArchiveEntry<LocationData>(locationEntry);
+                var locationData = GetDeserializedObjectFromJsonZipArchiveEntry<LocationData>(locationEntry);
 
                 if (locationData != null)
                 {
                     var exportAssetRegistryEntry = archive.GetEntry(locationData.AssetExportListFile);
-                    var exportAssetRegistry = GetDeserializedObjetFromJsonZipArchiveEntry<AssetExportList>(exportAssetRegistryEntry);
+                    var exportAssetRegistry = GetDeserializedObjectFromJsonZipArchiveEntry<AssetExportList>(exportAssetRegistryEntry);
 
                     if (exportAssetRegistry != null)
                     {
@@ -136,7 +136,7 @@ namespace WorldBuilder.Core.Processes
             }
         }
 
-        private T GetDeserializedObjetFromJsonZipArchiveEntry<T>(ZipArchiveEntry entry) where T : class
+        private T GetDeserializedObjectFromJsonZipArchiveEntry<T>(ZipArchiveEntry entry) where T : class
         {
             T deserializedObj = null;
 
