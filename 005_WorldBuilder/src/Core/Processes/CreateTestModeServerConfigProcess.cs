@@ -21,15 +21,15 @@ namespace WorldBuilder.Core.Processes
 
         protected override IEnumerator ProcessFunc()
         {
-            List<string> adresses = new List<string>();
+            List<string> addresses = new List<string>();
             List<BasicHttpServerFramework.BasicHttpServer.HttpRoute> routes = new List<BasicHttpServerFramework.BasicHttpServer.HttpRoute>();
 
-            adresses.Add("http://localhost:8000/");
-            adresses.Add("http://127.0.0.1:8000/");
+            addresses.Add("http://localhost:8000/");
+            addresses.Add("http://127.0.0.1:8000/");
 
             routes.Add(new BasicHttpServerFramework.BasicHttpServer.HttpRoute(BasicHttpServerFramework.BasicHttpServer.HttpRouteType.DOWNLOAD, BasicHttpServerFramework.BasicHttpServer.HttpMethod.GET, "/download", m_HttpServerDownloadRoutePath));
 
-            SaveHttpServerConfig(m_HttpServerConfigPath, adresses, routes);
+            SaveHttpServerConfig(m_HttpServerConfigPath, addresses, routes);
 
             yield return null;
         }
