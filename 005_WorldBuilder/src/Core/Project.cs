@@ -122,14 +122,14 @@ namespace WorldBuilder.Core
         /// </summary>
         public void TryLoadLocation(Location location, Action onSucceeded = null)
         {
-            var loadlocationProcess = new DeserializeLocationProcess(location.LocationPath, false, true);
+            var loadLocationProcess = new DeserializeLocationProcess(location.LocationPath, false, true);
 
-            loadlocationProcess.onFinished += (status) =>
+            loadLocationProcess.onFinished += (status) =>
             {
                 if(status == Process.ProcessStatus.SUCCESS)
                 {
                     // The data is set before the switch, so anything reacting to the switch sees it.
-                    location.SetLocationData(loadlocationProcess.LocationDataResult);
+                    location.SetLocationData(loadLocationProcess.LocationDataResult);
                     LocationManager.ChangeCurrentLocation(location);
                     m_BuilderProjectSettings.LastOpenLocation = location.Name;
                     SaveBuilderProjectSettings();
@@ -138,8 +138,8 @@ namespace WorldBuilder.Core
 
             };
 
-            UnityEngine.Object.FindAnyObjectByType<ReferenceProvider>().ProgressScreen.Show(loadlocationProcess);
-            loadlocationProcess.Start();
+            UnityEngine.Object.FindAnyObjectByType<ReferenceProvider>().ProgressScreen.Show(loadLocationProcess);
+            loadLocationProcess.Start();
         }
 
         public bool TryRenameLocation(Location location, string newName)
