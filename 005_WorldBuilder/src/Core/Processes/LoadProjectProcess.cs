@@ -82,11 +82,11 @@ namespace WorldBuilder.Core.Processes
                 yield return new WaitForSeconds(STEP_DURATION);
 
                 var locationToLoad = project.GetLocationByName(locationLoadName);
-                var serializeProcess = new DeserializeLocationProcess(locationToLoad.LocationPath, false, true);
-                serializeProcess.Start();
-                yield return new WaitUntil(serializeProcess.IsFinished);
+                var deserializeProcess = new DeserializeLocationProcess(locationToLoad.LocationPath, false, true);
+                deserializeProcess.Start();
+                yield return new WaitUntil(deserializeProcess.IsFinished);
 
-                if (serializeProcess.Status == ProcessStatus.Failed)
+                if (deserializeProcess.Status == ProcessStatus.Failed)
                 {
                     m_Status = ProcessStatus.Failed;
                     var errorMessage = $"Failed to load world:\n{locationToLoad.LocationPath}";
@@ -95,9 +95,9 @@ namespace WorldBuilder.Core.Processes
                     m_ScreenController.LoadingFailed(errorMessage);
                     yield break;
                 }
-                else if (serializeProcess.Status == ProcessStatus.SUCCESS)
+                else if (deserializeProcess.Status == ProcessStatus.SUCCESS)
                 {
-                    locationToLoad.SetLocationData(serializeProcess.LocationDataResult);
+                    locationToLoad.SetLocationData(deserializeProcess.LocationDataResult);
                     LocationManager.ChangeCurrentLocation(locationToLoad);
                 }
             }
