@@ -69,13 +69,13 @@ namespace WorldBuilder.Core.Tooltips
                 return;
             }
 
-            foreach (RunningVideoData videoPlayer in m_RunningVideos)
+            foreach (RunningVideoData runningVideoData in m_RunningVideos)
             {
-                if(videoPlayer.Tooltip == tooltip)
+                if(runningVideoData.Tooltip == tooltip)
                 {
-                    GameObject.Destroy(videoPlayer.VideoPlayerGameObject.GetComponent<VideoPlayer>().targetTexture);
-                    GameObject.Destroy(videoPlayer.VideoPlayerGameObject);
-                    m_RunningVideos.Remove(videoPlayer);
+                    GameObject.Destroy(runningVideoData.VideoPlayerGameObject.GetComponent<VideoPlayer>().targetTexture);
+                    GameObject.Destroy(runningVideoData.VideoPlayerGameObject);
+                    m_RunningVideos.Remove(runningVideoData);
                     return;
                 }
             }
