@@ -38,27 +38,27 @@ public class Informations : MonoBehaviour
     }
     private TransformName GetInformation(Transform transform, bool localSpace)
     {
-        TransformName name = new TransformName();
+        TransformName information = new TransformName();
 
-        name.Name = transform.name;
+        information.Name = transform.name;
 
-        name.Position = localSpace ? transform.localPosition : transform.position;
-        name.EulerAngles = localSpace ? transform.localEulerAngles : transform.eulerAngles;
-        name.Rotation = localSpace ? GetRotation(transform.localRotation) : GetRotation(transform.rotation);
+        information.Position = localSpace ? transform.localPosition : transform.position;
+        information.EulerAngles = localSpace ? transform.localEulerAngles : transform.eulerAngles;
+        information.Rotation = localSpace ? GetRotation(transform.localRotation) : GetRotation(transform.rotation);
         // World scale uses lossyScale, which is approximate when parents are rotated and
         // non-uniformly scaled.
-        name.Scale = localSpace ? transform.localScale : transform.lossyScale;
+        information.Scale = localSpace ? transform.localScale : transform.lossyScale;
 
         if (transform.childCount > 0)
         {
             // Recurses depth-first in sibling order; deep hierarchies mean deep recursion.
             for (int i = 0; i < transform.childCount; i++)
             {
-                name.Children.Add(GetInformation(transform.GetChild(i), localSpace));
+                information.Children.Add(GetInformation(transform.GetChild(i), localSpace));
             }
         }
 
-        return name;
+        return information;
     }
     private Vector4 GetRotation(Quaternion quaternion)
     {
