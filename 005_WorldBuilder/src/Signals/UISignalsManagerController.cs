@@ -182,9 +182,9 @@ namespace WorldBuilder.Signals
             // the old rows.
             m_SignalList.Clear();
 
-            foreach (var asset in events)
+            foreach (var signal in events)
             {
-                m_SignalList.Add(CreateSignalTableEntry(asset));
+                m_SignalList.Add(CreateSignalTableEntry(signal));
             }
         }
 
