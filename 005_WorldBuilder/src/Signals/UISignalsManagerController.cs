@@ -258,9 +258,7 @@ namespace WorldBuilder.Signals
 
 
             // The order must match the header titles passed to CreateTable.
-            VisualElement[] entries = new VisualElement[] { nameField, typeContainer, alwaysInvokeToggle, changeDefaultValueContainer, contextMenuButton, };
-
-            return entries;
+            return new VisualElement[] { nameField, typeContainer, alwaysInvokeToggle, changeDefaultValueContainer, contextMenuButton, };
         }
 
         List<SignalTypes> GetSelectedSignalTypes()
@@ -513,7 +511,6 @@ namespace WorldBuilder.Signals
             List<string> labels = new List<string>();
             labels.Add("True");
             labels.Add("False");
-            List<string> names = labels;
             int index = 0;
             // Index 1 is "False" in labels; the dropdown opens on the signal's current default.
             if (!signal.DefaultValue)
@@ -521,7 +518,7 @@ namespace WorldBuilder.Signals
 
             DropdownField boolField = m_ElementFactory.CreateDropdownField(parent,
                 "",
-                names,
+                labels,
                 index,
                 DropdownStyles.BACKGROUND_LIGHT_SHADOW_ROUNDED,
                 LabelStyles.CENTERED,
@@ -543,7 +540,7 @@ namespace WorldBuilder.Signals
         void CreateChangeIntDefaultValueElement(VisualElement parent, IntSignal signal)
         {
             FloatField floatField = new FloatField();
-            floatField.value = (float)signal.DefaultValue;
+            floatField.value = signal.DefaultValue;
             floatField.RegisterValueChangedCallback((evt) =>
             {
                 int evtValue = Mathf.RoundToInt(evt.newValue);
