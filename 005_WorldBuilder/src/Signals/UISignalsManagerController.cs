@@ -242,8 +242,8 @@ namespace WorldBuilder.Signals
 
             VisualElement actionsContainer = new VisualElement() { };
             actionsContainer.style.flexDirection = FlexDirection.Row;
-            Button contextMenuButton = m_ReferenceProvider.ElementFactory.CreateButton(actionsContainer, "", ButtonStyles.FOLD_OUT_VERTICAL, "", "#REMOVE_ASSET", m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
-            contextMenuButton.clicked += () =>
+            Button removeButton = m_ReferenceProvider.ElementFactory.CreateButton(actionsContainer, "", ButtonStyles.FOLD_OUT_VERTICAL, "", "#REMOVE_ASSET", m_ReferenceProvider.IconProvider.GetIconByName("DeleteAsset"));
+            removeButton.clicked += () =>
             {
                 // Deletion runs only once the user confirms the remove prompt, and Search then
                 // redraws the list without the removed row.
@@ -258,7 +258,7 @@ namespace WorldBuilder.Signals
 
 
             // The order must match the header titles passed to CreateTable.
-            return new VisualElement[] { nameField, typeContainer, alwaysInvokeToggle, changeDefaultValueContainer, contextMenuButton, };
+            return new VisualElement[] { nameField, typeContainer, alwaysInvokeToggle, changeDefaultValueContainer, removeButton, };
         }
 
         List<SignalTypes> GetSelectedSignalTypes()
