@@ -45,7 +45,7 @@ namespace WorldBuilder.Core
         public string TestPath => System.IO.Path.Combine(Path, "Test");
         public string TempDirectoryPath => System.IO.Path.Combine(Path, "Temp");
         public ISettingsSystem ProjectSettings => m_ProjectSettings;
-        public BuilderProjectSettings BuildProjectSettings => m_BuilderProjectSettings;
+        public BuilderProjectSettings BuilderProjectSettings => m_BuilderProjectSettings;
         public List<Location> Locations => m_Locations;
         /// <summary>
         /// Returns a copy, so callers cannot add or remove targets without going through the
@@ -122,14 +122,14 @@ namespace WorldBuilder.Core
         /// </summary>
         public void TryLoadLocation(Location location, Action onSucceeded = null)
         {
-            var loadlocationProcess = new DeserializeLocationProcess(location.LocationPath, false, true);
+            var loadLocationProcess = new DeserializeLocationProcess(location.LocationPath, false, true);
 
-            loadlocationProcess.onFinished += (status) =>
+            loadLocationProcess.onFinished += (status) =>
             {
                 if(status == Process.ProcessStatus.SUCCESS)
                 {
                     // The data is set before the switch, so anything reacting to the switch sees it.
-                    location.SetLocationData(loadlocationProcess.LocationDataResult);
+                    location.SetLocationData(loadLocationProcess.LocationDataResult);
                     LocationManager.ChangeCurrentLocation(location);
                     m_BuilderProjectSettings.LastOpenLocation = location.Name;
                     SaveBuilderProjectSettings();
@@ -138,8 +138,8 @@ namespace WorldBuilder.Core
 
             };
 
-            UnityEngine.Object.FindAnyObjectByType<ReferenceProvider>().ProgressScreen.Show(loadlocationProcess);
-            loadlocationProcess.Start();
+            UnityEngine.Object.FindAnyObjectByType<ReferenceProvider>().ProgressScreen.Show(loadLocationProcess);
+            loadLocationProcess.Start();
         }
 
         public bool TryRenameLocation(Location location, string newName)
@@ -184,13 +184,13 @@ namespace WorldBuilder.Core
             // after the move so the stored name matches the new file name.
             using (ZipArchive archive = ZipFile.Open(newLocation.LocationPath, ZipArchiveMode.Update))
             {
-                var oldEntryData = archive.GetEntry("LocationData.json");
+                var oldEntryData = archive.GetEntry(LocationData.LOCATION_DATA_FILE_NAME);
                 // Zip archives allow duplicate entry names, so the old entry is removed first to
                 // keep only one LocationData.json.
                 oldEntryData?.Delete();
 
                 string updatedLocationDataJson = JsonConvert.SerializeObject(newData, Formatting.Indented, CreateJsonSerializerSettings());
-                var entry = archive.CreateEntry("LocationData.json");
+                var entry = archive.CreateEntry(LocationData.LOCATION_DATA_FILE_NAME);
                 using (var streamToWriteTo = new MemoryStream())
                 {
                     var data = System.Text.Encoding.UTF8.GetBytes(updatedLocationDataJson);

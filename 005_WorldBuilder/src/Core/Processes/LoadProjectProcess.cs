@@ -48,7 +48,7 @@ namespace WorldBuilder.Core.Processes
                 yield return new WaitForSeconds(STEP_DURATION);
             }
 
-            var projectSettingFilePath = Path.Combine(m_Data.path, "projectSettings.json");
+            var projectSettingFilePath = Path.Combine(m_Data.path, ProjectSettings.PROJECT_SETTINGS_FILE_NAME);
             m_ScreenController.ChangeLoadingLabel($"Try to load project settings file at path:\n{projectSettingFilePath}");
             yield return new WaitForSeconds(STEP_DURATION);
 
@@ -82,11 +82,11 @@ namespace WorldBuilder.Core.Processes
                 yield return new WaitForSeconds(STEP_DURATION);
 
                 var locationToLoad = project.GetLocationByName(locationLoadName);
-                var serializeProcess = new DeserializeLocationProcess(locationToLoad.LocationPath, false, true);
-                serializeProcess.Start();
-                yield return new WaitUntil(serializeProcess.IsFinished);
+                var deserializeProcess = new DeserializeLocationProcess(locationToLoad.LocationPath, false, true);
+                deserializeProcess.Start();
+                yield return new WaitUntil(deserializeProcess.IsFinished);
 
-                if (serializeProcess.Status == ProcessStatus.Failed)
+                if (deserializeProcess.Status == ProcessStatus.Failed)
                 {
                     m_Status = ProcessStatus.Failed;
                     var errorMessage = $"Failed to load world:\n{locationToLoad.LocationPath}";
@@ -95,9 +95,9 @@ namespace WorldBuilder.Core.Processes
                     m_ScreenController.LoadingFailed(errorMessage);
                     yield break;
                 }
-                else if (serializeProcess.Status == ProcessStatus.SUCCESS)
+                else if (deserializeProcess.Status == ProcessStatus.SUCCESS)
                 {
-                    locationToLoad.SetLocationData(serializeProcess.LocationDataResult);
+                    locationToLoad.SetLocationData(deserializeProcess.LocationDataResult);
                     LocationManager.ChangeCurrentLocation(locationToLoad);
                 }
             }
@@ -107,10 +107,10 @@ namespace WorldBuilder.Core.Processes
             m_ScreenController.LoadingFinished();
 
             var runner = GameObject.FindAnyObjectByType<WizzardRunner>();
-            if (runner != null && project.BuildProjectSettings.WizardsToRunAtOpen != null &&
-                project.BuildProjectSettings.WizardsToRunAtOpen.Length > 0)
+            if (runner != null && project.BuilderProjectSettings.WizardsToRunAtOpen != null &&
+                project.BuilderProjectSettings.WizardsToRunAtOpen.Length > 0)
             {
-                runner.RunWizards(project.BuildProjectSettings.WizardsToRunAtOpen, () => new ExitProjectCommand().Execute());
+                runner.RunWizards(project.BuilderProjectSettings.WizardsToRunAtOpen, () => new ExitProjectCommand().Execute());
             }
 
         }
@@ -119,13 +119,13 @@ namespace WorldBuilder.Core.Processes
         {
             string locationLoadName = "";
 
-            var lastOpenLocation = project.BuildProjectSettings.LastOpenLocation;
+            var lastOpenLocation = project.BuilderProjectSettings.LastOpenLocation;
             if (!string.IsNullOrEmpty(lastOpenLocation))
             {
                 var location = project.GetLocationByName(lastOpenLocation);
                 if (location != null)
                 {
-                    locationLoadName = project.BuildProjectSettings.LastOpenLocation;
+                    locationLoadName = project.BuilderProjectSettings.LastOpenLocation;
                 }
             }
             else
