@@ -31,10 +31,25 @@ static class Program
         var routes = config.Routes.ConvertAll(r => new HttpRoute(
             Enum.Parse<HttpRouteType>(r.RouteType), Enum.Parse<HttpMethod>(r.HttpMethod), r.Route, r.FolderPath));
 
-        var listener = new HttpListener();
-        foreach (var prefix in config.Prefixes)
-            listener.Prefixes.Add(prefix);
-        listener.Start();
+        // .NET's managed HttpListener throws from Start when a client (the viewer, started at once and
+        // retrying) connects while it sets up; the half-made listener's socket is freed and a new one starts.
+        HttpListener listener;
+        for (int attempt = 1; ; attempt++)
+        {
+            listener = new HttpListener();
+            foreach (var prefix in config.Prefixes)
+                listener.Prefixes.Add(prefix);
+            try
+            {
+                listener.Start();
+                break;
+            }
+            catch (ArgumentNullException) when (attempt < 20)
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+            }
+        }
         Console.WriteLine("HttpServer: listening on " + string.Join(" ", config.Prefixes));
 
         while (true)
