@@ -59,6 +59,8 @@ public class AssetsTests : IDisposable
 
     public void Dispose()
     {
+        // The database is the builder's one instance: what these tests imported leaves it, so other tests see only their own.
+        AssetDatabase.Instance.RemoveAssets(asset => asset.FilePaths != null && asset.FilePaths.Any(path => path.StartsWith(m_Project)));
         UnityEngine.Object.Destroy(m_References.gameObject);
         FrameLoop.Step();
     }
